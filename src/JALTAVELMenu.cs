@@ -1,0 +1,1531 @@
+using System.Collections;
+using UnityEngine;
+public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
+{
+	public enum ControlType
+	{
+		Button,
+		YesNo,
+		Range,
+		Keybinding,
+		GamepadBinding
+	}
+
+	public enum InputMode
+	{
+		None,
+		Select,
+		Back,
+		SelectAndBack,
+		OKAndCancel
+	}
+
+	[System.Serializable]
+	public class MenuEntry
+	{
+		public ControlType m_controlType;
+
+		public string m_id;
+
+		public string m_text;
+
+		public string m_additionalText;
+
+		public bool m_locked;
+
+		public string m_callbackName;
+
+		public object m_data;
+
+		protected int m_intData;
+
+		public string[] m_stringDataId;
+
+		protected string[] m_stringData;
+
+		public int m_rangeMin;
+
+		public int m_rangeMax;
+
+		public bool m_loopRange;
+
+		public bool m_onlyInMainMenu;
+
+		public float m_widthMultiplier = 1f;
+
+		public string text
+		{
+			get
+			{
+				return m_text;
+			}
+			set
+			{
+				m_text = value;
+			}
+		}
+
+		public string additionalText
+		{
+			get
+			{
+				return m_additionalText;
+			}
+			set
+			{
+				m_additionalText = value;
+			}
+		}
+
+		public int intData
+		{
+			get
+			{
+				return m_intData;
+			}
+			set
+			{
+				m_intData = value;
+			}
+		}
+
+		public string[] stringData
+		{
+			get
+			{
+				return m_stringData;
+			}
+			set
+			{
+				m_stringData = value;
+			}
+		}
+
+		public void Clone(MenuEntry original)
+		{
+			m_controlType = original.m_controlType;
+			m_id = original.m_id;
+			m_text = original.m_text;
+			m_additionalText = original.m_additionalText;
+			m_locked = original.m_locked;
+			m_callbackName = original.m_callbackName;
+			m_data = original.m_data;
+			m_intData = original.m_intData;
+			m_stringDataId = original.m_stringDataId;
+			m_stringData = original.m_stringData;
+			m_rangeMin = original.m_rangeMin;
+			m_rangeMax = original.m_rangeMax;
+			m_loopRange = original.m_loopRange;
+			m_onlyInMainMenu = original.m_onlyInMainMenu;
+			m_widthMultiplier = original.m_widthMultiplier;
+		}
+	}
+
+	public static bool s_reverseEnter;
+
+	public float m_contentWidthMultiplier = 0.45f;
+
+	public bool m_horizontalLayout;
+
+	public GUISkin m_GUISkin;
+
+	protected static GUISkin s_currentSkin;
+
+	public MenuSounds m_sounds;
+
+	private static float m_timeLastPlayedSelectionChangeSound;
+
+	public bool m_hideLogo;
+
+	protected AudioSource m_menuAudioSource;
+
+	protected float m_inputNextRepeat;
+
+	protected static float s_inputRepeatDelay = 0.4f;
+
+	protected static float s_inputRepeatInterval = 0.05f;
+
+	private bool m_releasedTriggerKey;
+
+	private bool m_releasedScrollerKey;
+
+	private bool m_releasedHScrollerKey;
+
+	private JALTAVELMenuManager m_menuManager;
+
+	protected bool m_topMenu;
+
+	public MenuEntry[] m_entries;
+
+	public bool m_allowInput;
+
+	public bool m_alignEntriesToBottom;
+
+	public InputMode m_inputMode;
+
+	protected int m_selectionIndex;
+
+	protected float m_screenWidth;
+
+	protected float m_screenHeight;
+
+	protected float m_itemHeight;
+
+	protected float m_contentWidth;
+
+	protected float m_fadeTX;
+
+	protected bool m_fading;
+
+	protected bool m_disableInput;
+
+	protected bool m_pressedSelect;
+
+	protected bool m_pressedRight;
+
+	protected bool m_pressedLeft;
+
+	protected static bool m_openingMenu;
+
+	protected static JALTAVELMenu our_currentMenu;
+
+	protected JALTAVELMenu m_previousMenu;
+
+	protected Rect m_rect;
+
+	protected JALTAVELConfirmationMenuLogic m_confirmation;
+
+	protected bool m_dirty;
+
+	protected GUIStyle m_normalLabelStyle;
+
+	protected GUIStyle m_selectedLabelStyle;
+
+	protected GUIStyle m_normalLabelLeftStyle;
+
+	protected GUIStyle m_selectedLabelLeftStyle;
+
+	protected GUIStyle m_normalButtonStyle;
+
+	protected GUIStyle m_selectedButtonStyle;
+
+	protected GUIStyle m_normalChoiceButtonStyle;
+
+	protected GUIStyle m_selectedChoiceButtonStyle;
+
+	protected static bool s_hasMouseMoved;
+
+	protected static Vector2 s_lastMousePos;
+
+	protected static float s_lastTimeMouseMoved;
+
+	protected float fadeT
+	{
+		get
+		{
+			return m_fadeTX;
+		}
+		set
+		{
+			m_fadeTX = value;
+		}
+	}
+
+	protected override void Awake()
+	{
+		try
+		{
+			GameManager.CreateInstance(null);
+		}
+		catch (System.Exception)
+		{
+			Application.Quit();
+		}
+		m_menuManager = GetComponent<JALTAVELMenuManager>();
+		// Menus start disabled and are shown only through OpenMenu's transition.
+		base.enabled = false;
+		InitStyles();
+		m_confirmation = GetComponent<JALTAVELConfirmationMenuLogic>();
+	}
+
+	protected abstract void UpdateDirtyState();
+
+	/// <summary>
+	/// Styles are copied from the skin, so they must be rebuilt whenever m_GUISkin changes, as
+	/// SetupGUI does.
+	/// </summary>
+	protected virtual void InitStyles()
+	{
+		m_normalButtonStyle = new GUIStyle(m_GUISkin.button);
+		m_normalButtonStyle.hover.textColor = m_GUISkin.button.normal.textColor;
+		m_normalButtonStyle.active.textColor = m_GUISkin.button.normal.textColor;
+		m_normalButtonStyle.hover.background = m_GUISkin.button.normal.background;
+		m_normalButtonStyle.active.background = m_GUISkin.button.normal.background;
+		m_selectedButtonStyle = new GUIStyle(m_GUISkin.button);
+		m_selectedButtonStyle.normal.textColor = m_GUISkin.button.onHover.textColor;
+		m_selectedButtonStyle.hover.textColor = m_GUISkin.button.onHover.textColor;
+		m_selectedButtonStyle.active.textColor = m_GUISkin.button.onHover.textColor;
+		m_normalChoiceButtonStyle = new GUIStyle(m_GUISkin.button);
+		m_normalChoiceButtonStyle.hover.textColor = m_GUISkin.button.onHover.textColor;
+		m_normalChoiceButtonStyle.active.textColor = m_GUISkin.button.normal.textColor;
+		m_normalChoiceButtonStyle.active.background = m_GUISkin.button.normal.background;
+		m_normalChoiceButtonStyle.normal.background = m_GUISkin.button.normal.background;
+		m_selectedChoiceButtonStyle = new GUIStyle(m_GUISkin.button);
+		m_selectedChoiceButtonStyle.normal.textColor = m_GUISkin.button.onHover.textColor;
+		m_selectedChoiceButtonStyle.normal.background = null;
+		m_selectedChoiceButtonStyle.hover.textColor = m_GUISkin.button.onHover.textColor;
+		m_selectedChoiceButtonStyle.active.textColor = m_GUISkin.button.onHover.textColor;
+		m_selectedChoiceButtonStyle.active.background = null;
+		m_normalLabelStyle = new GUIStyle(m_GUISkin.button);
+		m_normalLabelStyle.normal.background = null;
+		m_normalLabelStyle.hover.background = null;
+		m_normalLabelStyle.active.background = null;
+		m_selectedLabelStyle = new GUIStyle(m_GUISkin.button);
+		m_selectedLabelStyle.normal.background = null;
+		m_selectedLabelStyle.hover.background = null;
+		m_selectedLabelStyle.active.background = null;
+		m_selectedLabelStyle.normal.textColor = m_GUISkin.button.onHover.textColor;
+		m_selectedLabelStyle.hover.textColor = m_GUISkin.button.onHover.textColor;
+		m_selectedLabelStyle.active.textColor = m_GUISkin.button.onHover.textColor;
+		m_normalLabelLeftStyle = new GUIStyle(m_normalLabelStyle);
+		m_normalLabelLeftStyle.alignment = TextAnchor.MiddleLeft;
+		m_selectedLabelLeftStyle = new GUIStyle(m_selectedLabelStyle);
+		m_selectedLabelLeftStyle.alignment = TextAnchor.MiddleLeft;
+	}
+
+	protected T GetMenu<T>() where T : JALTAVELMenu
+	{
+		T val = null;
+		if ((bool)m_menuManager)
+		{
+			val = m_menuManager.GetMenu<T>();
+		}
+		return (!val) ? GetComponent<T>() : val;
+	}
+
+	protected virtual bool OnRenderEntry(ref MenuEntry entry)
+	{
+		return true;
+	}
+
+	protected virtual void OnPreGUI()
+	{
+	}
+
+	/// <summary>
+	/// A looping range can always move unless min equals max. A non-looping one disables the arrow
+	/// at each end, for example min 0, max 10, value 10 disables the right arrow.
+	/// </summary>
+	protected virtual void GetRangeBoundaries(MenuEntry entry, out bool canGoLeft, out bool canGoRight)
+	{
+		canGoLeft = true;
+		canGoRight = true;
+		if (!entry.m_loopRange)
+		{
+			if (entry.intData <= entry.m_rangeMin)
+			{
+				canGoLeft = false;
+			}
+			if (entry.intData >= entry.m_rangeMax)
+			{
+				canGoRight = false;
+			}
+		}
+		else if (entry.m_rangeMin == entry.m_rangeMax)
+		{
+			canGoLeft = false;
+			canGoRight = false;
+		}
+	}
+
+	/// <summary>
+	/// Only moves over 0.5 GUI units count, so jitter does not steal the selection from the
+	/// keyboard. The time of the last real move also drives cursor visibility.
+	/// </summary>
+	protected void UpdateMouseMoved()
+	{
+		if (Event.current.type == EventType.MouseMove)
+		{
+			float num = Vector2.Distance(s_lastMousePos, Event.current.mousePosition);
+			s_hasMouseMoved = num > 0.5f;
+			s_lastMousePos = Event.current.mousePosition;
+			if (s_hasMouseMoved)
+			{
+				s_lastTimeMouseMoved = Time.time;
+			}
+		}
+	}
+
+	protected virtual void OnGUI()
+	{
+		if (BugReportMenu.isOpened)
+		{
+			return;
+		}
+		UpdateMouseMoved();
+		// The cursor hides after 5 seconds without real mouse movement.
+		Screen.showCursor = Time.time - s_lastTimeMouseMoved < 5f;
+		Vector2 vector = default(Vector2);
+		vector.x = m_contentWidth;
+		vector.y = (float)m_entries.Length * (m_itemHeight + 4f);
+		// Reserves space for the logo, which is 20% of the height plus 100. Entries are centred in
+		// what remains. For a 720-high virtual screen that is 244.
+		float num = 0.19999999f * m_screenHeight + 100f;
+		if (m_hideLogo)
+		{
+			num = 0f;
+		}
+		float y = vector.y;
+		float num2 = (num + m_screenHeight - y) * 0.5f;
+		if (m_alignEntriesToBottom)
+		{
+			num2 = m_screenHeight - 100f - vector.y;
+		}
+		m_rect = new Rect(m_screenWidth * 0.5f - vector.x * 0.5f, num2, vector.x, y);
+		// The upper bound is Length, not Length minus one.
+		m_selectionIndex = Mathf.Clamp(m_selectionIndex, 0, m_entries.Length);
+		SetupGUI();
+		if (gameManager.isIngame())
+		{
+			Rect position = new Rect(0f, 0f, m_screenWidth, m_screenHeight);
+			Color color = GUI.color;
+			GUI.color = new Color(0f, 0f, 0f, 0.5f);
+			GUI.depth = 5;
+			GUI.Box(position, string.Empty);
+			GUI.color = color;
+		}
+		OnPreGUI();
+		if (!base.enabled)
+		{
+			return;
+		}
+		if ((Object)gameManager == (Object)null || gameManager.isLoadingLevel)
+		{
+			return;
+		}
+		if ((Object)m_menuAudioSource == (Object)null)
+		{
+			CreateMenuAudioSource();
+		}
+		GUILayoutOption gUILayoutOption = GUILayout.Height(m_itemHeight);
+		GUILayout.BeginArea(m_rect);
+		for (int i = 0; i < m_entries.Length; i++)
+		{
+			MenuEntry entry = m_entries[i];
+			if (entry.m_onlyInMainMenu && gameManager.isIngame())
+			{
+				continue;
+			}
+			if (OnRenderEntry(ref entry))
+			{
+				// Locked entries are drawn disabled, and mouse sync then ignores them because
+				// GUI.enabled is false.
+				GUI.enabled = !entry.m_locked;
+				switch (entry.m_controlType)
+				{
+				case ControlType.Button:
+				{
+					if (m_allowInput)
+					{
+						GUI.SetNextControlName(entry.m_id);
+						// A keyboard or gamepad select triggers the callback only on an unlocked
+						// entry, matching what a mouse click allows.
+						if (GUILayout.Button(entry.text + entry.additionalText, (i != m_selectionIndex) ? m_normalButtonStyle : m_selectedButtonStyle, gUILayoutOption) || (IsPressed(i) && !entry.m_locked))
+						{
+							SendMessage(entry.m_callbackName, entry.m_data);
+						}
+					}
+					else
+					{
+						GUILayout.Label(entry.text + entry.additionalText, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, gUILayoutOption);
+					}
+					SyncMouseSelection(i);
+					break;
+				}
+				case ControlType.YesNo:
+				{
+					GUILayout.BeginHorizontal();
+					GUILayoutOption[] options3 = new GUILayoutOption[2]
+					{
+						GUILayout.Width(m_screenWidth * 0.1f),
+						gUILayoutOption
+					};
+					GUILayout.Label(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, gUILayoutOption);
+					GUILayout.FlexibleSpace();
+					int num9 = IsHKeyPressed(i);
+					string text = locale.GetMenuText("ID_MENU_SELECTION_YES");
+					if (entry.intData == 1)
+					{
+						text = "[" + text + "]";
+					}
+					if (GUILayout.Button(text, (entry.intData != 1) ? m_normalChoiceButtonStyle : m_selectedChoiceButtonStyle, options3) || num9 < 0)
+					{
+						PlaySelectionChangedSound();
+						int intData = entry.intData;
+						int num3 = 1;
+						if (num3 != intData)
+						{
+							m_dirty = true;
+						}
+						SendMessage(entry.m_callbackName, num3);
+					}
+					string text2 = locale.GetMenuText("ID_MENU_SELECTION_NO");
+					if (entry.intData == 0)
+					{
+						text2 = "[" + text2 + "]";
+					}
+					if (GUILayout.Button(text2, (entry.intData != 0) ? m_normalChoiceButtonStyle : m_selectedChoiceButtonStyle, options3) || num9 > 0)
+					{
+						PlaySelectionChangedSound();
+						int intData2 = entry.intData;
+						int num4 = 0;
+						if (num4 != intData2)
+						{
+							m_dirty = true;
+						}
+						SendMessage(entry.m_callbackName, num4);
+					}
+					GUILayout.EndHorizontal();
+					SyncMouseSelection(i);
+					break;
+				}
+				case ControlType.Range:
+				{
+					GUILayoutOption[] options = new GUILayoutOption[2]
+					{
+						GUILayout.Width(m_screenWidth * 0.05f),
+						gUILayoutOption
+					};
+					GUILayoutOption[] options2 = new GUILayoutOption[2]
+					{
+						GUILayout.Width(m_contentWidth * entry.m_widthMultiplier * 0.5f),
+						gUILayoutOption
+					};
+					GUILayout.BeginHorizontal();
+					// Range labels are enabled even on locked entries, and the arrows are then
+					// enabled or disabled only by the range boundaries.
+					GUI.enabled = true;
+					GUILayout.Label(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, gUILayoutOption);
+					GUILayout.FlexibleSpace();
+					string text4 = entry.intData.ToString();
+					if (entry.stringData != null && entry.stringData.Length > 0)
+					{
+						// An index past stringData is logged, and the raw number is shown instead.
+						if (entry.intData >= entry.stringData.Length)
+						{
+							Debug.LogError("invalid string " + entry.intData, base.gameObject);
+						}
+						else
+						{
+							text4 = entry.stringData[entry.intData];
+						}
+					}
+					int num5 = IsHKeyPressed(i);
+					GetRangeBoundaries(entry, out var canGoLeft, out var canGoRight);
+					GUI.enabled = canGoLeft;
+					if (GUILayout.Button("<", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, new GUILayoutOption[0]) || num5 < 0)
+                    {
+						int intData3 = entry.intData;
+						int num6 = AdjustValue(entry, entry.intData, -1);
+						if (num6 != intData3)
+						{
+							m_dirty = true;
+						}
+						SendMessage(entry.m_callbackName, num6);
+					}
+					GUILayoutOption[] options4 = options;
+					if (entry.stringData != null && entry.stringData.Length > 0)
+					{
+						options4 = options2;
+					}
+					GUI.enabled = true;
+					GUILayout.Label(text4, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, options4);
+					GUI.enabled = canGoRight;
+					if (GUILayout.Button(">", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, new GUILayoutOption[0]) || num5 > 0)
+					{
+						int intData4 = entry.intData;
+						int num7 = AdjustValue(entry, entry.intData, 1);
+						if (num7 != intData4)
+						{
+							m_dirty = true;
+						}
+						SendMessage(entry.m_callbackName, num7);
+					}
+					GUILayout.EndHorizontal();
+					SyncMouseSelectionHorizontal(i);
+					break;
+				}
+				case ControlType.Keybinding:
+				{
+					GUILayout.BeginHorizontal();
+					GUILayoutOption[] options5 = new GUILayoutOption[2]
+					{
+						GUILayout.ExpandWidth(true),
+						gUILayoutOption
+					};
+					bool flag = GUILayout.Button(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelLeftStyle : m_selectedLabelLeftStyle, options5);
+					string text5 = "None";
+					// -1000 marks a binding row waiting for a key. Positive values are KeyCodes,
+					// and other negative values encode mouse buttons as -(button+1), so -1 is the
+					// left button.
+					if (entry.intData == -1000)
+					{
+						text5 = locale.GetMenuText("ID_CONTROLS_CUST_PRESSAKEY");
+					}
+					else if (entry.intData > 0)
+					{
+						KeyCode key = (KeyCode)entry.intData;
+						text5 = locale.GetLocalizedKeyCodeString(key);
+					}
+					else if (entry.intData < 0)
+					{
+						int num8 = -entry.intData - 1;
+						switch (num8)
+						{
+						case 0:
+							text5 = locale.m_cachedLMB;
+							break;
+						case 1:
+							text5 = locale.m_cachedRMB;
+							break;
+						case 2:
+							text5 = locale.m_cachedMMB;
+							break;
+						default:
+							text5 = locale.m_cachedMouseButtonGeneric.Replace("$NUMBER", (num8 + 1).ToString());
+							break;
+						}
+					}
+					GUILayoutOption[] options6 = new GUILayoutOption[2]
+					{
+						GUILayout.ExpandWidth(false),
+						gUILayoutOption
+					};
+					if (GUILayout.Button(text5, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, options6) || IsPressed(i) || flag)
+					{
+						SendMessage("MenuAction_Keybinding", entry);
+					}
+					GUILayout.EndHorizontal();
+					SyncMouseSelection(i);
+					break;
+				}
+				case ControlType.GamepadBinding:
+				{
+					GUILayout.BeginHorizontal();
+					GUILayoutOption[] options7 = new GUILayoutOption[2]
+					{
+						GUILayout.ExpandWidth(true),
+						gUILayoutOption
+					};
+					bool flag2 = GUILayout.Button(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelLeftStyle : m_selectedLabelLeftStyle, options7);
+					string text6 = "None";
+					string empty = string.Empty;
+					if (entry.intData == -1000)
+					{
+						text6 = locale.GetMenuText("ID_CONTROLS_CUST_PRESSAKEY");
+					}
+					else
+					{
+						JALTAVELGamepadbindingsMenuLogic.DecodeGamepadBinding(entry.intData, out var button, out var axis, out var inverted);
+						if (button >= 0)
+						{
+							text6 = locale.GetMenuText("ID_CONTROLS_BUTTON").Replace("$NUMBER", button.ToString());
+						}
+						else if (axis > 0)
+						{
+							text6 = locale.GetMenuText("ID_CONTROLS_AXIS").Replace("$NUMBER", axis.ToString());
+							if (inverted)
+							{
+								text6 += " -";
+							}
+							else
+							{
+								text6 += " +";
+							}
+						}
+						// The first four binding rows show a three-way axis state, "-", "0" or
+						// "+". Later rows show pressed as "1" or released as "0", based on a
+						// threshold of 0.5.
+						if (i < 4)
+						{
+							float gamepadValueGeneric = PlayerSettings.GetGamepadValueGeneric(button, axis, inverted);
+							empty = "0";
+							if (gamepadValueGeneric < -0.5f)
+							{
+								empty = "-";
+							}
+							else if (gamepadValueGeneric > 0.5f)
+							{
+								empty = "+";
+							}
+						}
+						else
+						{
+							empty = ((!(PlayerSettings.GetGamepadValueGeneric(button, axis, inverted) > 0.5f)) ? "0" : "1");
+						}
+					}
+					GUILayoutOption[] options8 = new GUILayoutOption[2]
+					{
+						GUILayout.ExpandWidth(false),
+						gUILayoutOption
+					};
+					if (GUILayout.Button(text6, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, options8) || IsPressed(i) || flag2)
+					{
+						SendMessage("MenuAction_GamepadBinding", entry);
+					}
+					GUILayout.Label(empty, GUILayout.Width(50f), gUILayoutOption);
+					GUILayout.EndHorizontal();
+					SyncMouseSelection(i);
+					break;
+				}
+				}
+			}
+		}
+		GUILayout.EndArea();
+		DoInput();
+	}
+
+	protected void CreateMenuAudioSource()
+	{
+		GameObject gameObject = new GameObject("AudioSource for " + this);
+		gameObject.transform.parent = base.transform;
+		gameObject.transform.localPosition = Vector3.zero;
+		m_menuAudioSource = gameObject.AddComponent<AudioSource>();
+		// The audio source keeps playing while the listener is paused, so menu sounds still work
+		// in a paused game.
+		m_menuAudioSource.ignoreListenerPause = true;
+	}
+
+	protected void DoInput()
+	{
+		UpdateDirtyState();
+		bool flag = true;
+		bool guiSelect = false;
+		bool guiCancel = false;
+		string text = ((!s_reverseEnter) ? string.Empty : "_J");
+		bool flag2 = gameManager.playerProfile.settings.m_inputDevice != PlayerSettings.InputDevice.KeyboardMouse;
+		bool usinggamepad = flag2;
+		if (m_inputMode == InputMode.Select)
+		{
+			string text2 = string.Empty;
+			if (Input.GetJoystickNames().Length > 0)
+			{
+				text2 = locale.GetMenuText("ID_MENU_SELECT" + text);
+			}
+			else if (((int)(Time.realtimeSinceStartup * 2f) & 1) == 0)
+			{
+				text2 = locale.GetMenuText("ID_CONTROLLER_REQUIRED");
+			}
+			Vector2 vector = default(Vector2);
+			vector.x = m_screenWidth;
+			vector.y = m_itemHeight + 4f;
+			GUILayoutOption[] options = new GUILayoutOption[2]
+			{
+				GUILayout.Height(m_itemHeight + 4f),
+				GUILayout.Width(m_screenWidth * 0.35f)
+			};
+			if (flag2)
+			{
+				GUI.enabled = true;
+				GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - vector.x * 0.5f, m_screenHeight - vector.y - 45f, vector.x, vector.y));
+				GUILayout.BeginHorizontal();
+				GUILayout.FlexibleSpace();
+				if (flag)
+				{
+					if (GUILayout.Button(text2, options))
+					{
+						guiSelect = true;
+					}
+				}
+				else
+				{
+					GUILayout.Label(text2, options);
+				}
+				GUILayout.FlexibleSpace();
+				GUILayout.EndHorizontal();
+				GUILayout.EndArea();
+			}
+		}
+		else if (m_inputMode == InputMode.Back)
+		{
+			string text3 = locale.GetMenuText("ID_MENU_BACK" + text, usinggamepad);
+			Vector2 vector2 = default(Vector2);
+			vector2.x = m_screenWidth;
+			vector2.y = m_itemHeight + 4f;
+			GUILayoutOption[] options2 = new GUILayoutOption[2]
+			{
+				GUILayout.Height(m_itemHeight + 4f),
+				GUILayout.Width(m_screenWidth * 0.25f)
+			};
+			GUI.enabled = true;
+			GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - vector2.x * 0.5f, m_screenHeight - vector2.y - 45f, vector2.x, vector2.y));
+			GUILayout.BeginHorizontal();
+			GUILayout.FlexibleSpace();
+			if (flag)
+			{
+				if (GUILayout.Button(text3, options2))
+				{
+					guiCancel = true;
+				}
+			}
+			else
+			{
+				GUILayout.Label(text3, options2);
+			}
+			GUILayout.FlexibleSpace();
+			GUILayout.EndHorizontal();
+			GUILayout.EndArea();
+		}
+		else if (m_inputMode == InputMode.SelectAndBack)
+		{
+			string text4 = locale.GetMenuText("ID_MENU_SELECT" + text);
+			string text5 = locale.GetMenuText("ID_MENU_BACK" + text, usinggamepad);
+			Vector2 vector3 = default(Vector2);
+			vector3.x = m_screenWidth;
+			vector3.y = m_itemHeight + 4f;
+			GUILayoutOption[] options3 = new GUILayoutOption[2]
+			{
+				GUILayout.Height(m_itemHeight + 4f),
+				GUILayout.Width(m_screenWidth * 0.25f)
+			};
+			GUI.enabled = true;
+			GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - vector3.x * 0.5f, m_screenHeight - vector3.y - 45f, vector3.x, vector3.y));
+			GUILayout.BeginHorizontal();
+			GUILayout.FlexibleSpace();
+			if (flag2)
+			{
+				if (flag)
+				{
+					if (GUILayout.Button(text4, options3))
+					{
+						guiSelect = true;
+					}
+				}
+				else
+				{
+					GUILayout.Label(text4, options3);
+				}
+				GUILayout.Space(100f);
+			}
+			if (flag)
+			{
+				if (GUILayout.Button(text5, options3))
+				{
+					guiCancel = true;
+				}
+			}
+			else
+			{
+				GUILayout.Label(text5, options3);
+			}
+			GUILayout.FlexibleSpace();
+			GUILayout.EndHorizontal();
+			GUILayout.EndArea();
+		}
+		else if (m_inputMode == InputMode.OKAndCancel)
+		{
+			string text6 = locale.GetMenuText("ID_MENU_OK" + text, usinggamepad);
+			string text7 = locale.GetMenuText("ID_MENU_CANCEL" + text, usinggamepad);
+			Vector2 vector4 = default(Vector2);
+			vector4.x = m_screenWidth;
+			vector4.y = m_itemHeight + 4f;
+			GUILayoutOption[] options4 = new GUILayoutOption[2]
+			{
+				GUILayout.Height(m_itemHeight + 4f),
+				GUILayout.Width(m_screenWidth * 0.25f)
+			};
+			GUI.enabled = true;
+			GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - vector4.x * 0.5f, m_screenHeight - vector4.y - 45f, vector4.x, vector4.y));
+			GUILayout.BeginHorizontal();
+			GUILayout.FlexibleSpace();
+			if (flag)
+			{
+				if (GUILayout.Button(text6, options4))
+				{
+					guiSelect = true;
+				}
+			}
+			else
+			{
+				GUILayout.Label(text6, options4);
+			}
+			GUILayout.Space(100f);
+			if (flag)
+			{
+				if (GUILayout.Button(text7, options4))
+				{
+					guiCancel = true;
+				}
+			}
+			else
+			{
+				GUILayout.Label(text7, options4);
+			}
+			GUILayout.FlexibleSpace();
+			GUILayout.EndHorizontal();
+			GUILayout.EndArea();
+		}
+		HandleControls(guiSelect, guiCancel);
+	}
+
+	protected virtual void HandleControls(bool guiSelect, bool guiCancel)
+	{
+		bool flag = false;
+		gameManager.EnsureCorrectInputController();
+		bool jump = inputController.jump;
+		bool key = Input.GetKey("escape");
+		// Escape counts as select only in Select mode. There it is turned below into a back step
+		// instead of an activation.
+		if (guiSelect || jump || Input.GetKey("return") || Input.GetKey("space") || inputController.start || (key && m_inputMode == InputMode.Select))
+		{
+			// guiSelect comes from a clicked on-screen button, so it bypasses the release
+			// requirement that keyboard and gamepad presses need.
+			if (m_releasedTriggerKey || guiSelect)
+			{
+				if (m_allowInput)
+				{
+					if ((bool)m_sounds)
+					{
+						m_sounds.m_selectionSound.PlayOneShot(m_menuAudioSource);
+					}
+					m_pressedSelect = true;
+					if ((bool)gameManager)
+					{
+						gameManager.isMenuControlActive = true;
+					}
+					if (key && m_inputMode == InputMode.Select)
+					{
+						m_pressedSelect = false;
+						flag = true;
+						if (!m_topMenu)
+						{
+							GoToPreviousMenu();
+						}
+					}
+					else
+					{
+						bool flag2 = m_selectionIndex >= 0 && m_selectionIndex < m_entries.Length && (m_entries[m_selectionIndex].m_controlType == ControlType.Button || m_entries[m_selectionIndex].m_controlType == ControlType.Keybinding || m_entries[m_selectionIndex].m_controlType == ControlType.GamepadBinding);
+						// In OKAndCancel mode, select confirms the whole menu unless the
+						// highlighted row is itself activatable. On a Button or binding row, the
+						// press goes to that row instead. A click on the on-screen OK button
+						// always confirms.
+						if (m_inputMode == InputMode.OKAndCancel && (!flag2 || guiSelect))
+						{
+							m_pressedSelect = false;
+							flag = true;
+							ConfirmOK(locale.GetMenuText("ID_SETTINGS_SAVED_TITLE"), locale.GetMenuText("ID_SETTINGS_SAVED_DESCRIPTION"));
+						}
+					}
+				}
+				if (!guiSelect)
+				{
+					m_releasedTriggerKey = false;
+				}
+			}
+		}
+		// flag stops the same frame's press from acting as both select and cancel.
+		if (!flag && (guiCancel || inputController.melee || key) && (m_releasedTriggerKey || guiCancel))
+		{
+			// InputMode values are plain sequential numbers, not bit flags. This bit test is true
+			// for Back (2), SelectAndBack (3) and OKAndCancel (4? no: 4 & 2 == 0), which is why
+			// OKAndCancel is named separately.
+			if (((m_inputMode & InputMode.Back) != 0 || m_inputMode == InputMode.OKAndCancel) && m_allowInput)
+			{
+				if ((bool)m_sounds)
+				{
+					m_sounds.m_selectionSound.PlayOneShot(m_menuAudioSource);
+				}
+				if (m_inputMode == InputMode.OKAndCancel)
+				{
+					// Escape in OKAndCancel discards straight away with no prompt. The on-screen
+					// Cancel and gamepad cancel go through ConfirmClose, which asks only when
+					// m_dirty is set.
+					if (key)
+					{
+						OnDiscardAccept();
+					}
+					else
+					{
+						ConfirmClose();
+					}
+					flag = true;
+				}
+				else if (!m_topMenu && m_previousMenu != null && m_previousMenu != this)
+				{
+					GoToPreviousMenu();
+					flag = true;
+				}
+				else
+				{
+					CloseMenu();
+					flag = true;
+				}
+			}
+			if (!guiCancel)
+			{
+				m_releasedTriggerKey = false;
+			}
+		}
+		// The trigger keys are re-armed only when every select and cancel input is up, so holding
+		// one key blocks the others too.
+		if (!jump && !Input.GetKey("return") && !Input.GetKey("space") && !inputController.start && !inputController.melee && !Input.GetKey("escape"))
+		{
+			m_releasedTriggerKey = true;
+		}
+		int selectionIndex = m_selectionIndex;
+		if (inputController.dpadLeft || inputController.movement.x < 0f || Input.GetKey("left"))
+		{
+			if (m_releasedHScrollerKey)
+			{
+				if (m_horizontalLayout)
+				{
+					AdvanceSelection(-1);
+				}
+				// m_pressedLeft and m_pressedRight are consumed later by IsHKeyPressed on the
+				// selected Range or YesNo row during OnGUI.
+				m_pressedLeft = true;
+				m_releasedHScrollerKey = false;
+				// The first press waits s_inputRepeatDelay (0.4 s) before repeating, then repeats
+				// every s_inputRepeatInterval (0.05 s), or about 20 steps a second while held.
+				// Horizontal and vertical share m_inputNextRepeat.
+				m_inputNextRepeat = Time.realtimeSinceStartup + s_inputRepeatDelay;
+			}
+			else if (Time.realtimeSinceStartup >= m_inputNextRepeat)
+			{
+				if (m_horizontalLayout)
+				{
+					AdvanceSelection(-1);
+				}
+				m_pressedLeft = true;
+				m_inputNextRepeat = Time.realtimeSinceStartup + s_inputRepeatInterval;
+			}
+		}
+		else if (inputController.dpadRight || inputController.movement.x > 0f || Input.GetKey("right"))
+		{
+			if (m_releasedHScrollerKey)
+			{
+				if (m_horizontalLayout)
+				{
+					AdvanceSelection(1);
+				}
+				m_pressedRight = true;
+				m_releasedHScrollerKey = false;
+				m_inputNextRepeat = Time.realtimeSinceStartup + s_inputRepeatDelay;
+			}
+			else if (Time.realtimeSinceStartup >= m_inputNextRepeat)
+			{
+				if (m_horizontalLayout)
+				{
+					AdvanceSelection(1);
+				}
+				m_pressedRight = true;
+				m_inputNextRepeat = Time.realtimeSinceStartup + s_inputRepeatInterval;
+			}
+		}
+		else
+		{
+			m_releasedHScrollerKey = true;
+		}
+		if (inputController.movement.y < -0.5f || inputController.dpadDown || Input.GetKey("down"))
+		{
+			if (m_entries != null && m_entries.Length > 0)
+			{
+				if (m_releasedScrollerKey)
+				{
+					if (!m_horizontalLayout)
+					{
+						AdvanceSelection(1);
+					}
+					m_releasedScrollerKey = false;
+					m_inputNextRepeat = Time.realtimeSinceStartup + s_inputRepeatDelay;
+				}
+				else if (Time.realtimeSinceStartup >= m_inputNextRepeat)
+				{
+					if (!m_horizontalLayout)
+					{
+						AdvanceSelection(1);
+					}
+					m_inputNextRepeat = Time.realtimeSinceStartup + s_inputRepeatInterval;
+				}
+			}
+		}
+		else if (inputController.movement.y > 0.5f || inputController.dpadUp || Input.GetKey("up"))
+		{
+			if (m_entries != null && m_entries.Length > 0)
+			{
+				if (m_releasedScrollerKey)
+				{
+					if (!m_horizontalLayout)
+					{
+						AdvanceSelection(-1);
+					}
+					m_releasedScrollerKey = false;
+					m_inputNextRepeat = Time.realtimeSinceStartup + s_inputRepeatDelay;
+				}
+				else if (Time.realtimeSinceStartup >= m_inputNextRepeat)
+				{
+					if (!m_horizontalLayout)
+					{
+						AdvanceSelection(-1);
+					}
+					m_inputNextRepeat = Time.realtimeSinceStartup + s_inputRepeatInterval;
+				}
+			}
+		}
+		else
+		{
+			m_releasedScrollerKey = true;
+		}
+		// Any selection change clears the pending presses so they cannot fire on the newly
+		// highlighted entry.
+		if (m_selectionIndex != selectionIndex)
+		{
+			PlaySelectionChangedSound();
+			m_pressedLeft = false;
+			m_pressedRight = false;
+			m_pressedSelect = false;
+		}
+		if (m_entries != null && m_entries.Length > 0)
+		{
+			// Indexes m_entries with m_selectionIndex, which OnGUI clamps to at most Length, not
+			// Length minus one.
+			GUI.FocusControl(m_entries[m_selectionIndex].m_id);
+		}
+	}
+
+	/// <summary>
+	/// Steps from the current index in dir, skipping entries that are main-menu-only while in game,
+	/// hidden by OnRenderEntry or locked. Moving past either end leaves the selection unchanged, so
+	/// navigation never wraps.
+	/// </summary>
+	protected virtual void AdvanceSelection(int dir)
+	{
+		int num = m_selectionIndex;
+		while (true)
+		{
+			num += dir;
+			if (num >= m_entries.Length)
+			{
+				break;
+			}
+			if (num < 0)
+			{
+				break;
+			}
+			MenuEntry entry = m_entries[num];
+			bool flag = false;
+			if (entry.m_onlyInMainMenu && gameManager.isIngame())
+			{
+				flag = true;
+			}
+			if (!OnRenderEntry(ref entry))
+			{
+				flag = true;
+			}
+			if (entry.m_locked)
+			{
+				flag = true;
+			}
+			if (!flag)
+			{
+				m_selectionIndex = num;
+				break;
+			}
+		}
+	}
+
+	public virtual void OnDiscardAccept()
+	{
+		m_dirty = false;
+	}
+
+	public virtual void OnPurchaseAccept()
+	{
+		OpenMenu();
+		m_dirty = false;
+	}
+
+	public virtual void OnOK()
+	{
+		m_dirty = false;
+	}
+
+	public void ConfirmOK(string title, string description)
+	{
+		ConfirmOK(title, description, true);
+	}
+
+	/// <summary>
+	/// The dirty flag is read before OnOK, because OnOK clears it. The saved confirmation appears
+	/// only when something actually changed. Otherwise the menu goes straight back.
+	/// </summary>
+	public void ConfirmOK(string title, string description, bool goToPreviousMenu)
+	{
+		bool dirty = m_dirty;
+		OnOK();
+		if (dirty)
+		{
+			m_confirmation.title = title;
+			m_confirmation.description = description;
+			if (goToPreviousMenu)
+			{
+				m_confirmation.acceptFunc = GoToPreviousMenu;
+			}
+			else
+			{
+				m_confirmation.acceptFunc = OpenMenu;
+			}
+			m_confirmation.OpenMenu();
+		}
+		else
+		{
+			GoToPreviousMenu();
+		}
+	}
+
+	/// <summary>
+	/// With no unsaved changes, changes are discarded at once without a prompt.
+	/// </summary>
+	public void ConfirmClose()
+	{
+		if (m_dirty)
+		{
+			m_confirmation.yesno = true;
+			m_confirmation.title = locale.GetMenuText("ID_DISCARD_CHANGES_TITLE");
+			m_confirmation.description = locale.GetMenuText("ID_DISCARD_CHANGES_DESCRIPTION");
+			m_confirmation.acceptFunc = OnDiscardAccept;
+			m_confirmation.OpenMenu();
+		}
+		else
+		{
+			OnDiscardAccept();
+		}
+	}
+
+	public void ConfirmPurchase(string titleTextId, string itemId)
+	{
+		string menuText = locale.GetMenuText(titleTextId);
+		m_confirmation.yesno = true;
+		m_confirmation.title = "Content locked, purchase '" + menuText + "'?";
+		m_confirmation.description = "Now only $9000.01!";
+		m_confirmation.acceptFunc = OnPurchaseAccept;
+		m_confirmation.data = new string[2]
+		{
+			titleTextId,
+			itemId
+		};
+		m_confirmation.OpenMenu();
+	}
+
+	protected virtual bool IsValidValue(MenuEntry entry, int value)
+	{
+		return true;
+	}
+
+	/// <summary>
+	/// Steps currentValue by step, either wrapping or clamping within the range, until IsValidValue
+	/// accepts it. If every value is rejected, the loop stops when it comes back to the start. With
+	/// a clamped range and an invalid end value, the value stays at that end, because clamping then
+	/// equals neither the start nor a valid value. For example, min 0, max 3, looping: 3 stepped by
+	/// +1 gives 0.
+	/// </summary>
+	public int AdjustValue(MenuEntry entry, int currentValue, int step)
+	{
+		if ((Object)m_menuAudioSource == (Object)null)
+		{
+			CreateMenuAudioSource();
+		}
+		int num = currentValue;
+		while (true)
+		{
+			currentValue += step;
+			if (entry.m_loopRange)
+			{
+				if (currentValue < entry.m_rangeMin)
+				{
+					currentValue = entry.m_rangeMax;
+				}
+				else if (currentValue > entry.m_rangeMax)
+				{
+					currentValue = entry.m_rangeMin;
+				}
+			}
+			else
+			{
+				currentValue = Mathf.Clamp(currentValue, entry.m_rangeMin, entry.m_rangeMax);
+			}
+			if (IsValidValue(entry, currentValue))
+			{
+				break;
+			}
+			// Stopping once the value returns to the start keeps a range with no valid value from
+			// spinning forever.
+			if (currentValue != num)
+			{
+				continue;
+			}
+			break;
+		}
+		if (currentValue != num && (bool)m_sounds)
+		{
+			m_sounds.m_moveSound.PlayOneShot(m_menuAudioSource);
+		}
+		return currentValue;
+	}
+
+	/// <summary>
+	/// Sounds closer than 0.1 seconds apart are dropped. The timestamp is static, so the limit
+	/// applies across all menus, for example when mouse hover and key movement both change the
+	/// selection.
+	/// </summary>
+	protected void PlaySelectionChangedSound()
+	{
+		if (!(Time.realtimeSinceStartup - m_timeLastPlayedSelectionChangeSound < 0.1f) && (bool)m_sounds)
+		{
+			m_sounds.m_selectionSound.PlayOneShot(m_menuAudioSource);
+			m_timeLastPlayedSelectionChangeSound = Time.realtimeSinceStartup;
+		}
+	}
+
+	protected virtual void SyncMouseSelection(int i)
+	{
+		if (Event.current.type == EventType.MouseMove && GUILayoutUtility.GetLastRect().Contains(Event.current.mousePosition) && s_hasMouseMoved && GUI.enabled && i != m_selectionIndex)
+		{
+			PlaySelectionChangedSound();
+			m_selectionIndex = i;
+		}
+	}
+
+	protected virtual void SyncMouseSelectionHorizontal(int i)
+	{
+		if (Event.current.type == EventType.MouseMove && s_hasMouseMoved)
+		{
+			Rect lastRect = GUILayoutUtility.GetLastRect();
+			if (Event.current.mousePosition.y > lastRect.yMin && Event.current.mousePosition.y < lastRect.yMax && i != m_selectionIndex)
+			{
+				PlaySelectionChangedSound();
+				m_selectionIndex = i;
+			}
+		}
+	}
+
+	/// <summary>
+	/// With no previous menu, this fades out with nothing following.
+	/// </summary>
+	protected void GoToPreviousMenu()
+	{
+		if ((Object)m_previousMenu != (Object)null)
+		{
+			m_previousMenu.OpenMenu();
+		}
+		else
+		{
+			StartCoroutine(DoTransition(null));
+		}
+	}
+
+	/// <summary>
+	/// A select press is consumed by the first matching selected entry, so it fires only once.
+	/// </summary>
+	public bool IsPressed(int buttonIndex)
+	{
+		if (m_pressedSelect && m_selectionIndex == buttonIndex && m_allowInput)
+		{
+			m_pressedSelect = false;
+			return true;
+		}
+		return false;
+	}
+
+	public int IsHKeyPressed(int buttonIndex)
+	{
+		if (m_pressedRight && m_selectionIndex == buttonIndex && m_allowInput)
+		{
+			m_pressedRight = false;
+			return 1;
+		}
+		if (m_pressedLeft && m_selectionIndex == buttonIndex && m_allowInput)
+		{
+			m_pressedLeft = false;
+			return -1;
+		}
+		return 0;
+	}
+
+	public void OpenMenu()
+	{
+		if (m_openingMenu)
+		{
+			Debug.LogWarning("Cannot open new menu while opening existing one");
+			return;
+		}
+		StartCoroutine(DoTransition(this));
+	}
+
+	/// <summary>
+	/// Resets axes before fading out, so the closing press does not reach gameplay.
+	/// </summary>
+	public void CloseMenu()
+	{
+		gameManager.LockCursor();
+		Input.ResetInputAxes();
+		StartCoroutine(DoTransition(null));
+	}
+
+	protected virtual void OnDisable()
+	{
+	}
+
+	protected void RecacheLocale()
+	{
+		MenuEntry[] entries = m_entries;
+		foreach (MenuEntry menuEntry in entries)
+		{
+			if (menuEntry.m_id != string.Empty)
+			{
+				menuEntry.m_text = locale.GetMenuText(menuEntry.m_id);
+			}
+			if (menuEntry.m_stringDataId != null && menuEntry.m_stringDataId.Length > 0)
+			{
+				menuEntry.stringData = new string[menuEntry.m_stringDataId.Length];
+				for (int j = 0; j < menuEntry.m_stringDataId.Length; j++)
+				{
+					menuEntry.stringData[j] = locale.GetMenuText(menuEntry.m_stringDataId[j]);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Each enable recaches localized text and re-arms the release flags to false. A key still held
+	/// from the previous menu must be released before it acts here, which prevents one press from
+	/// selecting through several menus.
+	/// </summary>
+	protected virtual void OnEnable()
+	{
+		gameManager.UnlockCursor();
+		RecacheLocale();
+		// The previous menu is recorded only once, on first enable. Reopening this menu later from
+		// elsewhere does not change where Back leads.
+		if ((Object)m_previousMenu == (Object)null)
+		{
+			m_previousMenu = our_currentMenu;
+		}
+		our_currentMenu = this;
+		m_pressedSelect = false;
+		m_pressedLeft = false;
+		m_pressedRight = false;
+		m_releasedTriggerKey = false;
+		m_releasedScrollerKey = false;
+		m_releasedHScrollerKey = false;
+	}
+
+	/// <summary>
+	/// Lays out on a virtual 1280-wide screen scaled uniformly to the real width. Height follows
+	/// the aspect ratio, for example 1920x1080 gives 720 virtual height and a scale of 1.5.
+	/// </summary>
+	protected virtual void SetupGUI()
+	{
+		m_screenWidth = 1280f;
+		m_contentWidth = m_screenWidth * m_contentWidthMultiplier;
+		m_itemHeight = 38f;
+		float num = (float)Screen.width / (float)Screen.height;
+		m_screenHeight = m_screenWidth / num;
+		Matrix4x4 matrix = new Matrix4x4();
+		float num2 = (float)Screen.width / m_screenWidth;
+		Vector3 s = new Vector3(num2, num2, 1f);
+		matrix.SetTRS(Vector3.zero, Quaternion.identity, s);
+		GUI.matrix = matrix;
+		// When the skin's font differs from the locale's menu font, the shared skin switches to
+		// the locale's skin, and the styles are rebuilt from it.
+		if ((Object)m_GUISkin != (Object)null && (Object)m_GUISkin.font != (Object)locale.currentFont.m_menuFont)
+		{
+			s_currentSkin = locale.currentFont.m_menuSkin;
+		}
+		if ((Object)m_GUISkin != (Object)s_currentSkin && (Object)s_currentSkin != (Object)null)
+		{
+			m_GUISkin = s_currentSkin;
+			InitStyles();
+		}
+		GUI.skin = m_GUISkin;
+		GUI.depth = 10;
+		// The alpha follows the transition fade, so the menu's contents fade with it.
+		GUI.color = new Color(1f, 1f, 1f, fadeT);
+	}
+
+	/// <summary>
+	/// Fades the current menu out, disables it, then fades the next one in over 0.3 seconds each. A
+	/// null next leaves no current menu. The static m_openingMenu flag is held for the whole
+	/// transition, so OpenMenu refuses a second open until this coroutine finishes.
+	/// </summary>
+	public IEnumerator DoTransition(JALTAVELMenu next)
+	{
+		m_openingMenu = true;
+		float fadeDuration = 0.3f;
+		if ((Object)our_currentMenu != (Object)null)
+		{
+			our_currentMenu.m_disableInput = true;
+			float startTime = Time.realtimeSinceStartup;
+			// The null check is repeated each frame because the current menu can be destroyed
+			// while the coroutine is suspended.
+			while ((Object)our_currentMenu != (Object)null && our_currentMenu.fadeT > 0f)
+			{
+				float num = Time.realtimeSinceStartup - startTime;
+				if (num >= 0f)
+				{
+					// The step is elapsed time since the fade started, not since the last frame,
+					// so the fade speeds up. At 60 fps it reaches zero after about 0.1 seconds
+					// rather than 0.3. Changing this changes the felt timing of every menu switch.
+					our_currentMenu.fadeT = Mathf.Max(our_currentMenu.fadeT - num / fadeDuration, 0f);
+				}
+				else
+				{
+					// A negative elapsed time only happens if realtimeSinceStartup goes backwards.
+					// The start is then reset rather than applying a negative step.
+					startTime = Time.realtimeSinceStartup;
+				}
+				yield return null;
+			}
+			if ((Object)our_currentMenu != (Object)null)
+			{
+				our_currentMenu.enabled = false;
+				our_currentMenu.fadeT = 0f;
+				our_currentMenu.m_fading = false;
+			}
+		}
+		if ((Object)next != (Object)null)
+		{
+			next.m_fading = true;
+			next.fadeT = 0f;
+			float tStart = Time.realtimeSinceStartup;
+			next.enabled = true;
+			while ((Object)next != (Object)null && next.fadeT < 1f)
+			{
+				float num2 = Time.realtimeSinceStartup - tStart;
+				if (num2 >= 0f)
+				{
+					next.fadeT = Mathf.Min(next.fadeT + num2 / fadeDuration, 1f);
+				}
+				else
+				{
+					tStart = Time.realtimeSinceStartup;
+				}
+				yield return null;
+			}
+			if ((Object)next != (Object)null)
+			{
+				next.m_disableInput = false;
+				next.fadeT = 1f;
+				next.m_fading = false;
+			}
+		}
+		else
+		{
+			our_currentMenu = null;
+		}
+		// Clears held axes so the key that triggered the switch is not read as fresh input by the
+		// newly opened menu.
+		Input.ResetInputAxes();
+		m_openingMenu = false;
+	}
+}

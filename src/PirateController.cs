@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[AddComponentMenu("Scripts/Controllers/PirateController")]
+public class PirateController : AIController
+{
+    public PirateController()
+    {}
+}

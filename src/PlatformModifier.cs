@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlatformModifier : JALTAVELMonoBehaviour
+{
+	public bool m_staticPlatformJump;
+}

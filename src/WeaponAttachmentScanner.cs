@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no behaviour beyond the base attachment.
+/// </summary>
+[AddComponentMenu("Scripts/Weapons/WeaponAttachmentScanner")]
+public class WeaponAttachmentScanner : WeaponAttachment
+{
+
+}

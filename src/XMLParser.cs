@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+
+
+
+/// <summary>
+/// Line-based tag reader: one tag per line, not a general XML parser.
+/// </summary>
+public class XMLParser {
+	public XMLParser( string xmlData ) {
+		m_reader = new StringReader( xmlData );
+	}
+
+
+
+	/// <summary>
+	/// Throws at end of data because line is null; call Available() first.
+	/// </summary>
+	public bool ReadNext( out string element, out string content, out bool start ) {
+		string line = m_reader.ReadLine();
+
+		int stwoot = line.IndexOf( "<" );
+		int etwoot = line.IndexOf( "</" );
+		// Also true for a line with no tags at all, which then fails in Substring.
+		if( ( stwoot != -1 && stwoot < etwoot ) || etwoot == -1 ) {
+			// This is a starting tag.
+			start = true;
+
+			element = line.Substring( stwoot + 1, line.IndexOf( ">", stwoot ) - stwoot - 1 );
+
+			// "<a>text</a>" on one line yields element "a", content "text".
+			if( etwoot != -1 ) {
+				int stwootEnd = line.IndexOf( ">", stwoot ) + 1;
+				content = line.Substring( stwootEnd, etwoot - stwootEnd );
+			} else {
+				content = string.Empty;
+			}
+		} else if( etwoot != -1 ) {
+			// This is an ending tag.
+			start = false;
+
+			element = line.Substring( etwoot + 2, line.IndexOf( ">", etwoot ) - etwoot - 2 );
+			content = string.Empty;
+		} else {
+			start = false;
+			element = string.Empty;
+			content = string.Empty;
+		}
+
+		// Always true; the return value carries no success information.
+		return true;
+	}
+
+
+
+	public string ReadNextElement() {
+		string element;
+		string content;
+		bool start;
+		ReadNext( out element, out content, out start );
+
+		// Empty string for an end tag or a tagless line.
+		return start ? element : string.Empty;
+	}
+
+
+
+	public string ReadNextContent() {
+		string element;
+		string content;
+		bool start;
+		ReadNext( out element, out content, out start );
+		return content;
+	}
+
+
+
+	public bool Available() {
+		return m_reader.Peek() != -1;
+	}
+
+
+
+	public void Close() {
+		m_reader.Close();
+		m_reader.Dispose();
+		m_reader = null;
+	}
+
+
+
+	private StringReader m_reader;
+};
