@@ -37,7 +37,7 @@ public class AutomaticDoorVolume : JALTAVELVolume
                     Door door = transform.GetComponent<Door>();
                     // Reopens only when already open, which keeps it open while someone stands
                     // inside.
-                    if (door.state == Door.State.OPEN)
+                    if (door.state == Door.State.Opened)
                     {
                         door.Open();
                     }

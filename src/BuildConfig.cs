@@ -11,7 +11,7 @@ public class BuildConfig
 
     public const bool s_betaBuild = false;
     public const bool s_devBuild = false;
-    public const BuildType s_buildType = BuildType.Retail;
+    public const BuildType s_buildType = BuildType.FULL_Steam;
 
     /// <summary>
     /// With bundles off, s_bundleVersion and s_bundleMap stay at 0 and empty.

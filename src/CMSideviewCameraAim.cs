@@ -218,7 +218,7 @@ public class CMSideviewCameraAim : CombatMovement
 				// The start and end sounds are one-shots; the loop runs on this object's own
 				// AudioSource, set to loop in OnActivated.
 				m_aimStartSound.Play( gameObject );
-				m_aimSound.Play( audio );
+				m_aimSound.Play( audio, 1.0f );
 				m_aimSoundPlaying = true;
 			}
 		}

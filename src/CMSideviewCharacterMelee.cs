@@ -76,7 +76,7 @@ public class CMSideviewCharacterMelee : CombatMovement
 			Debug.DrawRay(hitRayPos, m_pawn.faceDirection * rayLength, Color.white);
 			
 			// when raycasting, ignore this layer.
-			int layerMask = JALTAVELMonoBehaviour.kJALTAVELMeleeRaycastLayers & ~gameObject.layer;
+			int layerMask = JALTAVELMonoBehaviour.kJALTAVELMeleeRaycastLayers & ~(1 << gameObject.layer);
 			
 			// max distance from the bone, direction
 			if (Physics.Raycast(hitRayPos, m_pawn.faceDirection, out hitRaycast, rayLength, layerMask))

@@ -181,7 +181,7 @@ public class Chapter2_Level2_Script : LevelScriptBase
 		{
 			m_checkpoint01.m_blockingForceField.TurnOff();
 			// Grabbing turrets is enabled on the player's barrel only from this event onward.
-			GravityBeamBarrel barrel = GetGravityBeamBarrel( player );
+			WeaponAttachmentGravityBeamBarrel barrel = GetGravityBeamBarrel( player );
 			barrel.m_allowGrabbingTurrets = true;
 			StartCoroutine( Hint_Upgrade() );
 			m_C2L2_GRAB_TURRETS_010.StartCutscene();

@@ -557,7 +557,7 @@ public class DebugMenu : JALTAVELMonoBehaviour
                     ++nextY;
                     ++nextY;
                     
-                    GUILayout.TextArea(locale.GetLocText(m_manualIdEntry), GUILayout.Height(buttonHeight * 2));
+                    GUILayout.TextArea(locale.GetGameText(m_manualIdEntry), GUILayout.Height(buttonHeight * 2));
                     ++nextY;
                     GUILayout.BeginHorizontal(buttonHeightOption);
                     

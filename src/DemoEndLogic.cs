@@ -31,7 +31,7 @@ public class DemoEndLogic : JALTAVELMonoBehaviour {
 
 		// English textures are the defaults; other languages load a copy with "_" plus the
 		// language code appended.
-		if( languageString != "EN" ) {
+		if( languageString != "en" ) {
 			string postfix = "_" + languageString;
 
 			foreach( Renderer go in m_texts ) {

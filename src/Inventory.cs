@@ -420,7 +420,7 @@ public class Inventory : JALTAVELMonoBehaviour
 			{
 				// The list is not checked for duplicates, so equipping twice adds the item twice.
 				m_currentInventoryItems.Add(item);
-				m_owner.Attach(item.transform, item.m_attachmentBoneName);
+				m_owner.Attach(item.transform, item.m_attachmentBoneName, null);
 				item.OnEquip();
 				item.gameObject.SetActiveRecursively(true);
 			}

@@ -49,7 +49,7 @@ public class JALTAVELAudioMenuLogic : JALTAVELMenu {
     protected void MenuAction_MusicVolume(int newValue) {
         m_musicVolume = newValue;
         if (gameManager != null && gameManager.soundMixer != null) {
-            gameManager.soundMixer.SetGroupVolumes(SoundLayerMixer.SoundGroup.Music, m_musicVolume);
+            gameManager.soundMixer.SetGroupVolumes(SoundGroup.Music, m_musicVolume);
         }
     }
     protected void MenuAction_SfxVolume(int newValue) {
@@ -58,14 +58,14 @@ public class JALTAVELAudioMenuLogic : JALTAVELMenu {
             // Unlike music and ambience, the effects volume is written to the profile straight
             // away, before OK.
             gameManager.playerProfile.settings.m_sfxVolume = m_sfxVolume;
-            gameManager.soundMixer.SetGroupVolumes(SoundLayerMixer.SoundGroup.VO, m_sfxVolume);
+            gameManager.soundMixer.SetGroupVolumes(SoundGroup.VO, m_sfxVolume);
             gameManager.soundMixer.SetLoopSfxVolumes(m_sfxVolume);
         }
     }
     protected void MenuAction_AmbientVolume(int newValue) {
         m_ambientVolume = newValue;
         if (gameManager != null && gameManager.soundMixer != null) {
-            gameManager.soundMixer.SetGroupVolumes(SoundLayerMixer.SoundGroup.Ambience, m_ambientVolume);
+            gameManager.soundMixer.SetGroupVolumes(SoundGroup.Ambience, m_ambientVolume);
         }
     }
 
@@ -74,7 +74,7 @@ public class JALTAVELAudioMenuLogic : JALTAVELMenu {
         // Only the music group is reset to the original volume here; the other groups keep the
         // last slider values until they are set again.
         if((m_originalMusicVolume != m_musicVolume) && (gameManager != null && gameManager.soundMixer != null)) {
-            gameManager.soundMixer.SetGroupVolumes(SoundLayerMixer.SoundGroup.Music, m_originalMusicVolume);
+            gameManager.soundMixer.SetGroupVolumes(SoundGroup.Music, m_originalMusicVolume);
         }
         m_musicVolume   = m_originalMusicVolume;
         m_sfxVolume     = m_originalSfxVolume;

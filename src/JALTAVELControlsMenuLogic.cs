@@ -65,7 +65,7 @@ public class JALTAVELControlsMenuLogic : JALTAVELMenu
 		{
 			MenuEntry entry = m_entries[i];
 
-			if (entry.m_controlType == MenuEntry.ControlType.Scripted)
+			if (entry.m_controlType == ControlType.Scripted)
 			{
 				string str = entry.m_id;
 				// Scripted entries resolve their menu component by name. For example

@@ -8,7 +8,8 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		YesNo,
 		Range,
 		Keybinding,
-		GamepadBinding
+		GamepadBinding,
+		Scripted
 	}
 
 	public enum InputMode
@@ -886,7 +887,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 				{
 					if ((bool)m_sounds)
 					{
-						m_sounds.m_selectionSound.PlayOneShot(m_menuAudioSource);
+						m_sounds.m_selectionSound.PlayOneShot(m_menuAudioSource, 1.0f);
 					}
 					m_pressedSelect = true;
 					if ((bool)gameManager)
@@ -933,7 +934,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 			{
 				if ((bool)m_sounds)
 				{
-					m_sounds.m_selectionSound.PlayOneShot(m_menuAudioSource);
+					m_sounds.m_selectionSound.PlayOneShot(m_menuAudioSource, 1.0f);
 				}
 				if (m_inputMode == InputMode.OKAndCancel)
 				{
@@ -1268,7 +1269,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		}
 		if (currentValue != num && (bool)m_sounds)
 		{
-			m_sounds.m_moveSound.PlayOneShot(m_menuAudioSource);
+			m_sounds.m_moveSound.PlayOneShot(m_menuAudioSource, 1.0f);
 		}
 		return currentValue;
 	}
@@ -1282,7 +1283,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 	{
 		if (!(Time.realtimeSinceStartup - m_timeLastPlayedSelectionChangeSound < 0.1f) && (bool)m_sounds)
 		{
-			m_sounds.m_selectionSound.PlayOneShot(m_menuAudioSource);
+			m_sounds.m_selectionSound.PlayOneShot(m_menuAudioSource, 1.0f);
 			m_timeLastPlayedSelectionChangeSound = Time.realtimeSinceStartup;
 		}
 	}

@@ -792,7 +792,7 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 	public virtual void SetupPlayer(GameObject go)
 	{
 		// Only the main game and DLC1 level types get equipment. Any other type is only logged.
-		if (gameMode.m_levelType == PlayerProfile.ProgressEntries.Main)
+		if (gameMode.m_levelType == PlayerProfile.ProgressEntries.Normal)
 		{
 			SetupPlayer(go, GetProgress(gameManager.currentMainLevel, gameManager.activeCheckPointId));
 		}

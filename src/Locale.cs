@@ -767,7 +767,7 @@ public class Locale : JALTAVELMonoBehaviour
 		switch(language)
 		{
 			case SystemLanguage.French:
-				return "FR";
+				return "fr";
 			
 			case SystemLanguage.Italian:
 				return "it";

@@ -62,7 +62,7 @@ public class PMSideviewCharacterMeleeKick : PhysicMovementAnimation
 			// Reach is the fixed 1.7 here. m_meleeRange is not read by this method.
 			float range = 1.7f;
 			Debug.DrawRay(origin, this.m_pawn.faceDirection, Color.white);
-			int layerMask = JALTAVELMonoBehaviour.kJALTAVELMeleeRaycastLayers & ~base.gameObject.layer;
+			int layerMask = JALTAVELMonoBehaviour.kJALTAVELMeleeRaycastLayers & ~(1 << base.gameObject.layer);
 			if (Physics.Raycast(origin, this.m_pawn.faceDirection, out hit, range, layerMask))
 			{
 				// Push direction mixes the foot bone's right axis with the pawn's forward.

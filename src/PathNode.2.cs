@@ -297,11 +297,11 @@ public class PathNode : JALTAVELMonoBehaviour
 
             if (conn.moveType == MoveType.JumpLedge)
             {
-               JALTAVELDebug.DrawGizmoArrowedArc(start, end, Vector3.up * 4.0f, 16, 0.18f, c);
+               JALTAVELDebug.DrawGizmoArrowedArc(start, end, Vector3.up * 4.0f, 16, 0.18f, c, false);
             }
             else
             {
-               JALTAVELDebug.DrawGizmoDirectionalArrow(start, end, 0.18f, c);
+               JALTAVELDebug.DrawGizmoDirectionalArrow(start, end, 0.18f, c, false, false);
             }
          }
       }
@@ -339,7 +339,7 @@ public class PathNode : JALTAVELMonoBehaviour
       if (m_canBeFlownTo)
       {
          Gizmos.color = colorFly;
-         JALTAVELDebug.DrawGizmoCircle(transform.position, m_airRadius);
+         JALTAVELDebug.DrawGizmoCircle(transform.position, m_airRadius, 32);
       }
 
       if (m_stride != null && m_stride.leftMost != null && m_stride.rightMost != null)

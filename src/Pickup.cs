@@ -75,6 +75,21 @@ public class Pickup : JALTAVELMonoBehaviour
 		m_activated = true;
 	}
 
+	/// <summary>
+	/// The object a pickup goes with: its parent holds the whole pickup (a dropped pickup's body,
+	/// or the node whose rotation InitializePickup resets), unless the pickup sits straight in a
+	/// room or has no parent.
+	/// </summary>
+	public static GameObject GetPickupRoot(GameObject pickup)
+	{
+		Transform parent = pickup.transform.parent;
+		if (parent == null || parent.GetComponent<LogicParent>() != null)
+		{
+			return pickup;
+		}
+		return parent.gameObject;
+	}
+
 	// Update is called once per frame
 	protected void Update()
 	{

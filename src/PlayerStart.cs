@@ -51,7 +51,7 @@ public class PlayerStart : JALTAVELMonoBehaviour
 		Gizmos.DrawWireSphere( transform.position, 0.1f);
 		// The arrow shows m_facingDirection, 0.4 units long, which is not the transform's
 		// rotation.
-		JALTAVELDebug.DrawGizmoDirectionalArrow( transform.position, transform.position + m_facingDirection * 0.4f, 0.07f, Color.blue );
+		JALTAVELDebug.DrawGizmoDirectionalArrow( transform.position, transform.position + m_facingDirection * 0.4f, 0.07f, Color.blue, false, false );
 	}
 	
 }

@@ -173,7 +173,7 @@ public class SideviewCharacterMovementController : MovementController
             UsableObject.UsableObjectState state = UsableObject.UsableObjectState.Invalid;
             if (m_usableObject != null && m_pawn.IsPlayerControlled())
             {
-                state = m_usableObject.ShouldShowInfo(m_pawn);
+                state = (UsableObject.UsableObjectState)m_usableObject.ShouldShowInfo(m_pawn);
                 if (state == UsableObject.UsableObjectState.CanSelect)
                 {
                     if (hud != null)
@@ -193,7 +193,7 @@ public class SideviewCharacterMovementController : MovementController
                         // Override CanSelect and UnableToUse states
                         if (!hud.m_currentHint.m_active || m_displayingUseText == -1 || m_displayingUseText == 2)
                         {
-                            if (this.gameManager.playerProfile.settings.m_inputDevice == PlayerSettings.InputDevice.MouseKeyboard)
+                            if (this.gameManager.playerProfile.settings.m_inputDevice == PlayerSettings.InputDevice.KeyboardMouse)
                             {
                                 hud.SetHUDHint(HUDHintCategory.STATUS, locale.GetGameText(m_usableObject.m_canUseText + "_MOUSEKEYB"), 0.0f, (int)HUDHintPriority.medium);
                             }

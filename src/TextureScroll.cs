@@ -81,10 +81,10 @@ public class TextureScroll : MonoBehaviour
 		m_nScaledValues = dict2.Count;
 		
 		int n = 0;
-		foreach(KeyValuePair<int, Vector2> v in dict2)
-			m_values[n++] = new KeyValue(v.Key, v.Value);
-		foreach(KeyValuePair<int, Vector2> v in dict)
-			m_values[n++] = new KeyValue(v.Key, v.Value);
+		foreach(KeyValuePair<int, Vector2> kv in dict2)
+			m_values[n++] = new KeyValue(kv.Key, kv.Value);
+		foreach(KeyValuePair<int, Vector2> kv in dict)
+			m_values[n++] = new KeyValue(kv.Key, kv.Value);
 
 		// Disables itself when no listed property exists on the shared material.
 		if(m_values.Length == 0 || m_rend == null)

@@ -23,6 +23,17 @@ public abstract class UsableObject : JALTAVELVolume {
         ForwardAnimation,
     }
 
+    /// <summary>
+    /// What the use prompt shows, as the numbers ShouldShowInfo returns: 0 nothing, 1 the use
+    /// text (MenuPage.InfoType.Action), 2 the select text, -1 the unable-to-use text.
+    /// </summary>
+    public enum UsableObjectState {
+        Invalid = 0,
+        CanSelect = 2,
+        Enabled = 1,
+        UnableToUse = -1,
+    }
+
     public bool m_disabled = false;
     public string m_pawnAnimation;
     public UsageType m_usageType = UsageType.HitAndRun;

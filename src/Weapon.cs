@@ -27,15 +27,15 @@ public class Weapon : WeaponBase
 				// Only one grenade key is honoured per frame, checked in the order shown.
 				if (inputController.grenade1)
 				{
-					ChangeSecondaryBarrel("ExplosiveBarrel");
+					ChangeSecondaryBarrel("ExplosiveBarrel", false);
 				}
 				else if (inputController.grenade2)
 				{
-					ChangeSecondaryBarrel("StickyExplosiveBarrel");
+					ChangeSecondaryBarrel("StickyExplosiveBarrel", false);
 				}
 				else if (inputController.grenade3)
 				{
-					ChangeSecondaryBarrel("AntiGravityBarrel");
+					ChangeSecondaryBarrel("AntiGravityBarrel", false);
 				}
 				
 				if (m_pawnController.input.cycleWeaponMode)

@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Unity's part for the scenes that are not written as scene files: builds what each scene holds
+/// and registers it with the stand-in under the name the game loads it by.
+/// </summary>
+public static class Scenes
+{
+	public const string Startup = "Startup";
+	public const string LoadingScene = "LoadingScene";
+	public const string MainMenu = "MainMenu";
+
+	public static void RegisterAll()
+	{
+		EngineHost.RegisterScene(Startup, BuildStartup);
+		EngineHost.RegisterScene(LoadingScene, BuildLoadingScene);
+		EngineHost.RegisterScene(MainMenu, BuildMainMenu);
+	}
+
+	/// <summary>
+	/// The GameManager prefab: a template outside the scene that GameManager.CreateInstance copies.
+	/// </summary>
+	public static GameObject BuildGameManagerPrefab()
+	{
+		GameObject go = EngineHost.CreatePrefab("GameManager");
+
+		Locale locale = go.AddComponent<Locale>();
+		locale.m_fonts = new Locale.Fonts[] { NewFonts("Default"), NewFonts("Latin"), NewFonts("Chinese") };
+
+		GameManager gameManager = go.AddComponent<GameManager>();
+		gameManager.m_fadeTextures = new Texture[] { NewTexture("Fade"), NewTexture("Fade_DLC1") };
+		return go;
+	}
+
+	public static void BuildStartup()
+	{
+		GameObject go = new GameObject("SplashScreens");
+		SplashScreens splash = go.AddComponent<SplashScreens>();
+		splash.m_screens = new SplashScreens.SplashScreen[] {
+			NewScreen("Logo", string.Empty, 0.5f, 1.0f, 2.0f, 1.0f, true),
+			NewScreen(null, "RATING", 0.0f, 1.0f, 2.0f, 1.0f, false),
+			NewScreen(null, "ID_SPLASH_HEALTH_WARNING", 0.5f, 1.0f, 4.0f, 1.0f, true),
+			NewScreen(null, "ID_SPLASH_AUTOSAVE", 0.5f, 1.0f, 3.0f, 1.0f, true),
+		};
+		splash.m_extraScreens = new SplashScreens.SplashScreen[0];
+		splash.m_esrbScreen = NewScreen("ESRB", string.Empty, 0.0f, 1.0f, 3.0f, 1.0f, false);
+		splash.m_pegiScreen = NewScreen("PEGI", string.Empty, 0.0f, 1.0f, 3.0f, 1.0f, false);
+		splash.m_textStyle = new GUIStyle();
+		splash.m_nextScene = MainMenu;
+		splash.m_gameManager = BuildGameManagerPrefab();
+	}
+
+	public static void BuildLoadingScene()
+	{
+		GameObject go = new GameObject("LoadingBackground");
+		go.AddComponent<MeshRenderer>();
+		go.AddComponent<LoadingBackground>();
+	}
+
+	public static void BuildMainMenu()
+	{
+		new GameObject("MainMenu");
+	}
+
+	static SplashScreens.SplashScreen NewScreen(string texture, string textID, float preDelay, float fadeIn, float show, float fadeOut, bool allowSkipping)
+	{
+		SplashScreens.SplashScreen screen = new SplashScreens.SplashScreen();
+		screen.m_texture = texture != null ? NewTexture(texture) : null;
+		screen.m_textID = textID;
+		screen.m_preDelay = preDelay;
+		screen.m_fadeInDuration = fadeIn;
+		screen.m_showDuration = show;
+		screen.m_fadeOutDuration = fadeOut;
+		screen.m_allowSkipping = allowSkipping;
+		return screen;
+	}
+
+	static Locale.Fonts NewFonts(string name)
+	{
+		Locale.Fonts fonts = new Locale.Fonts();
+		fonts.m_name = name;
+		fonts.m_baseFont = new Font(name);
+		fonts.m_menuFont = fonts.m_baseFont;
+		fonts.m_infolaserTitleFont = fonts.m_baseFont;
+		fonts.m_infolaserDescriptionFont = fonts.m_baseFont;
+		fonts.m_menuSkin = ScriptableObject.CreateInstance<GUISkin>();
+		fonts.m_lineSpacing = 1.0f;
+		return fonts;
+	}
+
+	static Texture2D NewTexture(string name)
+	{
+		Texture2D texture = new Texture2D(4, 4, TextureFormat.ARGB32, false);
+		texture.name = name;
+		return texture;
+	}
+}
