@@ -12,6 +12,13 @@ namespace UnityEngine
 		InversedSmall = 3
 	}
 
+	// Screen.sleepTimeout values: never dim the screen, or follow the system's setting.
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
 	// The spinner shown while loading on a handheld; here it only keeps its state.
 	public static class Handheld
 	{
