@@ -10,12 +10,14 @@ public static class Scenes
 	public const string Startup = "Startup";
 	public const string LoadingScene = "LoadingScene";
 	public const string MainMenu = "MainMenu";
+	public const string HUDScene = "HUDScene";
 
 	public static void RegisterAll()
 	{
 		EngineHost.RegisterScene(Startup, BuildStartup);
 		EngineHost.RegisterScene(LoadingScene, BuildLoadingScene);
-		EngineHost.RegisterScene(MainMenu, BuildMainMenu);
+		EngineHost.RegisterScene(MainMenu, MainMenuScene.Build);
+		EngineHost.RegisterScene(HUDScene, HUDSceneBuilder.Build);
 	}
 
 	/// <summary>
@@ -58,11 +60,6 @@ public static class Scenes
 		go.AddComponent<LoadingBackground>();
 	}
 
-	public static void BuildMainMenu()
-	{
-		new GameObject("MainMenu");
-	}
-
 	static SplashScreens.SplashScreen NewScreen(string texture, string textID, float preDelay, float fadeIn, float show, float fadeOut, bool allowSkipping)
 	{
 		SplashScreens.SplashScreen screen = new SplashScreens.SplashScreen();
@@ -76,7 +73,7 @@ public static class Scenes
 		return screen;
 	}
 
-	static Locale.Fonts NewFonts(string name)
+	public static Locale.Fonts NewFonts(string name)
 	{
 		Locale.Fonts fonts = new Locale.Fonts();
 		fonts.m_name = name;
@@ -89,7 +86,7 @@ public static class Scenes
 		return fonts;
 	}
 
-	static Texture2D NewTexture(string name)
+	public static Texture2D NewTexture(string name)
 	{
 		Texture2D texture = new Texture2D(4, 4, TextureFormat.ARGB32, false);
 		texture.name = name;
