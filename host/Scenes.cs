@@ -30,6 +30,16 @@ public static class Scenes
 		Locale locale = go.AddComponent<Locale>();
 		locale.m_fonts = new Locale.Fonts[] { NewFonts("Default"), NewFonts("Latin"), NewFonts("Chinese") };
 
+		// Every sound set's volume comes from its group's mix settings.
+		SoundMixer mixer = go.AddComponent<SoundMixer>();
+		mixer.m_settings = ScriptableObject.CreateInstance<SoundMixerSettings>();
+		mixer.m_settings.m_soundGroups = new SoundGroupSettings[System.Enum.GetValues(typeof(SoundGroup)).Length];
+		for (int i = 0; i < mixer.m_settings.m_soundGroups.Length; i++)
+		{
+			mixer.m_settings.m_soundGroups[i] = new SoundGroupSettings();
+			mixer.m_settings.m_soundGroups[i].m_soundGroup = (SoundGroup)i;
+		}
+
 		GameManager gameManager = go.AddComponent<GameManager>();
 		gameManager.m_fadeTextures = new Texture[] { NewTexture("Fade"), NewTexture("Fade_DLC1") };
 		return go;
@@ -81,7 +91,7 @@ public static class Scenes
 		fonts.m_menuFont = fonts.m_baseFont;
 		fonts.m_infolaserTitleFont = fonts.m_baseFont;
 		fonts.m_infolaserDescriptionFont = fonts.m_baseFont;
-		fonts.m_menuSkin = ScriptableObject.CreateInstance<GUISkin>();
+		fonts.m_menuSkin = MainMenuScene.NewMenuSkin(fonts.m_menuFont);
 		fonts.m_lineSpacing = 1.0f;
 		return fonts;
 	}

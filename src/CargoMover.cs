@@ -132,7 +132,7 @@ public class CargoMover : Elevator
 	{
 		switch (m_state)
 		{
-		case State.Open:
+		case State.Idle:
 		
 			// At the last goal a looping mover goes back to goal 0; otherwise it sends its event,
 			// if one is set, and destroys itself.

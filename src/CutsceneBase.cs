@@ -305,7 +305,25 @@ public class CutsceneBase : LevelScriptBase
 			return;
 		}
 
-		// The jump button skips on the press, so one held from before the cutscene does not.
+		if (s_skipping != this)
+		{
+			UpdateDialogue();
+		}
+
+		if (!m_hasScript && (m_isFastForwarding || m_dialogueLength <= 0f || isDialogueOver))
+		{
+			EndCutscene();
+		}
+	}
+
+	/// <summary>
+	/// A skip is asked for with a press of the jump button or through gameManager.SkipVoiceOvers.
+	/// Read here, after every Update, so the press is seen in the frame the input controller
+	/// reports it.
+	/// </summary>
+	protected void UpdateSkipping()
+	{
+		// Only the press counts, so a button held from before the cutscene does not skip it.
 		bool skipPressed = false;
 		if (inputController != null)
 		{
@@ -327,21 +345,11 @@ public class CutsceneBase : LevelScriptBase
 				gameManager.skipVoiceOvers = false;
 			}
 		}
-
-		if (s_skipping != this)
-		{
-			UpdateDialogue();
-		}
-
-		if (!m_hasScript && (m_isFastForwarding || m_dialogueLength <= 0f || isDialogueOver))
-		{
-			EndCutscene();
-		}
 	}
 
 	/// <summary>
-	/// Gives every character its per-frame hook. Runs after the cutscene's own Update, and a
-	/// subclass that moves the camera itself does so before calling this.
+	/// Takes skip requests and gives every character its per-frame hook. A subclass that moves the
+	/// camera itself does so before calling this.
 	/// </summary>
 	protected virtual void LateUpdate()
 	{
@@ -349,6 +357,7 @@ public class CutsceneBase : LevelScriptBase
 		{
 			return;
 		}
+		UpdateSkipping();
 		foreach (CutsceneCharacter character in m_characters)
 		{
 			GameObject obj = GetCharacterObject(character);

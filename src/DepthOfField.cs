@@ -19,7 +19,8 @@ public class DepthOfField : MonoBehaviour
 	// The blur is done at the screen resolution divided by this.
 	public int m_divider = 4;
 
-	// Focal plane, either at a distance from the camera or on an object. The object wins when set.
+	// Focal plane: at a distance from the camera, or on an object. EnableDepthOfField sets one and
+	// clears the other.
 	public float m_focalZDistance = 5.6f;
 	public Transform m_objectFocus = null;
 

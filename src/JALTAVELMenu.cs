@@ -425,6 +425,8 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 				switch (entry.m_controlType)
 				{
 				case ControlType.Button:
+				// A Scripted row is a button whose m_data, set by its menu, is the sub-menu it opens.
+				case ControlType.Scripted:
 				{
 					if (m_allowInput)
 					{
@@ -905,7 +907,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 					}
 					else
 					{
-						bool flag2 = m_selectionIndex >= 0 && m_selectionIndex < m_entries.Length && (m_entries[m_selectionIndex].m_controlType == ControlType.Button || m_entries[m_selectionIndex].m_controlType == ControlType.Keybinding || m_entries[m_selectionIndex].m_controlType == ControlType.GamepadBinding);
+						bool flag2 = m_selectionIndex >= 0 && m_selectionIndex < m_entries.Length && (m_entries[m_selectionIndex].m_controlType == ControlType.Button || m_entries[m_selectionIndex].m_controlType == ControlType.Scripted || m_entries[m_selectionIndex].m_controlType == ControlType.Keybinding || m_entries[m_selectionIndex].m_controlType == ControlType.GamepadBinding);
 						// In OKAndCancel mode, select confirms the whole menu unless the
 						// highlighted row is itself activatable. On a Button or binding row, the
 						// press goes to that row instead. A click on the on-screen OK button

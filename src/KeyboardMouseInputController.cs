@@ -57,11 +57,6 @@ public class KeyboardMouseInputController
 		m_movement.x = GetKeyFloat(settings, PlayerSettings.KeyMouseBindings.RIGHT) - GetKeyFloat(settings, PlayerSettings.KeyMouseBindings.LEFT);
 		m_movement.y = GetKeyFloat(settings, PlayerSettings.KeyMouseBindings.UP) - GetKeyFloat(settings, PlayerSettings.KeyMouseBindings.DOWN);
 
-		if (keyboardTouched)
-		{	m_movement.x = Mathf.Clamp(m_movement.x, -1.0f, 1.0f); }
-		if (keyboardTouched)
-		{	m_movement.y = Mathf.Clamp(m_movement.y, -1.0f, 1.0f); }
-
 		// update aiming: from the player's position on screen towards the mouse pointer
 		m_aiming = Vector2.zero;
 		if (!m_player)

@@ -84,7 +84,7 @@ public class ObjectMover : Elevator
 	
 	protected override void FixedUpdate ()
 	{	
-		if (this.m_state == State.Open) 
+		if (this.m_state == State.Idle) 
 		{
 			// When there is no next goal, a looping mover heads back to goal 0 and any other mover
 			// is destroyed after sending its event.

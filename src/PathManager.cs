@@ -56,6 +56,17 @@ public static class PathManager
 		PathNode[] startNodes = FindClosest(nodes, startPosition, capabilities, out startLink);
 		PathNode[] endNodes = FindClosest(nodes, target, capabilities, out endLink);
 
+		// on a one-way link the pawn can only go on to its far end, and the target can only be
+		// reached from its near end
+		if (startLink != null && !AllowsLink(startLink, true, capabilities))
+		{
+			startNodes = new PathNode[] { startLink.other };
+		}
+		if (endLink != null && !AllowsLink(endLink, true, capabilities))
+		{
+			endNodes = new PathNode[] { endLink.source };
+		}
+
 		// the node the pawn starts on: the nearest start node it may hold
 		foreach (PathNode node in startNodes)
 		{
@@ -160,8 +171,8 @@ public static class PathManager
 
 	/// <summary>
 	/// The nodes where a position joins the graph: the two ends of the nearest link the
-	/// capabilities allow, nearer end first, with depart set to that link; a lone node when that
-	/// is nearer; an empty array when there is no node.
+	/// capabilities allow, nearer end first, with depart set to that link; a lone node when no
+	/// link passes nearer than it; an empty array when there is no node.
 	/// </summary>
 	public static PathNode[] FindClosestPathNodesTo(Vector3 position, int capabilities, out PathNode.Connection depart)
 	{
@@ -430,7 +441,7 @@ public static class PathManager
 
 			Vector3 a = node.transform.position;
 			float distance = Vector3.Distance(position, a);
-			if (distance < nearest)
+			if (distance <= nearest)
 			{
 				nearest = distance;
 				nearA = node;
@@ -455,8 +466,9 @@ public static class PathManager
 
 				Vector3 b = conn.other.transform.position;
 				distance = DistanceToSegment(position, a, b);
-				// a link wins a tie with one of its ends, so both ends become candidates
-				if (distance <= nearest)
+				// a node wins a tie with a link through it, so a position at a node or beyond the
+				// end of a link joins the graph at that node alone
+				if (distance < nearest)
 				{
 					nearest = distance;
 					bool aFirst = Vector3.Distance(position, a) <= Vector3.Distance(position, b);
@@ -486,7 +498,15 @@ public static class PathManager
 		{
 			return Vector3.Distance(point, a);
 		}
-		float t = Mathf.Clamp01(Vector3.Dot(point - a, ab) / lengthSqr);
+		float t = Vector3.Dot(point - a, ab) / lengthSqr;
+		if (t <= 0.0f)
+		{
+			return Vector3.Distance(point, a);
+		}
+		if (t >= 1.0f)
+		{
+			return Vector3.Distance(point, b);
+		}
 		return Vector3.Distance(point, a + ab * t);
 	}
 

@@ -53,8 +53,9 @@ public class RCLDLCMenuLogic : JALTAVELMenu
 		else
 		{
 			string id = "ID_DLC" + level;
-			//Show confirm screen
-			ConfirmOK(id, "DLC not available");			
+			//Show confirm screen (ConfirmOK shows one only when dirty, so set it as the purchase results below do)
+			m_dirty = true;
+			ConfirmOK(locale.GetMenuText(id), "DLC not available");			
 		}
 	}
 	

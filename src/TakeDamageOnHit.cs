@@ -46,8 +46,7 @@ public class TakeDamageOnHit : JALTAVELMonoBehaviour {
 	protected void TakeDamage(Collider theCollider, Vector3 effectOrientation) {
 		// Hits in the first two seconds after the level starts are ignored.
 		if(gameMode && Time.time < gameMode.levelStartTime + 2) return;
-		// m_startTime is never assigned here, so this only blocks hits while Time.time is below
-		// m_minRetriggerDelay plus its default zero.
+		// m_startTime is the time of the last hit that did damage.
 		if(Time.time < m_startTime + m_minRetriggerDelay) return;
 		
 		// The speed into the surface. For a last velocity of (0,-5,0) and a normal of (0,1,0),
@@ -56,6 +55,7 @@ public class TakeDamageOnHit : JALTAVELMonoBehaviour {
 
 		HittableObject ho = GetComponent<HittableObject>();
 		if(strength >= m_minVelocity && ho != null) {
+			m_startTime = Time.time;
 			CausePointDamage(gameObject, m_damage, transform.position, m_lastVelocity.normalized,
 							effectOrientation, m_lastVelocity.magnitude,
 							this, m_damageType, collider);

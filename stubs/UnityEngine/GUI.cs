@@ -772,6 +772,7 @@ namespace UnityEngine
 	public sealed class GUIText : GUIElement
 	{
 		Material m_material;
+		bool m_ownMaterial;
 		public string text { get; set; } = "";
 		public Font font { get; set; }
 		public int fontSize { get; set; }
@@ -783,13 +784,19 @@ namespace UnityEngine
 		public float tabSize { get; set; } = 4f;
 		public bool richText { get; set; } = true;
 		public Color color { get { return material.color; } set { material.color = value; } }
-		/// <summary>The text's own material (made on first use, white).</summary>
+		/// <summary>The text's own material: made on first use (white), or, as a renderer's, a copy of the one assigned (e.g. a font's).</summary>
 		public Material material
 		{
-			get { if (m_material == null) { m_material = new Material((Shader)null); m_material.name = "GUIText Material"; m_material.color = Color.white; } return m_material; }
-			set { m_material = value; }
+			get
+			{
+				if (m_material == null) { m_material = new Material((Shader)null); m_material.name = "GUIText Material"; m_material.color = Color.white; }
+				else if (!m_ownMaterial) { m_material = new Material(m_material); m_material.name += " (Instance)"; }
+				m_ownMaterial = true;
+				return m_material;
+			}
+			set { m_material = value; m_ownMaterial = false; }
 		}
-		internal override void Internal_AfterClone(Component source) { if (m_material != null && m_material == ((GUIText)source).m_material) m_material = null; }
+		internal override void Internal_AfterClone(Component source) { m_ownMaterial = false; }
 
 		public override Rect GetScreenRect()
 		{

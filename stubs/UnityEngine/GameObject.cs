@@ -153,18 +153,24 @@ namespace UnityEngine
 				Debug.LogError("Can't add component 'Transform' to " + name + " because such a component is already added to the game object!");
 				return null;
 			}
-			foreach (CustomAttributeData a in componentType.GetCustomAttributesData())
+			// A base class's requirements hold for its subclasses too.
+			for (Type t = componentType; t != null; t = t.BaseType)
 			{
-				if (a.AttributeType.Name != "RequireComponent")
-					continue;
-				foreach (CustomAttributeTypedArgument arg in a.ConstructorArguments)
+				foreach (CustomAttributeData a in t.GetCustomAttributesData())
 				{
-					Type req = arg.Value as Type;
-					if (req != null && req != componentType && GetComponent(req) == null)
-						AddComponent(req);
+					if (a.AttributeType.Name != "RequireComponent")
+						continue;
+					foreach (CustomAttributeTypedArgument arg in a.ConstructorArguments)
+					{
+						Type req = arg.Value as Type;
+						if (req != null && !req.IsAssignableFrom(componentType) && GetComponent(req) == null)
+							AddComponent(req);
+					}
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			if (c is MonoBehaviour)
+				Serialization.FillDefaults(c, 0);
 			Internal_Attach(c);
 			return c;
 		}

@@ -226,7 +226,7 @@ namespace UnityEngine
 		ConfigurableJointMotion m_xMotion = ConfigurableJointMotion.Free, m_yMotion = ConfigurableJointMotion.Free, m_zMotion = ConfigurableJointMotion.Free;
 		ConfigurableJointMotion m_angularXMotion = ConfigurableJointMotion.Free, m_angularYMotion = ConfigurableJointMotion.Free, m_angularZMotion = ConfigurableJointMotion.Free;
 		SoftJointLimit m_linearLimit, m_angularYLimit, m_angularZLimit;
-		JointDrive m_xDrive;
+		JointDrive m_xDrive, m_slerpDrive;
 		Quaternion m_targetRotation = Quaternion.identity;
 		Vector3 m_targetVelocity;
 		bool m_configuredInWorldSpace;
@@ -248,6 +248,7 @@ namespace UnityEngine
 		public SoftJointLimit angularYLimit { get { return m_angularYLimit; } set { m_angularYLimit = value; } }
 		public SoftJointLimit angularZLimit { get { return m_angularZLimit; } set { m_angularZLimit = value; } }
 		public JointDrive xDrive { get { return m_xDrive; } set { m_xDrive = value; } }
+		public JointDrive slerpDrive { get { return m_slerpDrive; } set { m_slerpDrive = value; } }
 		public Quaternion targetRotation { get { return m_targetRotation; } set { m_targetRotation = value; } }
 		public Vector3 targetVelocity { get { return m_targetVelocity; } set { m_targetVelocity = value; } }
 		public bool configuredInWorldSpace { get { return m_configuredInWorldSpace; } set { m_configuredInWorldSpace = value; } }
@@ -265,6 +266,7 @@ namespace UnityEngine
 		// The x drive pushes along x toward the target position (0) and velocity, up to maximumForce.
 		internal override float ApplyForces(Rigidbody body, Rigidbody other, float dt)
 		{
+			DriveRotation(body, other, dt);
 			if (m_xDrive.mode == JointDriveMode.None) return 0f;
 			Vector3 x, y, z;
 			Axes(out x, out y, out z);
@@ -275,6 +277,20 @@ namespace UnityEngine
 			if (!body.isKinematic) body.m_velocity += x * (f / body.mass * dt);
 			if (other != null && !other.isKinematic) other.m_velocity -= x * (f / other.mass * dt);
 			return 0f;
+		}
+
+		// The slerp drive turns the body toward targetRotation, which is given from the joint's frame
+		// and inverted, as in Unity: the body is driven to FrameRotation * Inverse(targetRotation), with
+		// a spring on the angle and a damper on the relative spin, up to maximumForce (the body's mass
+		// stands for its inertia).
+		void DriveRotation(Rigidbody body, Rigidbody other, float dt)
+		{
+			if ((m_slerpDrive.mode & JointDriveMode.Position) == 0 || body.isKinematic) return;
+			float angle;
+			Vector3 turn;
+			(FrameRotation * Quaternion.Inverse(m_targetRotation) * Quaternion.Inverse(body.transform.rotation)).ToAngleAxis(out angle, out turn);
+			Vector3 torque = turn * (angle * Mathf.Deg2Rad * m_slerpDrive.positionSpring) - (body.m_angularVelocity - (other != null ? other.m_angularVelocity : Vector3.zero)) * m_slerpDrive.positionDamper;
+			body.m_angularVelocity += Vector3.ClampMagnitude(torque, m_slerpDrive.maximumForce) * (dt / body.mass);
 		}
 
 		internal override float Hold(Rigidbody body, Rigidbody other, float dt)

@@ -524,6 +524,31 @@ namespace UnityEngine
 			return r;
 		}
 
+		/// What Unity's serializer gives a new script: a null string reads "", a null array or list an empty
+		/// one, and a null [Serializable] class a new instance, its own fields filled the same way.
+		internal static void FillDefaults(object target, int depth)
+		{
+			foreach (FieldInfo f in Fields(target.GetType()))
+			{
+				Type t = f.FieldType;
+				if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType)
+					continue;
+				if (t == typeof(string))
+					f.SetValue(target, string.Empty);
+				else if (t.IsArray)
+					f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+					f.SetValue(target, Activator.CreateInstance(t));
+				else if (depth < 7)
+				{
+					object o = Object.FormatterlessCreate(t);
+					if (!IsEngineType(t))
+						FillDefaults(o, depth + 1);
+					f.SetValue(target, o);
+				}
+			}
+		}
+
 		/// A copy of a serialized value: references to objects in the clone are remapped, the rest deep-copied.
 		internal static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
 		{

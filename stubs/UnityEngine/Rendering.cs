@@ -599,7 +599,8 @@ namespace UnityEngine
 	{
 		public Font() { }
 		public Font(string name) { this.name = name; }
-		public Material material { get; set; }
+		/// <summary>The font's material (white), which texts and text meshes using the font are given.</summary>
+		public Material material { get; set; } = new Material((Shader)null) { name = "Font Material" };
 		public string[] fontNames { get; set; } = new string[0];
 		public bool HasCharacter(char c) { return true; }
 	}

@@ -1,0 +1,162 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A level script that records which checkpoint coroutines ran.
+/// </summary>
+public class RecordingLevelScript : LevelScriptBase
+{
+	public static List<string> s_runs = new List<string>();
+
+	public IEnumerator StartFrom_CP0() { s_runs.Add("StartFrom_CP0"); yield return null; }
+	public IEnumerator Script_CP0() { s_runs.Add("Script_CP0"); yield return null; }
+	public IEnumerator StartFrom_CP1() { s_runs.Add("StartFrom_CP1"); yield return null; }
+	public IEnumerator Script_CP1() { s_runs.Add("Script_CP1"); yield return null; }
+}
+
+/// <summary>
+/// Records objects switching on and off, and the power signals they get.
+/// </summary>
+public class ToggleRecorder : MonoBehaviour
+{
+	public static List<string> s_log = new List<string>();
+
+	void OnEnable() { s_log.Add("+" + name); }
+	void OnDisable() { s_log.Add("-" + name); }
+	void TurnOff() { s_log.Add("TurnOff " + name); }
+}
+
+public class LevelTests : GameTest
+{
+	public LevelTests()
+	{
+		RecordingLevelScript.s_runs.Clear();
+		ToggleRecorder.s_log.Clear();
+	}
+
+	static GameObject Player { get { return GameObject.FindWithTag("Player"); } }
+
+	static void MovePlayerTo(Vector3 position)
+	{
+		Player.transform.position = position;
+	}
+
+	/// <summary>
+	/// The player stands at the checkpoint (falling a little, with no floor under it).
+	/// </summary>
+	static void AssertStandsAt(int checkPointId)
+	{
+		Assert.InRange(Vector3.Distance(TestLevel.FindCheckPoint(checkPointId).transform.position, Player.transform.position), 0.0f, 0.5f);
+	}
+
+	[Fact]
+	public void TheLevelRunsFromCheckPointToCheckPointAndOnToTheNextLevel()
+	{
+		TestLevel.Register(TestLevel.Name).m_scriptType = typeof(RecordingLevelScript);
+		TestLevel.Register(TestLevel.NextName);
+		List<string> scenes = new List<string>();
+		EngineHost.RegisterScene(Scenes.LoadingScene, () => { scenes.Add(Scenes.LoadingScene); Scenes.BuildLoadingScene(); });
+
+		TestLevel.Load(TestLevel.Name, null);
+		Assert.Equal(new[] { Scenes.LoadingScene }, scenes);
+		Assert.NotNull(Object.FindObjectOfType(typeof(MainHUDLogic)));
+		AssertStandsAt(0);
+		Assert.Equal(new[] { "StartFrom_CP0", "Script_CP0" }, RecordingLevelScript.s_runs);
+
+		// Reaching checkpoint 1 saves there and moves the script on.
+		MovePlayerTo(TestLevel.FindCheckPoint(1).transform.position);
+		RunUntil(() => RecordingLevelScript.s_runs.Count == 3, 1.0f);
+		Assert.Equal("Script_CP1", RecordingLevelScript.s_runs[2]);
+		SaveGame saved = gameManager.saveGameManager.LoadSaveGame(SaveGame.DEFAULT_SAVE_NAME, PlayerProfile.ProgressEntries.Normal);
+		Assert.Equal(TestLevel.Name, saved.m_levelName);
+		Assert.Equal(1, saved.m_checkpointID);
+
+		// Dying reloads the level at checkpoint 1.
+		RecordingLevelScript.s_runs.Clear();
+		Player.GetComponent<HittableObject>().Kill(null, null);
+		RunUntil(() => TestLevel.IsRunning(TestLevel.Name) && RecordingLevelScript.s_runs.Count == 2, 10.0f);
+		Assert.Equal(new[] { "StartFrom_CP1", "Script_CP1" }, RecordingLevelScript.s_runs);
+		AssertStandsAt(1);
+
+		// The trigger past the last checkpoint loads the next level.
+		MovePlayerTo(new Vector3(2 * TestLevel.kSpacing, 0.0f, 0.0f));
+		RunUntil(() => TestLevel.IsRunning(TestLevel.NextName), 5.0f);
+		Assert.Equal(TestLevel.NextName, gameManager.saveGameManager.LoadSaveGame(SaveGame.DEFAULT_SAVE_NAME, PlayerProfile.ProgressEntries.Normal).m_levelName);
+	}
+
+	static GameObject NewRecorded(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.AddComponent<ToggleRecorder>();
+		return go;
+	}
+
+	static GameObject NewFiltered(string name, Transform parent, RoomToggleFilter.ReactionType reaction, RoomToggleFilter.Scope scope)
+	{
+		GameObject go = NewRecorded(name, parent);
+		RoomToggleFilter filter = go.AddComponent<RoomToggleFilter>();
+		filter.m_affectedByRoomToggling = reaction;
+		filter.m_scope = scope;
+		NewRecorded(name + "Child", go.transform);
+		return go;
+	}
+
+	[Fact]
+	public void ARoomTogglesItsListsInOrderAsItsFiltersAllowAndWakesItsFuseSockets()
+	{
+		LogicParent room = null;
+		TestLevel.Register(TestLevel.Name).m_extra = () => {
+			room = new GameObject("Lab").AddComponent<LogicParent>();
+			Transform t = room.transform;
+			// Made in another order than the lists give.
+			room.m_dynamicObjects.Add(NewRecorded("Crate", t).transform);
+			room.m_toggleLastObjects.Add(NewRecorded("Lights", t).transform);
+			room.m_toggleableObjects.Add(NewRecorded("Wall", t).transform);
+			room.m_toggleableObjects.Add(NewFiltered("Kept", t, RoomToggleFilter.ReactionType.NotAffected, RoomToggleFilter.Scope.AffectAlsoChildren).transform);
+			room.m_toggleableObjects.Add(NewFiltered("OffOnly", t, RoomToggleFilter.ReactionType.AllowOnlyDisable, RoomToggleFilter.Scope.AffectAlsoChildren).transform);
+			room.m_toggleableObjects.Add(NewFiltered("Shell", t, RoomToggleFilter.ReactionType.NotAffected, RoomToggleFilter.Scope.AffectOnlyThisObject).transform);
+			room.m_toggleFirstObjects.Add(NewRecorded("Floor", t).transform);
+			FuseSocket socket = NewRecorded("Socket", t).AddComponent<FuseSocket>();
+			socket.m_poweredObjects = new GameObject[] { NewRecorded("Door", null) };
+			room.m_toggleableObjects.Add(socket.transform);
+		};
+		TestLevel.Load(TestLevel.Name, null);
+		ToggleRecorder.s_log.Clear();
+
+		gameManager.DisableRoom(room);
+		Assert.Equal(new[] { "-Floor", "-Wall", "-OffOnly", "-OffOnlyChild", "-ShellChild", "-Socket", "-Lights", "-Crate" }, ToggleRecorder.s_log);
+
+		ToggleRecorder.s_log.Clear();
+		gameManager.EnableRoom(room);
+		EngineHost.Frame();
+		// The socket woken by the room sends its state again.
+		Assert.Equal(new[] { "+Floor", "+Wall", "+ShellChild", "+Socket", "+Lights", "+Crate", "TurnOff Door" }, ToggleRecorder.s_log);
+	}
+
+	[Fact]
+	public void APauseStopsTimeAndThePlayTimeAndResumesAtTheTimeScaleSetMeanwhile()
+	{
+		TestLevel.Register(TestLevel.Name);
+		TestLevel.Load(TestLevel.Name, null);
+		gameManager.SetTimeScale(0.5f);
+		Assert.Equal(0.5f, Time.timeScale);
+
+		gameManager.SetPause(true);
+		double played = gameManager.timePlayedOnThisPlaythrough;
+		EngineHost.RunSeconds(1.0f);
+		Assert.Equal(0.0f, Time.timeScale);
+		Assert.Equal(played, gameManager.timePlayedOnThisPlaythrough);
+
+		gameManager.SetTimeScale(0.25f);
+		Assert.Equal(0.0f, Time.timeScale);
+		gameManager.SetPause(false);
+		Assert.Equal(0.25f, Time.timeScale);
+		EngineHost.RunSeconds(1.0f);
+		Assert.InRange(gameManager.timePlayedOnThisPlaythrough - played, 0.24, 0.26);
+		gameManager.ResetTimeScale();
+		Assert.Equal(1.0f, Time.timeScale);
+	}
+}

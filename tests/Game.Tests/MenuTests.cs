@@ -1,0 +1,182 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests : GameTest
+{
+	public override void Dispose()
+	{
+		Store.SetOwnedForTest((int)DLCType.DLC1, false);
+		base.Dispose();
+	}
+
+	/// <summary>
+	/// Starts the game with this progress and saved game, loads the main menu as the splash
+	/// screens do and presses start.
+	/// </summary>
+	static void OpenMainMenu(int progress, SaveGame save = null)
+	{
+		StartGame();
+		gameManager.playerProfile.m_progress[0] = progress;
+		if (save != null)
+		{
+			gameManager.saveGameManager.WriteSaveGame(save);
+		}
+		gameManager.LoadLevel(Scenes.MainMenu, null);
+		RunUntil(() => Shows("Press start"), 5.0f);
+		// A menu acts on a key only once every key was up while it showed.
+		EngineHost.RunFrames(30);
+		Step(KeyCode.Return);
+		Assert.True(Shows("New game"));
+	}
+
+	/// <summary>
+	/// Presses each key for a frame and lets the menu transition end.
+	/// </summary>
+	static void Step(params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+		{
+			Press(key);
+			EngineHost.RunFrames(30);
+		}
+	}
+
+	/// <summary>
+	/// A level scene with nothing in it, so a load the menus ask for can finish.
+	/// </summary>
+	static void RegisterEmptyLevel(string name)
+	{
+		EngineHost.RegisterScene(name, () => new GameObject(name));
+	}
+
+	[Fact]
+	public void KeysOpenOptionsAndAConfirmedVolumeIsSavedAndHeard()
+	{
+		OpenMainMenu(0);
+		AudioSource music = Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Single(s => s.clip != null && s.clip.name == "MainMenuMusic");
+
+		// A fresh profile starts on new game; two steps down is options.
+		Step(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.True(Shows("Audio"));
+		Step(KeyCode.Return, KeyCode.LeftArrow, KeyCode.LeftArrow);
+		Assert.True(Shows("8"));
+		Assert.InRange(music.volume, 0.79f, 0.81f);
+
+		Step(KeyCode.Return);
+		Assert.True(Shows("Settings saved"));
+		Step(KeyCode.Return);
+		Assert.True(Shows("Audio"));
+		Assert.Equal(8, gameManager.saveGameManager.LoadProfile().settings.m_musicVolume);
+	}
+
+	[Fact]
+	public void CancelledAudioChangesAreNotSaved()
+	{
+		OpenMainMenu(0);
+		Step(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.Return, KeyCode.LeftArrow, KeyCode.Escape);
+
+		Assert.True(Shows("Audio"));
+		Assert.Equal(10, gameManager.playerProfile.settings.m_musicVolume);
+	}
+
+	[Fact]
+	public void ControlsOpensGamepadBindingsWhereACapturedButtonIsSaved()
+	{
+		OpenMainMenu(0);
+		// Options, controls, then the gamepad bindings row, then the jump row (the tenth).
+		Step(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Step(KeyCode.DownArrow, KeyCode.Return);
+		Assert.True(Shows("Jump:"));
+		Step(Enumerable.Repeat(KeyCode.DownArrow, 9).Concat(new[] { KeyCode.Return }).ToArray());
+		Assert.True(Shows("Press a key"));
+
+		EngineHost.SetButton("Button15", true);
+		EngineHost.Frame();
+		EngineHost.SetButton("Button15", false);
+		EngineHost.RunFrames(30);
+		Assert.True(Shows("Button 15"));
+
+		// Down to save, past the eleven rows left and reset.
+		Step(Enumerable.Repeat(KeyCode.DownArrow, 13).Concat(new[] { KeyCode.Return }).ToArray());
+		Assert.True(Shows("Settings saved"));
+		Assert.Equal(15, gameManager.saveGameManager.LoadProfile().settings.m_gamepadBindings[(int)PlayerSettings.GamepadBindings.JUMP].button);
+	}
+
+	[Fact]
+	public void ContinueLoadsTheSavedLevelAtItsCheckpoint()
+	{
+		RegisterEmptyLevel("Chapter1_Level2");
+		SaveGame save = new SaveGame();
+		save.m_levelName = "Chapter1_Level2";
+		save.m_checkpointID = 3;
+		OpenMainMenu(10203, save);
+
+		// Continue is open and selected.
+		Step(KeyCode.Return);
+		RunUntil(() => Application.loadedLevelName == "Chapter1_Level2", 2.0f);
+		Assert.Equal(3, gameManager.activeCheckPointId);
+	}
+
+	[Fact]
+	public void NewGameStartsAtOnceWithoutProgress()
+	{
+		RegisterEmptyLevel(MainMenuScene.NewGameLevel);
+		OpenMainMenu(0);
+
+		Step(KeyCode.Return);
+		RunUntil(() => Application.loadedLevelName == MainMenuScene.NewGameLevel, 2.0f);
+	}
+
+	[Fact]
+	public void NewGameOverProgressAsksFirstAndResetsItOnYes()
+	{
+		const string kConfirm = "Starting a new game overwrites your saved progress. Continue?";
+		RegisterEmptyLevel(MainMenuScene.NewGameLevel);
+		OpenMainMenu(10304);
+
+		// With progress but no save to continue the selection starts on start from chapter.
+		Step(KeyCode.DownArrow, KeyCode.Return);
+		Assert.True(Shows(kConfirm));
+		Step(KeyCode.RightArrow, KeyCode.Return);
+		Assert.True(Shows("Exit game"));
+		Assert.Equal(10304, gameManager.playerProfile.m_progress[0]);
+
+		Step(KeyCode.Return);
+		Assert.True(Shows(kConfirm));
+		Step(KeyCode.Return);
+		RunUntil(() => Application.loadedLevelName == MainMenuScene.NewGameLevel, 2.0f);
+		Assert.Equal(0, gameManager.playerProfile.m_progress[0]);
+	}
+
+	[Fact]
+	public void ChapterSelectOffersOnlyWhatProgressUnlocked()
+	{
+		RegisterEmptyLevel("Chapter2_Level2");
+		OpenMainMenu(20204);
+		// The build is a full one: the trial limits are not reached, the progress limits are.
+		Assert.False(gameManager.trialVersion);
+
+		// Chapter 2, level 2 is the furthest: the keys stop there.
+		Step(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.Contains(EngineHost.GuiTexts(), t => t.StartsWith("Chapter 2, Level 3"));
+		Step(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.True(Shows("Starting from a chapter overwrites your saved game. Continue?"));
+		Step(KeyCode.Return);
+		RunUntil(() => Application.loadedLevelName == "Chapter2_Level2", 2.0f);
+	}
+
+	[Fact]
+	public void ALockedDlcIsNotAvailableAndAnOwnedOneListsItsLevels()
+	{
+		OpenMainMenu(0);
+		Step(KeyCode.DownArrow, KeyCode.Return, KeyCode.Return);
+		Assert.True(Shows("DLC not available"));
+		Step(KeyCode.Return);
+		Assert.True(Shows("New game"));
+
+		Store.SetOwnedForTest((int)DLCType.DLC1, true);
+		Step(KeyCode.Return, KeyCode.Return);
+		Assert.True(Shows("Bonus Level 4"));
+	}
+}
