@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
 /// The start program: does the host's part of Unity. It loads the Startup scene, runs frames until
 /// the game quits or standard input ends, and prints the texts OnGUI draws whenever they change.
 /// Each input line is either a count of frames to wait or the names of the keys held for one frame
-/// (KeyCode names, e.g. "Return" or "DownArrow LeftShift").
+/// (KeyCode names, e.g. "Return" or "DownArrow LeftShift"). A line may also hold gamepad buttons and
+/// set gamepad axes for the frame by their Input Manager names ("Button0", "Axis6=1", "Esc"); the
+/// first such line connects a gamepad, which Input.GetJoystickNames then reports.
 /// </summary>
 public static class Program
 {
@@ -18,21 +21,44 @@ public static class Program
 
 		string shown = null;
 		string line;
+		// The gamepad buttons and axes the last line held.
+		Dictionary<string, float> pad = new Dictionary<string, float>();
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
 			line = line.Trim();
 			int frames;
 			List<KeyCode> keys = new List<KeyCode>();
+			foreach (string name in pad.Keys)
+			{
+				EngineHost.SetButton(name, false);
+				EngineHost.SetAxis(name, 0f);
+			}
+			pad.Clear();
 			if (!int.TryParse(line, out frames))
 			{
 				frames = 1;
 				foreach (string name in line.Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
 				{
 					KeyCode key;
+					string[] axis = name.Split('=');
+					float value;
 					if (Enum.TryParse(name, true, out key))
 						keys.Add(key);
+					else if (axis.Length == 2 && axis[0].StartsWith("Axis") && float.TryParse(axis[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+						pad[axis[0]] = value;
+					else if (name.StartsWith("Button") || name == "Esc")
+						pad[name] = 1f;
 					else
 						Console.Error.WriteLine("Unknown key: " + name);
+				}
+				foreach (KeyValuePair<string, float> input in pad)
+				{
+					if (input.Key.StartsWith("Axis"))
+						EngineHost.SetAxis(input.Key, input.Value);
+					else
+						EngineHost.SetButton(input.Key, true);
+					if (input.Key != "Esc" && Input.GetJoystickNames().Length == 0)
+						EngineHost.SetJoystickNames("Gamepad");
 				}
 			}
 			for (int i = 0; i < frames && !EngineHost.QuitRequested; i++)

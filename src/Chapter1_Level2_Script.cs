@@ -350,9 +350,7 @@ public class Chapter1_Level2_Script : LevelScriptBase
         StartFadeAudio(m_Skyler_Action_SVC, m_MusicVolumeDialogue, 2);
         m_CS_C1L2_WE_RE_ALIVE_010.StartCutscene();
 
-        // Waits on the event string "CutSceneEnded", a different spelling from "CutsceneEnded"
-        // used in Script_CP3; the two only match if the event name is sent in this spelling.
-        yield return WaitForEvent("CutSceneEnded");
+        yield return WaitForEvent("CutsceneEnded");
 
         StartFadeAudio(m_Skyler_Action_SVC, m_MusicVolumeNormalAction, 2);
 

@@ -826,14 +826,15 @@ public partial class GameManager
 	}
 
 	/// <summary>
-	/// disable is the new value of s_disableAI; AI already in the level is switched with it.
+	/// disable is the new value of s_disableAI; AI already in the level is switched with it: its
+	/// state ends, and on switching back on it starts again in Idle.
 	/// </summary>
 	public static void ToggleAI(bool disable)
 	{
 		s_disableAI = disable;
 		foreach (AIController ai in FindObjectsOfType(typeof(AIController)))
 		{
-			ai.enabled = !disable;
+			ai.ToggleAI(disable);
 		}
 	}
 	#endregion

@@ -10,24 +10,13 @@ public class CameraTests : GameTest
 	static GameObject Player { get { return GameObject.FindWithTag("Player"); } }
 	static SideviewCamera Camera { get { return UnityEngine.Camera.main.GetComponent<SideviewCamera>(); } }
 
-	static CameraSettings Settings()
-	{
-		CameraSettings settings = new CameraSettings();
-		settings.m_advancedCameraSettings = new AdvancedCameraSettings();
-		return settings;
-	}
-
+	// An area as a level holds it; its volumes are 10 by 10 around it unless set.
 	static T NewArea<T>(string name, float x) where T : CameraArea
 	{
 		GameObject go = new GameObject(name);
 		go.tag = "CameraArea";
 		go.transform.position = new Vector3(x, 0.0f, 0.0f);
-		T area = go.AddComponent<T>();
-		area.m_cameraSettings = Settings();
-		area.m_areaSettings = new CameraAreaSettings();
-		area.m_interpolationNeighbours = new CameraArea[0];
-		area.m_postProcessSettings = new PostProcessSettings();
-		return area;
+		return go.AddComponent<T>();
 	}
 
 	static BoxVolume Box(float halfWidth, float halfHeight)
@@ -64,14 +53,11 @@ public class CameraTests : GameTest
 			GameObject cameraObject = new GameObject("Main Camera");
 			cameraObject.tag = "MainCamera";
 			cameraObject.AddComponent<Camera>();
-			cameraObject.AddComponent<SideviewCamera>().m_settings = Settings();
+			cameraObject.AddComponent<SideviewCamera>();
 
 			BoxCameraArea box = NewArea<BoxCameraArea>("Box", 0.0f);
-			box.m_areaVolume = Box(5.0f, 5.0f);
 			box.m_constrainVolume = Box(2.0f, 3.0f);
-			QuadrangleCameraArea quad = NewArea<QuadrangleCameraArea>("Quad", 10.0f);
-			quad.m_areaQuad = Quad(5.0f, 5.0f);
-			quad.m_constrainQuad = Quad(3.0f, 3.0f);
+			NewArea<QuadrangleCameraArea>("Quad", 10.0f).m_constrainQuad = Quad(3.0f, 3.0f);
 		};
 		TestLevel.Load(TestLevel.Name, null);
 	}
@@ -147,7 +133,6 @@ public class CameraTests : GameTest
 	{
 		BoxCameraArea area = NewArea<BoxCameraArea>(name, x);
 		area.m_areaVolume = Box(halfWidth, 5.0f);
-		area.m_constrainVolume = Box(halfWidth, 5.0f);
 		area.m_areaSettings.m_importance = importance;
 		return area;
 	}
@@ -188,16 +173,14 @@ public class CameraTests : GameTest
 		QuadrangleCameraArea quad = null;
 		SkewBoxCameraArea skew = null;
 		BuildScene(() => {
-			box = NewBoxArea("Box", 0.0f, 5.0f, 0);
+			box = NewArea<BoxCameraArea>("Box", 0.0f);
 			box.m_constrainVolume = Box(2.0f, 3.0f);
 			// A trapezoid: top corners at x -1 and 1, y 2; bottom corners at x -3 and 3, y -2.
 			quad = NewArea<QuadrangleCameraArea>("Quad", 20.0f);
-			quad.m_areaQuad = Quad(5.0f, 5.0f);
 			quad.m_constrainQuad = Quad(3.0f, 2.0f);
 			quad.m_constrainQuad.m_topLeft = quad.m_constrainQuad.m_topRight = new Vector2(1.0f, 2.0f);
 			// Top and bottom rise from 0 at the left edge to 2 at the right edge, x -5..5.
 			skew = NewArea<SkewBoxCameraArea>("Skew", 40.0f);
-			skew.m_areaVolume = Box(5.0f, 5.0f);
 			skew.m_constrainVolume = Box(5.0f, 1.0f);
 			skew.m_rightSlope = 2.0f;
 		});
@@ -224,9 +207,9 @@ public class CameraTests : GameTest
 		BuildScene(() => {
 			GameObject group = new GameObject("Group");
 			group.AddComponent<CameraAreaGroup>();
-			a = NewBoxArea("A", 0.0f, 5.0f, 0);
+			a = NewArea<BoxCameraArea>("A", 0.0f);
 			a.m_constrainVolume = Box(2.0f, 3.0f);
-			b = NewBoxArea("B", 10.0f, 5.0f, 0);
+			b = NewArea<BoxCameraArea>("B", 10.0f);
 			b.m_constrainVolume = Box(2.0f, 3.0f);
 			b.m_cameraSettings.m_cameraOffset = new Vector3(0.0f, 2.0f, -20.0f);
 			a.m_interpolationNeighbours = new CameraArea[] { b };

@@ -60,26 +60,8 @@ public class HUDTests : GameTest
 		GameObject go = EngineHost.CreatePrefab(name);
 		InventoryItem item = go.AddComponent<InventoryItem>();
 		item.m_identifier = name;
-		InspectorDefaults(go.AddComponent(type));
+		go.AddComponent(type);
 		return item;
-	}
-
-	/// <summary>
-	/// As a component made in the editor has them: empty strings and arrays, serialized classes made.
-	/// </summary>
-	static void InspectorDefaults(Component c)
-	{
-		foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
-		{
-			if (f.IsInitOnly || f.GetValue(c) != null)
-				continue;
-			if (f.FieldType == typeof(string))
-				f.SetValue(c, "");
-			else if (f.FieldType.IsArray)
-				f.SetValue(c, System.Array.CreateInstance(f.FieldType.GetElementType(), 0));
-			else if (f.FieldType.IsDefined(typeof(System.SerializableAttribute), false) && f.FieldType.GetConstructor(System.Type.EmptyTypes) != null)
-				f.SetValue(c, System.Activator.CreateInstance(f.FieldType));
-		}
 	}
 
 	/// <summary>
