@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The HUDScene that GameMode loads additively beside each level: the HUD camera, the HUD object
-/// with MainHUDLogic and its inspector values, and the version number. GUIText and GUITexture
-/// positions are fractions of the screen, so the HUD follows the screen size; sizes are pixels.
+/// with MainHUDLogic and its inspector values, the pause menu and the version number. GUIText and
+/// GUITexture positions are fractions of the screen, so the HUD follows the screen size; sizes are
+/// pixels.
 /// </summary>
 public static class HUDSceneBuilder
 {
@@ -109,10 +110,30 @@ public static class HUDSceneBuilder
 		logic.m_hintSound = NewSound("HUD_Hint");
 		logic.m_objectiveSound = NewSound("HUD_Objective");
 
+		BuildPauseMenu();
+
 		GameObject version = new GameObject("VersionNumber");
 		VersionNumberScript versionNumber = version.AddComponent<VersionNumberScript>();
 		versionNumber.m_font = new Font("VersionFont");
 		versionNumber.m_color = new Color(1.0f, 1.0f, 1.0f, 0.5f);
+	}
+
+	/// <summary>
+	/// The pause menu the player's pause input opens, with its confirmation on its object and the
+	/// options menus on the prefab its manager instantiates, as in the main menu.
+	/// </summary>
+	static void BuildPauseMenu()
+	{
+		GUISkin skin = MainMenuScene.NewMenuSkin(new Font("MenuFont"));
+		MenuSounds sounds = MainMenuScene.NewMenuSounds();
+		GameObject go = new GameObject("PauseMenu");
+		go.AddComponent<JALTAVELMenuManager>().m_additionalMenus.Add(MainMenuScene.BuildOptionsMenu(skin, sounds).transform);
+		MainMenuScene.AddConfirmation(go, skin, sounds);
+		MainMenuScene.AddMenu<JALTAVELPauseMenuLogic>(go, skin, sounds, JALTAVELMenu.InputMode.SelectAndBack,
+			MainMenuScene.Button("ID_RESUME_GAME", "MenuAction_ResumeGame"),
+			MainMenuScene.Button("ID_RESTART_LEVEL", "MenuAction_RestartLevel"),
+			MainMenuScene.Button("ID_OPTIONS", "MenuAction_Options"),
+			MainMenuScene.Button("ID_EXIT_TO_MAIN_MENU", "MenuAction_ExitToMain")).m_mainMenuScene = Scenes.MainMenu;
 	}
 
 	static GameObject NewObject(string name, Transform parent, Vector3 position)

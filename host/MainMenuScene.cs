@@ -213,7 +213,7 @@ public static class MainMenuScene
 	/// <summary>
 	/// The confirmation draws its choices side by side, so left and right move between them.
 	/// </summary>
-	static JALTAVELConfirmationMenuLogic AddConfirmation(GameObject go, GUISkin skin, MenuSounds sounds)
+	public static JALTAVELConfirmationMenuLogic AddConfirmation(GameObject go, GUISkin skin, MenuSounds sounds)
 	{
 		JALTAVELConfirmationMenuLogic confirmation = AddMenu<JALTAVELConfirmationMenuLogic>(go, skin, sounds, JALTAVELMenu.InputMode.SelectAndBack,
 			Button("ID_MENU_SELECTION_YES", "MenuAction_Yes"),
@@ -223,7 +223,7 @@ public static class MainMenuScene
 		return confirmation;
 	}
 
-	static T AddMenu<T>(GameObject go, GUISkin skin, MenuSounds sounds, JALTAVELMenu.InputMode inputMode, params JALTAVELMenu.MenuEntry[] entries) where T : JALTAVELMenu
+	public static T AddMenu<T>(GameObject go, GUISkin skin, MenuSounds sounds, JALTAVELMenu.InputMode inputMode, params JALTAVELMenu.MenuEntry[] entries) where T : JALTAVELMenu
 	{
 		T menu = go.AddComponent<T>();
 		menu.m_GUISkin = skin;
@@ -234,7 +234,7 @@ public static class MainMenuScene
 		return menu;
 	}
 
-	static JALTAVELMenu.MenuEntry Button(string id, string callback)
+	public static JALTAVELMenu.MenuEntry Button(string id, string callback)
 	{
 		return Entry(JALTAVELMenu.ControlType.Button, id, callback);
 	}

@@ -22,13 +22,13 @@ public static class Program
 		string shown = null;
 		string line;
 		// The gamepad buttons and axes the last line held.
-		Dictionary<string, float> pad = new Dictionary<string, float>();
+		List<string> pad = new List<string>();
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
 			line = line.Trim();
 			int frames;
 			List<KeyCode> keys = new List<KeyCode>();
-			foreach (string name in pad.Keys)
+			foreach (string name in pad)
 			{
 				EngineHost.SetButton(name, false);
 				EngineHost.SetAxis(name, 0f);
@@ -43,23 +43,26 @@ public static class Program
 					string[] axis = name.Split('=');
 					float value;
 					if (Enum.TryParse(name, true, out key))
+					{
 						keys.Add(key);
+					}
 					else if (axis.Length == 2 && axis[0].StartsWith("Axis") && float.TryParse(axis[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
-						pad[axis[0]] = value;
+					{
+						EngineHost.SetAxis(axis[0], value);
+						pad.Add(axis[0]);
+					}
 					else if (name.StartsWith("Button") || name == "Esc")
-						pad[name] = 1f;
+					{
+						EngineHost.SetButton(name, true);
+						pad.Add(name);
+					}
 					else
+					{
 						Console.Error.WriteLine("Unknown key: " + name);
+					}
 				}
-				foreach (KeyValuePair<string, float> input in pad)
-				{
-					if (input.Key.StartsWith("Axis"))
-						EngineHost.SetAxis(input.Key, input.Value);
-					else
-						EngineHost.SetButton(input.Key, true);
-					if (input.Key != "Esc" && Input.GetJoystickNames().Length == 0)
-						EngineHost.SetJoystickNames("Gamepad");
-				}
+				if (pad.Exists(name => name != "Esc") && Input.GetJoystickNames().Length == 0)
+					EngineHost.SetJoystickNames("Gamepad");
 			}
 			for (int i = 0; i < frames && !EngineHost.QuitRequested; i++)
 			{

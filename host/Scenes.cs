@@ -11,6 +11,10 @@ public static class Scenes
 	public const string LoadingScene = "LoadingScene";
 	public const string MainMenu = "MainMenu";
 	public const string HUDScene = "HUDScene";
+	/// <summary>
+	/// The level the new game's level leads to (the intro's own script loads it too).
+	/// </summary>
+	public const string FirstChapterLevel = "Chapter1_Level1";
 
 	public static void RegisterAll()
 	{
@@ -18,6 +22,21 @@ public static class Scenes
 		EngineHost.RegisterScene(LoadingScene, BuildLoadingScene);
 		EngineHost.RegisterScene(MainMenu, MainMenuScene.Build);
 		EngineHost.RegisterScene(HUDScene, HUDSceneBuilder.Build);
+		// The game's levels are not built here: the new game's level is a plain level whose exit
+		// leads to another plain level.
+		RegisterPlainLevel(MainMenuScene.NewGameLevel, FirstChapterLevel);
+		RegisterPlainLevel(FirstChapterLevel, null);
+	}
+
+	/// <summary>
+	/// A plain level: GameMode, the empty level script, the checkpoints with the player's pawn, a
+	/// floor under them and, if nextLevel is given, the exit to it.
+	/// </summary>
+	static void RegisterPlainLevel(string name, string nextLevel)
+	{
+		TestLevel level = TestLevel.Register(name);
+		level.m_nextLevel = nextLevel;
+		level.m_extra = () => TestPawns.BuildFloor(-TestLevel.kSpacing, (level.m_numCheckPoints + 1) * TestLevel.kSpacing, -1.0f);
 	}
 
 	/// <summary>
@@ -42,6 +61,7 @@ public static class Scenes
 
 		GameManager gameManager = go.AddComponent<GameManager>();
 		gameManager.m_fadeTextures = new Texture[] { NewTexture("Fade"), NewTexture("Fade_DLC1") };
+		gameManager.m_inventoryTemplates = InventoryTemplates.Build();
 		return go;
 	}
 

@@ -53,7 +53,7 @@ public class AmbiencePlayer : JALTAVELMonoBehaviour
 			
 			// Going back to the area still fading out reuses its source: the fade is mirrored, so
 			// 0.3 left becomes 0.7 and no jump is heard.
-			if (m_crossFade > 0.0f && GetPrevious().audioSource.clip == area.m_audioClip)
+			if (m_crossFade > 0.0f && GetCurrent().audioSource.clip == area.m_audioClip)
 			{
 				m_crossFade = 1.0f - m_crossFade;
 			}

@@ -25,6 +25,7 @@ public class BugReportMenu : JALTAVELMonoBehaviour
 
     private static BugReportMenu s_instance = null;
 
+    public string m_serverAddress = SERVER_ADDRESS;
     public GUISkin m_skin;
     public Texture2D m_smallCircleIcon;
     public Texture2D m_mediumCircleIcon;
@@ -578,7 +579,7 @@ public class BugReportMenu : JALTAVELMonoBehaviour
 
         if (!errorEncountered)
         {
-            m_www = new WWW(SERVER_ADDRESS, form);
+            m_www = new WWW(m_serverAddress, form);
 
             DateTime start = System.DateTime.Now;
 

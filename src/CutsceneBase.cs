@@ -8,8 +8,9 @@ using UnityEngine;
 /// talking, and starts the subclass's Script_Cutscene coroutine when there is one. Times given to
 /// WaitUntil and SetSkipPoint are seconds since the start. The dialogue sets the length: once its last
 /// line and its voice clip are over, every WaitUntil returns at once, and a cutscene without a script
-/// ends by itself. Ending or stopping gives the camera back and sends "CutsceneEnded" to the level
-/// script.
+/// ends by itself. Ending or stopping sends "CutsceneEnded" to the level script. The camera shot is
+/// left as it is: where play goes on, the script or the level script gives the camera back with
+/// camera.EndCutscene, and a second EndCutscene on a camera already given back would fail.
 /// </summary>
 [AddComponentMenu("Scripts/Cutscenes/CutsceneBase")]
 public class CutsceneBase : LevelScriptBase
@@ -62,8 +63,6 @@ public class CutsceneBase : LevelScriptBase
 
 	protected List<CutsceneCharacter> m_explicitHeadTracking = new List<CutsceneCharacter>();
 
-	protected bool m_cameraWasFree = false;
-
 	protected bool m_fovChanged = false;
 
 	protected float m_originalFOV = 0f;
@@ -85,6 +84,15 @@ public class CutsceneBase : LevelScriptBase
 	protected float cutsceneTime
 	{
 		get { return Time.time - m_startTime; }
+	}
+
+	/// <summary>
+	/// True while the skip of this cutscene jumps ahead, and while the skip of another does, so
+	/// the cutscenes started by a cutscene being skipped are skipped with it.
+	/// </summary>
+	protected bool isFastForwarding
+	{
+		get { return m_isFastForwarding || (s_skipping != null && s_skipping.m_isFastForwarding); }
 	}
 
 	protected bool isDialogueOver
@@ -118,9 +126,6 @@ public class CutsceneBase : LevelScriptBase
 		m_noAutoDialogueAnimation.Clear();
 		m_explicitHeadTracking.Clear();
 		m_fovChanged = false;
-
-		SideviewCamera cam = camera;
-		m_cameraWasFree = cam != null && cam.m_cutsceneT < 0f;
 
 		m_subtitles = null;
 		m_dialogueLength = 0f;
@@ -208,12 +213,6 @@ public class CutsceneBase : LevelScriptBase
 		{
 			cam.fov = m_originalFOV;
 		}
-		// The camera is given back only by a scripted cutscene that found it free, so a cutscene
-		// started under a camera shot of the level script or of another cutscene leaves that shot.
-		if (m_hasScript && m_cameraWasFree && cam != null && cam.m_cutsceneT >= 0f)
-		{
-			cam.EndCutscene(0f);
-		}
 
 		if (s_current == this)
 		{
@@ -235,7 +234,7 @@ public class CutsceneBase : LevelScriptBase
 
 	protected IEnumerator WaitUntilFunc(float time)
 	{
-		while (!m_isFastForwarding && cutsceneTime < time && !isDialogueOver)
+		while (!isFastForwarding && cutsceneTime < time && !isDialogueOver)
 		{
 			yield return 0;
 		}
@@ -305,12 +304,18 @@ public class CutsceneBase : LevelScriptBase
 			return;
 		}
 
-		if (s_skipping != this)
+		if (s_skipping == null)
 		{
 			UpdateDialogue();
 		}
+		else if (s_skipping != this)
+		{
+			// The skip of another cutscene silences this one too.
+			StopDialogue();
+			SetTalkingCharacter(null, null);
+		}
 
-		if (!m_hasScript && (m_isFastForwarding || m_dialogueLength <= 0f || isDialogueOver))
+		if (!m_hasScript && (isFastForwarding || m_dialogueLength <= 0f || isDialogueOver))
 		{
 			EndCutscene();
 		}

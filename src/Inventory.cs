@@ -336,7 +336,7 @@ public class Inventory : JALTAVELMonoBehaviour
 				// stored and is moved back into the holder.
 				if (activeWeapon != null && activeWeapon.AddAttachment(attachment, out oldAttachment))
 				{
-					attachment.gameObject.SetActiveRecursively(true);
+					oldAttachment.gameObject.SetActiveRecursively(true);
 					m_inventory.Remove(item.m_identifier);
 				}
 				else

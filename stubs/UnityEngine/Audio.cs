@@ -81,16 +81,17 @@ namespace UnityEngine
 		}
 
 		public void Play() { Play(0UL); }
-		/// <summary>Delay in samples at 44.1 kHz, as Unity 4 counts it.</summary>
+		/// <summary>Delay in samples at 44.1 kHz, as Unity 4 counts it. A stopped source starts from the time it was given (0 after Stop or its end), a playing one starts over.</summary>
 		public void Play(ulong delay)
 		{
 			m_wasLive = true;
 			if (m_clip == null) return;
-			if (!m_paused) m_time = 0f;
+			if (m_playing && !m_paused) m_time = 0f;
 			m_paused = false; m_playing = true; m_delay = delay / 44100f;
 		}
 		public void PlayDelayed(float delay) { Play(); m_delay = Mathf.Max(0f, delay); }
-		public void Stop() { m_wasLive = true; m_playing = false; m_paused = false; m_time = 0f; m_delay = 0f; }
+		/// <summary>Rewinds a playing or paused source; a stopped one keeps the time it was given.</summary>
+		public void Stop() { m_wasLive = true; if (m_playing) m_time = 0f; m_playing = false; m_paused = false; m_delay = 0f; }
 		public void Pause() { if (m_playing) m_paused = true; }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) m_oneShots.Add(clip.length); }

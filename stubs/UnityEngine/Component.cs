@@ -303,6 +303,7 @@ namespace UnityEngine
 				return null;
 			}
 			ScriptableObject so = (ScriptableObject)FormatterlessCreate(type);
+			Serialization.FillDefaults(so, 0);
 			Messages.Send(so, "OnEnable", false, null);
 			return so;
 		}

@@ -242,11 +242,11 @@ namespace UnityEngine
 		internal static void Internal_Reset() { s_globals.Clear(); s_keywords.Clear(); s_found.Clear(); }
 	}
 
-	/// <summary>Property values by id (names map to ids through Shader.PropertyToID), so a value set by name reads back by id.</summary>
+	/// <summary>Property values by id (names map to ids through Shader.PropertyToID), so a value set by name reads back by id.
+	/// A texture property's tiling and offset are its "_ST" vector (x, y tiling; z, w offset), as shaders read them.</summary>
 	public class Material : Object
 	{
 		Dictionary<int, object> m_values = new Dictionary<int, object>();
-		Dictionary<int, Vector2> m_offsets = new Dictionary<int, Vector2>(), m_scales = new Dictionary<int, Vector2>();
 		int m_renderQueue = -1;
 		static readonly int s_color = Shader.PropertyToID("_Color"), s_mainTex = Shader.PropertyToID("_MainTex");
 
@@ -287,7 +287,8 @@ namespace UnityEngine
 		public void SetVector(string propertyName, Vector4 vector) { SetVector(Shader.PropertyToID(propertyName), vector); }
 		public void SetVector(int nameID, Vector4 vector) { m_values[nameID] = vector; }
 		public Vector4 GetVector(string propertyName) { return GetVector(Shader.PropertyToID(propertyName)); }
-		public Vector4 GetVector(int nameID) { return GetColor(nameID); }
+		/// <summary>An unset "_ST" vector of a texture property reads tiling 1, offset 0.</summary>
+		public Vector4 GetVector(int nameID) { return !m_values.ContainsKey(nameID) && IsTilingOffset(nameID) ? new Vector4(1f, 1f, 0f, 0f) : (Vector4)GetColor(nameID); }
 		public void SetFloat(string propertyName, float value) { SetFloat(Shader.PropertyToID(propertyName), value); }
 		public void SetFloat(int nameID, float value) { m_values[nameID] = value; }
 		public float GetFloat(string propertyName) { return GetFloat(Shader.PropertyToID(propertyName)); }
@@ -302,20 +303,23 @@ namespace UnityEngine
 		public void SetMatrix(int nameID, Matrix4x4 matrix) { m_values[nameID] = matrix; }
 		public Matrix4x4 GetMatrix(string propertyName) { return GetMatrix(Shader.PropertyToID(propertyName)); }
 		public Matrix4x4 GetMatrix(int nameID) { object v; return m_values.TryGetValue(nameID, out v) && v is Matrix4x4 ? (Matrix4x4)v : Matrix4x4.identity; }
-		public void SetTextureOffset(string propertyName, Vector2 offset) { m_offsets[Shader.PropertyToID(propertyName)] = offset; }
-		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return m_offsets.TryGetValue(Shader.PropertyToID(propertyName), out v) ? v : Vector2.zero; }
-		public void SetTextureScale(string propertyName, Vector2 scale) { m_scales[Shader.PropertyToID(propertyName)] = scale; }
-		public Vector2 GetTextureScale(string propertyName) { Vector2 v; return m_scales.TryGetValue(Shader.PropertyToID(propertyName), out v) ? v : Vector2.one; }
+		public void SetTextureOffset(string propertyName, Vector2 offset) { int id = Shader.PropertyToID(propertyName + "_ST"); Vector4 st = GetVector(id); m_values[id] = new Vector4(st.x, st.y, offset.x, offset.y); }
+		public Vector2 GetTextureOffset(string propertyName) { Vector4 st = GetVector(propertyName + "_ST"); return new Vector2(st.z, st.w); }
+		public void SetTextureScale(string propertyName, Vector2 scale) { int id = Shader.PropertyToID(propertyName + "_ST"); Vector4 st = GetVector(id); m_values[id] = new Vector4(scale.x, scale.y, st.z, st.w); }
+		public Vector2 GetTextureScale(string propertyName) { Vector4 st = GetVector(propertyName + "_ST"); return new Vector2(st.x, st.y); }
+		bool IsTilingOffset(int nameID)
+		{
+			string name = Shader.Internal_NameOf(nameID);
+			return name != null && name.EndsWith("_ST") && HasProperty(name.Substring(0, name.Length - 3));
+		}
 
-		/// <summary>True once a value was set, and always for _Color and _MainTex.</summary>
+		/// <summary>True once a value was set, always for _Color and _MainTex, and for the "_ST" vector of a texture property.</summary>
 		public bool HasProperty(string propertyName) { return HasProperty(Shader.PropertyToID(propertyName)); }
-		public bool HasProperty(int nameID) { return nameID == s_color || nameID == s_mainTex || m_values.ContainsKey(nameID) || m_offsets.ContainsKey(nameID) || m_scales.ContainsKey(nameID); }
+		public bool HasProperty(int nameID) { return nameID == s_color || nameID == s_mainTex || m_values.ContainsKey(nameID) || IsTilingOffset(nameID); }
 
 		public void CopyPropertiesFromMaterial(Material mat)
 		{
 			m_values = new Dictionary<int, object>(mat.m_values);
-			m_offsets = new Dictionary<int, Vector2>(mat.m_offsets);
-			m_scales = new Dictionary<int, Vector2>(mat.m_scales);
 		}
 		public bool SetPass(int pass) { return true; }
 		public void EnableKeyword(string keyword) { if (Array.IndexOf(shaderKeywords, keyword) < 0) { List<string> l = new List<string>(shaderKeywords); l.Add(keyword); shaderKeywords = l.ToArray(); } }

@@ -269,6 +269,8 @@ public class CameraTests : GameTest
 		EngineHost.RunFrames(2);
 		Assert.True(free == null);
 		Assert.True(controller.enabled);
+		// A pad with its sticks at rest, so the pawn's weapon aims nowhere and the camera leads nowhere.
+		gameManager.playerProfile.settings.m_inputDevice = PlayerSettings.InputDevice.PC_XBOX360Controller;
 		EngineHost.RunSeconds(1.0f);
 		AssertNear(Player.transform.position + kOffset, camera.transform.position);
 	}

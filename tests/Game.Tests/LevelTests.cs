@@ -136,27 +136,64 @@ public class LevelTests : GameTest
 		Assert.Equal(new[] { "+Floor", "+Wall", "+ShellChild", "+Socket", "+Lights", "+Crate", "TurnOff Door" }, ToggleRecorder.s_log);
 	}
 
+	/// <summary>
+	/// Presses each key for a frame and lets the menu transition end.
+	/// </summary>
+	static void Step(params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+		{
+			Press(key);
+			EngineHost.RunFrames(30);
+		}
+	}
+
 	[Fact]
-	public void APauseStopsTimeAndThePlayTimeAndResumesAtTheTimeScaleSetMeanwhile()
+	public void ThePauseKeyStopsTimeAndThePlayTimeAndResumeGoesOnAtTheTimeScaleSetMeanwhile()
 	{
 		TestLevel.Register(TestLevel.Name);
 		TestLevel.Load(TestLevel.Name, null);
 		gameManager.SetTimeScale(0.5f);
-		Assert.Equal(0.5f, Time.timeScale);
 
-		gameManager.SetPause(true);
+		Step(KeyCode.Escape);
+		Assert.True(Shows("Time played"));
+		Assert.Equal(0.0f, Time.timeScale);
 		double played = gameManager.timePlayedOnThisPlaythrough;
 		EngineHost.RunSeconds(1.0f);
-		Assert.Equal(0.0f, Time.timeScale);
 		Assert.Equal(played, gameManager.timePlayedOnThisPlaythrough);
 
 		gameManager.SetTimeScale(0.25f);
 		Assert.Equal(0.0f, Time.timeScale);
-		gameManager.SetPause(false);
+		// Resume is the first entry.
+		Step(KeyCode.Return);
+		Assert.False(Shows("Time played"));
 		Assert.Equal(0.25f, Time.timeScale);
+		played = gameManager.timePlayedOnThisPlaythrough;
 		EngineHost.RunSeconds(1.0f);
 		Assert.InRange(gameManager.timePlayedOnThisPlaythrough - played, 0.24, 0.26);
 		gameManager.ResetTimeScale();
+		Assert.Equal(1.0f, Time.timeScale);
+	}
+
+	[Fact]
+	public void RestartAndExitInThePauseMenuAskFirstThenRestartTheLevelOrGoToTheMainMenu()
+	{
+		TestLevel.Register(TestLevel.Name);
+		TestLevel.Load(TestLevel.Name, null);
+		MovePlayerTo(TestLevel.FindCheckPoint(1).transform.position);
+		RunUntil(() => gameManager.activeCheckPointId == 1, 1.0f);
+
+		Step(KeyCode.Escape, KeyCode.DownArrow, KeyCode.Return);
+		Assert.True(Shows("Restart the level from the beginning?"));
+		Step(KeyCode.Return);
+		RunUntil(() => TestLevel.IsRunning(TestLevel.Name), 5.0f);
+		AssertStandsAt(0);
+		Assert.Equal(1.0f, Time.timeScale);
+
+		Step(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+		Assert.True(Shows("Are you sure you want to quit?"));
+		Step(KeyCode.Return);
+		RunUntil(() => Application.loadedLevelName == Scenes.MainMenu, 5.0f);
 		Assert.Equal(1.0f, Time.timeScale);
 	}
 }

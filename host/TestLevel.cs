@@ -1,11 +1,11 @@
 using System;
 using UnityEngine;
-using Xunit;
 
 /// <summary>
-/// A level scene for tests, as a level scene holds it: the GameMode with its inspector values, the
-/// level script, CheckPoints along x each with a PlayerStart that spawns the player's pawn template,
-/// a room (LogicParent) with two objects, and a LevelLoadTrigger past the last checkpoint.
+/// A plain level scene, for the start program and the tests, as a level scene holds it: the
+/// GameMode with its inspector values, the level script, CheckPoints along x each with a
+/// PlayerStart that spawns the player's pawn template, a room (LogicParent) with two objects, and
+/// a LevelLoadTrigger past the last checkpoint.
 /// Register it under a level name, then Load it through the game manager.
 /// </summary>
 public class TestLevel
@@ -47,7 +47,10 @@ public class TestLevel
 	{
 		GameManager.CreateInstance(Scenes.BuildGameManagerPrefab());
 		GameManager.GetInstance().LoadLevel(name, saveGame);
-		Assert.True(EngineHost.RunUntil(() => IsRunning(name), 300), name + " did not start");
+		if (!EngineHost.RunUntil(() => IsRunning(name), 300))
+		{
+			throw new InvalidOperationException(name + " did not start");
+		}
 	}
 
 	/// <summary>

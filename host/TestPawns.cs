@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The player pawn as the game's prefab sets it up, for tests that need a player: the pawn with its
+/// The player pawn as the game's prefab sets it up, for levels and tests that need a player: the pawn with its
 /// controller, movements, body and a rigged model with the clips the code plays.
 /// </summary>
 public static class TestPawns

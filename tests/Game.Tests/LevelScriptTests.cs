@@ -1,0 +1,221 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Records the messages a level script sends to scene objects.
+/// </summary>
+public class MessageRecorder : MonoBehaviour
+{
+	public static List<string> s_log = new List<string>();
+
+	void Spawn() { s_log.Add("Spawn " + name); }
+	void TurnOn() { s_log.Add("TurnOn " + name); }
+}
+
+/// <summary>
+/// A level script that waits for "Alarm" events: one sent during its setup, then a new one, and at
+/// checkpoint 1 any it still keeps.
+/// </summary>
+public class AlarmLevelScript : LevelScriptBase
+{
+	public List<string> m_heard = new List<string>();
+
+	public IEnumerator StartFrom_CP0()
+	{
+		NotifyEvent(gameObject, "Alarm");
+		yield return 0;
+	}
+
+	public IEnumerator Script_CP0()
+	{
+		yield return WaitForEvent("Alarm", true);
+		m_heard.Add("kept");
+		yield return WaitForEvent("Alarm");
+		m_heard.Add("new");
+	}
+
+	public IEnumerator StartFrom_CP1() { yield return 0; }
+
+	public IEnumerator Script_CP1()
+	{
+		yield return WaitForEvent("Alarm", true);
+		m_heard.Add("at 1");
+	}
+}
+
+public class LevelScriptTests : GameTest
+{
+	public LevelScriptTests()
+	{
+		MessageRecorder.s_log.Clear();
+	}
+
+	static GameObject Player { get { return GameObject.FindWithTag("Player"); } }
+
+	static T Find<T>() where T : Object
+	{
+		return (T)Object.FindObjectOfType(typeof(T));
+	}
+
+	/// <summary>
+	/// Gives each of the script's LogicParent and GameObject fields a scene object named after it:
+	/// a room holds one object, and the other objects record the messages they get.
+	/// </summary>
+	static void BuildReferencedObjects(LevelScriptBase script)
+	{
+		foreach (FieldInfo field in script.GetType().GetFields())
+		{
+			if (field.FieldType == typeof(LogicParent))
+			{
+				LogicParent room = new GameObject(field.Name).AddComponent<LogicParent>();
+				new GameObject(field.Name + "Object").transform.parent = room.transform;
+				field.SetValue(script, room);
+			}
+			else if (field.FieldType == typeof(GameObject))
+			{
+				GameObject go = new GameObject(field.Name);
+				go.AddComponent<MessageRecorder>();
+				field.SetValue(script, go);
+			}
+		}
+	}
+
+	static SingleSound Music(string name)
+	{
+		SingleSound music = ScriptableObject.CreateInstance<SingleSound>();
+		music.m_sound.m_soundGroup = SoundGroup.Music;
+		music.m_sound.m_audioClips = new AudioClip[] { new AudioClip(name, 60.0f) };
+		return music;
+	}
+
+	static bool IsOn(LogicParent room)
+	{
+		return room.transform.GetChild(0).gameObject.activeSelf;
+	}
+
+	[Fact]
+	public void TheSecondLevelSetsUpItsFirstCheckPointReactsToItsEventsAndMovesOnAtTheNext()
+	{
+		TestLevel level = TestLevel.Register(TestLevel.NextName);
+		level.m_scriptType = typeof(Chapter1_Level2_Script);
+		level.m_extra = () => {
+			TestPawns.BuildFloor(-20, 40, -1);
+			GameObject camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			camera.AddComponent<SideviewCamera>();
+			Chapter1_Level2_Script s = Find<Chapter1_Level2_Script>();
+			BuildReferencedObjects(s);
+			s.m_Skyler_Intro = Music("Skyler_Intro");
+			s.m_Skyler_Action = Music("Skyler_Action");
+			// The attack cutscene runs for its 2 s voice-over.
+			GameObject attack = new GameObject("CS_C1L2_THE_ATTACK_010");
+			attack.AddComponent<AudioSource>().clip = new AudioClip("Attack", 2.0f);
+			s.m_CS_C1L2_THE_ATTACK_010 = attack.AddComponent<CutsceneBase>();
+			new GameObject("Notifier").AddComponent<LevelScriptNotifier>();
+		};
+		TestLevel.Load(TestLevel.NextName, null);
+		Chapter1_Level2_Script script = Find<Chapter1_Level2_Script>();
+
+		// StartFrom_CP0: the control room only, the HUD and the player hidden, the asteroid shown.
+		Assert.True(IsOn(script.m_ControlRoom01));
+		Assert.False(IsOn(script.m_AsteroidCorridor01));
+		Assert.False(IsOn(script.m_StorageArea01));
+		Assert.False(script.hud.isVisible);
+		Assert.False(script.isPlayerVisible);
+		Assert.True(script.m_BigAsteroid01.activeSelf);
+		Assert.False(script.m_PirateShip.activeSelf);
+		// Script_CP0: the attack cutscene.
+		Assert.True(script.m_CS_C1L2_THE_ATTACK_010.isRunning);
+
+		// The scene's events, through a notifier as the cutscene's animation sends them.
+		LevelScriptNotifier notifier = Find<LevelScriptNotifier>();
+		notifier.SendEventToLevelScript("PlaySkylerIntro");
+		AudioSource intro = FindMusic("Skyler_Intro");
+		Assert.True(intro.isPlaying && intro.loop);
+		notifier.SendEventToLevelScript("StartPirateShip");
+		Assert.True(script.m_PirateShip.activeSelf);
+		Assert.Contains("TurnOn m_PirateShip", MessageRecorder.s_log);
+
+		// Reaching checkpoint 1 starts its Script_CP1: the asteroid shakes and rocks fall.
+		Assert.DoesNotContain("Spawn m_FallingRockParents", MessageRecorder.s_log);
+		Player.transform.position = TestLevel.FindCheckPoint(1).transform.position;
+		RunUntil(() => MessageRecorder.s_log.Contains("Spawn m_FallingRockParents"), 1.0f);
+		Assert.Contains("Spawn m_FallingDebrisParents", MessageRecorder.s_log);
+	}
+
+	static AudioSource FindMusic(string clipName)
+	{
+		foreach (AudioSource source in Object.FindObjectsOfType(typeof(AudioSource)))
+			if (source.clip != null && source.clip.name == clipName)
+				return source;
+		return null;
+	}
+
+	[Fact]
+	public void AnEventIsKeptForALaterWaitUntilTheScriptMovesToTheNextCheckPoint()
+	{
+		TestLevel.Register(TestLevel.Name).m_scriptType = typeof(AlarmLevelScript);
+		TestLevel.Load(TestLevel.Name, null);
+		AlarmLevelScript script = Find<AlarmLevelScript>();
+		// The alarm of the setup ends the wait that looks back; the next wait needs a new one.
+		EngineHost.RunFrames(10);
+		Assert.Equal(new[] { "kept" }, script.m_heard);
+		script.NotifyEvent(null, "Alarm");
+		EngineHost.Frame();
+		Assert.Equal(new[] { "kept", "new" }, script.m_heard);
+
+		// A new checkpoint forgets the alarms heard before it.
+		Player.transform.position = TestLevel.FindCheckPoint(1).transform.position;
+		RunUntil(() => gameManager.activeCheckPointId == 1, 1.0f);
+		EngineHost.RunFrames(10);
+		Assert.Equal(2, script.m_heard.Count);
+		script.NotifyEvent(null, "Alarm");
+		EngineHost.Frame();
+		Assert.Equal("at 1", script.m_heard[2]);
+	}
+
+	/// <summary>
+	/// What the player's gun can do where the level starts: grab droids, carry the rock cutter,
+	/// carry explosives, grab characters.
+	/// </summary>
+	static bool[] Kit()
+	{
+		Pawn pawn = Player.GetComponent<Pawn>();
+		WeaponAttachmentGravityBeamBarrel beam = Find<LevelScriptBase>().GetGravityBeamBarrel(Player);
+		bool rockCutter = pawn.weapon.GetAttachment("RockCutterBarrel", pawn.weapon.transform) != null;
+		return new[] { beam.m_allowGrabbingDroids, rockCutter, pawn.inventory.FindItem("Explosium") != null, beam.m_allowGrabbingCharacters };
+	}
+
+	static void LoadAt(string level, int checkPointId)
+	{
+		GameManager.CreateInstance(Scenes.BuildGameManagerPrefab());
+		SaveGame save = new SaveGame();
+		save.Create();
+		save.m_levelName = level;
+		save.m_checkpointID = checkPointId;
+		TestLevel.Load(level, save);
+	}
+
+	[Fact]
+	public void ThePlayerIsEquippedForTheProgressTheLevelNameAndCheckPointGive()
+	{
+		TestLevel.Register("Chapter1_Level3").m_numCheckPoints = 4;
+		TestLevel.Register("Chapter2_Level2");
+		TestLevel.Register("Dlc1_Level1").m_levelType = PlayerProfile.ProgressEntries.DLC1;
+
+		LoadAt("Chapter1_Level3", 2);
+		Assert.Equal(new[] { true, false, false, false }, Kit());
+		// The rock cutter comes at checkpoint 3 of the same level.
+		LoadAt("Chapter1_Level3", 3);
+		Assert.Equal(new[] { true, true, false, false }, Kit());
+		LoadAt("Chapter2_Level2", 0);
+		Assert.Equal(new[] { true, true, true, false }, Kit());
+		// The add-on levels give the whole kit.
+		LoadAt("Dlc1_Level1", 0);
+		Assert.Equal(new[] { true, true, true, true }, Kit());
+	}
+}
