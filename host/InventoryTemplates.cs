@@ -28,9 +28,8 @@ public static class InventoryTemplates
 	public static InventoryItem[] Build()
 	{
 		List<InventoryItem> items = new List<InventoryItem>();
-		WeaponAttachment beam = GravityBeamBarrel();
 		WeaponAttachment[] defaults = {
-			beam,
+			GravityBeamBarrel(),
 			AimingLaser<WeaponAttachmentAimingLaser>("AimingLaserGravityBeam", "GravityBeamBarrel"),
 			InfoLaser(),
 			FlashLight(),

@@ -95,8 +95,11 @@ public class KeyboardMouseInputController
 			m_lowGLock = !m_lowGLock;
 		}
 
-		// No key is bound to cycling the weapon mode: rock cutter and beam have keys of their own.
-		m_cycleWeaponMode = false;
+		// No key is bound to cycling the weapon mode: the rock cutter's own key selects it while the
+		// beam is selected, the weapon fires it with the same press and swaps back by itself.
+		Pawn pawn = m_player ? m_player.GetComponent<Pawn>() : null;
+		m_cycleWeaponMode = GetKeyDownBool(settings, PlayerSettings.KeyMouseBindings.ROCKCUTTER)
+			&& pawn != null && pawn.weapon != null && pawn.weapon.primaryActiveBarrelId == 0;
 
 		m_toggleFlashlight = GetKeyDownBool(settings, PlayerSettings.KeyMouseBindings.FLASHLIGHT);
 

@@ -77,6 +77,12 @@ namespace UnityEngine
 			}
 		}
 
+		/// Makes Resources.Load(path) give asset (a prefab made with CreatePrefab, say) until Reset.
+		public static void AddResource(string path, Object asset)
+		{
+			Resources.s_added[path] = asset;
+		}
+
 		/// Destroys every object now (OnDisable/OnDestroy included), forgets the scenes, the pending loads,
 		/// coroutines and invokes, and sets time, settings, input, physics and GUI back to their start.
 		public static void Reset()
@@ -92,6 +98,7 @@ namespace UnityEngine
 			RenderSettings.Internal_Reset();
 			PlayerPrefs.Internal_Reset();
 			Resources.Internal_Reset();
+			Resources.s_added.Clear();
 			ScreenWidth = 1280;
 			ScreenHeight = 720;
 			SystemLanguage = SystemLanguage.English;

@@ -94,12 +94,10 @@ public class WeaponTests : GameTest
 	}
 
 	/// <summary>
-	/// Keyboard and mouse have no weapon-cycle key (KeyboardMouseInputController), so the rock
-	/// cutter is selected as the gamepad's cycle button selects it; a click then shoots.
+	/// A click of the rock cutter's button selects it and shoots.
 	/// </summary>
 	static void Shoot(Vector3 target)
 	{
-		weapon.CyclePrimaryBarrels(1);
 		Mouse(target, true, false, false);
 		Mouse(target, false, false, false, 30);
 	}
@@ -302,12 +300,14 @@ public class WeaponTests : GameTest
 	}
 
 	[Fact]
-	public void TheFlashlightInfoLaserAndComlinkAnswerTheirControls()
+	public void TheFlashlightLasersComlinkAndScannerWork()
 	{
-		GameObject sign = null;
+		GameObject sign = null, crate = null;
 		LoadLevel(kFullKitLevel, () => {
 			sign = NewBox("Sign", 4, 0.3f, Vector3.one);
 			sign.AddComponent<InfoLaserDescription>();
+			crate = NewCrate(-3);
+			crate.AddComponent<MeshRenderer>();
 		});
 		WeaponAttachmentFlashLight flashLight = weapon.flashLight;
 		WeaponAttachmentAimingLaser aimingLaser = beam.aimingLaser;
@@ -325,8 +325,24 @@ public class WeaponTests : GameTest
 		Assert.Equal("InfoLaserOpened", levelScript.lastEventMsg);
 		Assert.Same(sign, levelScript.lastEventObject);
 
+		// Aiming shows the beam's laser; holding the throw button shows the charge's arc instead.
+		Assert.NotNull(GameObject.Find("AimingLaserGravityBeamLine(Clone)"));
+		Mouse(sign.transform.position, false, false, true, 10);
+		Assert.NotNull(GameObject.Find("AimingLaserExplosiveChargeLine(Clone)"));
+		Assert.Null(GameObject.Find("AimingLaserGravityBeamLine(Clone)"));
+
 		levelScript.SetComlinkOn(true);
 		Assert.True(weapon.GetComponentInChildren<WeaponAttachmentComlink>().transform.GetChild(0).gameObject.activeSelf);
+
+		// A scanner lights up the grabbable objects within its sphere, and goes when the glow
+		// has faded.
+		Scanner scanner = new GameObject("Scanner").AddComponent<Scanner>();
+		scanner.m_scanningSphere = new GameObject("Sphere").transform;
+		scanner.m_scanningSphere.localScale = Vector3.one * 10;
+		scanner.m_highLightMaterial = new Material(Shader.Find("Diffuse"));
+		EngineHost.Frame();
+		Assert.Same(crate.transform, GameObject.Find("ScannerDisplay_Crate").transform.parent);
+		RunUntil(() => scanner == null, 10.0f);
 	}
 
 	[Fact]
@@ -344,14 +360,15 @@ public class WeaponTests : GameTest
 		LoadLevel(kFullKitLevel, null);
 		inventory.GiveItem(keycard.GetComponent<InventoryItem>());
 
+		// The drop is thrown up, lands, and once the player walks off and back onto it, it is
+		// picked up again.
 		inventory.DropItem("Keycard");
 		Assert.False(inventory.ContainsItem("Keycard"));
 		GameObject dropped = GameObject.Find("KeycardDrop(Clone)");
-		RunUntil(() => dropped.rigidbody.velocity.y < 0.0f, 2.0f);
-		RunUntil(() => dropped.transform.position.y < -0.5f, 3.0f);
-		float x = dropped.transform.position.x;
-		WalkUntil(x > 0 ? KeyCode.A : KeyCode.D, () => Mathf.Abs(player.transform.position.x - x) > 2.0f);
-		WalkUntil(x > 0 ? KeyCode.D : KeyCode.A, () => inventory.ContainsItem("Keycard"));
+		EngineHost.RunSeconds(2.0f);
+		Assert.InRange(dropped.transform.position.y, -1.0f, -0.5f);
+		WalkUntil(KeyCode.A, () => player.transform.position.x < dropped.transform.position.x - 2.0f);
+		WalkUntil(KeyCode.D, () => inventory.ContainsItem("Keycard"));
 		EngineHost.Frame();
 		Assert.True(dropped == null);
 	}
