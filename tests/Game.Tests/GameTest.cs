@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable
 		m_saveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(m_saveFolder);
 		EngineHost.PersistentDataPath = m_saveFolder;
+		MenuTransitionState.Clear();
 		Scenes.RegisterAll();
 	}
 
@@ -60,5 +61,23 @@ public abstract class GameTest : IDisposable
 	protected static bool Shows(string text)
 	{
 		return Array.IndexOf(EngineHost.GuiTexts(), text) >= 0;
+	}
+}
+
+/// <summary>
+/// Clears the menus' static transition state, as a fresh start of the game has it: a test that
+/// ends during a menu transition (EngineHost.Reset stops its coroutine) leaves it set, and
+/// OpenMenu then refuses every menu.
+/// </summary>
+public class MenuTransitionState : JALTAVELMenu
+{
+	public static void Clear()
+	{
+		m_openingMenu = false;
+		our_currentMenu = null;
+	}
+
+	protected override void UpdateDirtyState()
+	{
 	}
 }

@@ -28,31 +28,12 @@ public class ToggleRecorder : MonoBehaviour
 	void TurnOff() { s_log.Add("TurnOff " + name); }
 }
 
-/// <summary>
-/// Clears the menus' static transition state, as a fresh start of the game has it: a test that
-/// ends during a menu transition (EngineHost.Reset stops its coroutine) leaves it set, and
-/// OpenMenu then refuses every menu.
-/// </summary>
-public class MenuTransitionState : JALTAVELMenu
-{
-	public static void Clear()
-	{
-		m_openingMenu = false;
-		our_currentMenu = null;
-	}
-
-	protected override void UpdateDirtyState()
-	{
-	}
-}
-
 public class LevelTests : GameTest
 {
 	public LevelTests()
 	{
 		RecordingLevelScript.s_runs.Clear();
 		ToggleRecorder.s_log.Clear();
-		MenuTransitionState.Clear();
 	}
 
 	static GameObject Player { get { return GameObject.FindWithTag("Player"); } }
