@@ -178,7 +178,7 @@ public class CutsceneTests : GameTest
 			script = (Chapter3_Level1_Script)Object.FindObjectOfType(typeof(Chapter3_Level1_Script));
 			room = (LogicParent)Object.FindObjectOfType(typeof(LogicParent));
 			script.m_Room = new[] { room };
-			script.m_rochardCutsceneCharacter = new GameObject("RochardCutsceneCharacter");
+			script.m_rochardCutsceneCharacter = new GameObject("JohnCutsceneCharacter");
 			SingleSound music = ScriptableObject.CreateInstance<SingleSound>();
 			music.m_sound = new SoundSet();
 			music.m_sound.m_audioClips = new AudioClip[0];
@@ -192,7 +192,7 @@ public class CutsceneTests : GameTest
 			arrival.m_Camera02Target = NewTrack("Camera02Target", new Vector3(0.0f, 0.0f, 500.0f));
 			arrival.m_Camera04 = NewTrack("Camera04", new Vector3(5.0f, 2.0f, -6.0f));
 			arrival.m_Camera04Target = NewTrack("Camera04Target", new Vector3(1.5f, 1.5f, 0.0f));
-			arrival.m_RochardShip001 = new GameObject("RochardShip001");
+			arrival.m_RochardShip001 = new GameObject("Ship001");
 			arrival.m_RochardShip001.AddComponent<Animation>().AddClip(new AnimationClip("C3L1_ArrivalAnimation001", 30.0f), "C3L1_ArrivalAnimation001");
 			MultiAnimationData shipArrives = new MultiAnimationData();
 			shipArrives.m_animationName = "C3L1_ArrivalAnimation001";
@@ -318,7 +318,7 @@ public class CutsceneTests : GameTest
 	{
 		Cutscene_C1L5_DefuseTheBomb_030 cutscene = LoadLevelWithCutscene<Cutscene_C1L5_DefuseTheBomb_030>();
 		cutscene.m_subtitleID = kDialogueID;
-		cutscene.m_Rochard01 = new GameObject("Rochard01");
+		cutscene.m_Rochard01 = new GameObject("John01");
 		cutscene.m_Camera01 = cutscene.transform.Find("Camera01");
 		cutscene.m_Camera01Target = cutscene.transform.Find("Camera01.Target");
 		cutscene.m_Camera02 = cutscene.transform.Find("Camera02");

@@ -8,44 +8,15 @@ using Xunit;
 /// </summary>
 public class WorldPartsTests : GameTest
 {
-	static GameObject Player { get { return GameObject.FindWithTag("Player"); } }
+	static GameObject Player { get { return WorldTests.Player; } }
 
-	static WorldLevelScript Script { get { return (WorldLevelScript)Object.FindObjectOfType(typeof(WorldLevelScript)); } }
+	static WorldLevelScript Script { get { return WorldTests.Script; } }
 
-	static void LoadLevel(System.Action build)
-	{
-		TestLevel level = TestLevel.Register(TestLevel.Name);
-		level.m_scriptType = typeof(WorldLevelScript);
-		level.m_numCheckPoints = 1;
-		level.m_nextLevel = null;
-		level.m_extra = () => {
-			TestPawns.BuildFloor(-30, 30, -1);
-			SideviewPlayerController template = TestPawns.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
-			foreach (PlayerStart start in Object.FindObjectsOfType(typeof(PlayerStart)))
-				start.m_playerTypeToSpawn = template;
-			build();
-		};
-		TestLevel.Load(TestLevel.Name, null);
-		gameManager.playerProfile.settings.m_inputDevice = PlayerSettings.InputDevice.KeyboardMouse;
-		EngineHost.RunSeconds(0.5f);
-	}
+	static void LoadLevel(System.Action build) { WorldTests.LoadLevel(build); }
 
-	static SoundSet Silent()
-	{
-		SoundSet sound = new SoundSet();
-		sound.m_audioClips = new AudioClip[0];
-		return sound;
-	}
+	static SoundSet Silent() { return WorldTests.Silent(); }
 
-	static GameObject NewBox(string name, Vector3 at, Vector3 size, bool isTrigger)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = at;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = isTrigger;
-		return go;
-	}
+	static GameObject NewBox(string name, Vector3 at, Vector3 size, bool isTrigger) { return WorldTests.NewBox(name, at, size, isTrigger); }
 
 	/// <summary>
 	/// A loose box body on a props layer, which the navigation line checks look through.

@@ -36,11 +36,11 @@ public class WorldLevelScript : LevelScriptBase
 /// </summary>
 public class WorldTests : GameTest
 {
-	static GameObject Player { get { return GameObject.FindWithTag("Player"); } }
+	internal static GameObject Player { get { return GameObject.FindWithTag("Player"); } }
 
-	static WorldLevelScript Script { get { return (WorldLevelScript)Object.FindObjectOfType(typeof(WorldLevelScript)); } }
+	internal static WorldLevelScript Script { get { return (WorldLevelScript)Object.FindObjectOfType(typeof(WorldLevelScript)); } }
 
-	static void LoadLevel(System.Action build)
+	internal static void LoadLevel(System.Action build)
 	{
 		TestLevel level = TestLevel.Register(TestLevel.Name);
 		level.m_scriptType = typeof(WorldLevelScript);
@@ -58,14 +58,14 @@ public class WorldTests : GameTest
 		EngineHost.RunSeconds(0.5f);
 	}
 
-	static SoundSet Silent()
+	internal static SoundSet Silent()
 	{
 		SoundSet sound = new SoundSet();
 		sound.m_audioClips = new AudioClip[0];
 		return sound;
 	}
 
-	static GameObject NewBox(string name, Vector3 at, Vector3 size, bool isTrigger)
+	internal static GameObject NewBox(string name, Vector3 at, Vector3 size, bool isTrigger)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.position = at;
