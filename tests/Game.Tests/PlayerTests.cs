@@ -29,9 +29,6 @@ public class PlayerTests : GameTest
 		};
 		TestLevel.Load(TestLevel.Name, null);
 		gameManager.playerProfile.settings.m_inputDevice = PlayerSettings.InputDevice.KeyboardMouse;
-		// The start program's GameManager prefab has no low-gravity sound sets yet.
-		gameManager.m_lowGravityOnSound = NoSound();
-		gameManager.m_lowGravityOffSound = NoSound();
 		EngineHost.RunSeconds(0.5f);
 	}
 

@@ -180,7 +180,7 @@ public class PostProcessTests : GameTest
 	[Fact]
 	public void ACameraOverrideTakesOverTheAreaInUnscaledTimeAndCanSnapBackOnLeaving()
 	{
-		LoadLevel((defaults, a, b) => { });
+		LoadLevel((defaults, a, b) => defaults.m_vignetteInterpolationTime = 1.0f);
 		PostProcessingSettingsOverride over = MainCamera.gameObject.AddComponent<PostProcessingSettingsOverride>();
 		over.m_postProcessingSettings = new PostProcessSettings();
 		over.m_postProcessingSettings.m_applyVignette = true;
@@ -214,8 +214,6 @@ public class PostProcessTests : GameTest
 			defaults.m_colorCorrectionRampOffsetR = 0.1f;
 			defaults.m_colorCorrectionLowGRampOffsetR = 0.5f;
 		});
-		gameManager.m_lowGravityOnSound = gameManager.m_lowGravityOffSound = new SoundSet();
-		gameManager.m_lowGravityOnSound.m_audioClips = new AudioClip[0];
 		Assert.Equal(0.1f, Mode.currentRampOffsetR, 4);
 
 		Mode.ActivateLowGravity();

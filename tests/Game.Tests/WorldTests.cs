@@ -255,7 +255,6 @@ public class WorldTests : GameTest
 		// In normal gravity the crate lies on the fan.
 		Assert.True(crate.position.y < 0.0f);
 
-		gameManager.m_lowGravityOnSound = Silent();
 		GameMode.GetInstance().ActivateLowGravity();
 		EngineHost.RunSeconds(3.0f);
 		Assert.False(gameManager.IsNormalGravity());
