@@ -34,9 +34,9 @@ public static class Scenes
 	/// </summary>
 	static void RegisterPlainLevel(string name, string nextLevel)
 	{
-		TestLevel level = TestLevel.Register(name);
+		LevelSceneBuilder level = LevelSceneBuilder.Register(name);
 		level.m_nextLevel = nextLevel;
-		level.m_extra = () => TestPawns.BuildFloor(-TestLevel.kSpacing, (level.m_numCheckPoints + 1) * TestLevel.kSpacing, -1.0f);
+		level.m_extra = () => PawnPrefabs.BuildFloor(-LevelSceneBuilder.kSpacing, (level.m_numCheckPoints + 1) * LevelSceneBuilder.kSpacing, -1.0f);
 	}
 
 	/// <summary>

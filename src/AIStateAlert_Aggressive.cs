@@ -149,9 +149,8 @@ public class AIStateAlert_Aggressive : AIStateAlert
                 {            
                     ai.PlayVO_SearchingTarget();                    
                     PMSideviewCharacterNormal pm = GetComponent<PMSideviewCharacterNormal>();
-                    // A new emote is requested each round. With none available it loops without
-                    // yielding except through the VO call, so GetNewSuspiciousEmoteAnim must
-                    // return something or the target must reappear.
+                    // A new emote is requested each round. With none available the search ends
+                    // at once rather than looping without yielding.
                     currentAnim = pm.GetNewSuspiciousEmoteAnim(currentAnim);
                     if(currentAnim!=null)
                     {
@@ -159,6 +158,7 @@ public class AIStateAlert_Aggressive : AIStateAlert
                         float waitTime = currentAnim.length;
                         yield return StartCoroutine(WaitForVisibilityToObjectOfInterest(Random.Range(waitTime + 0.5f, 4f)));
                     }
+                    else break;
                     
                     if(ai.canSeeObjectOfInterest)
                         break;

@@ -65,7 +65,7 @@ public class AITests : GameTest
 		return model;
 	}
 
-	static InventoryItem[] BuildGunTemplates()
+	internal static InventoryItem[] BuildGunTemplates()
 	{
 		GameObject bullet = EngineHost.CreatePrefab("Bullet");
 		bullet.tag = "Bullet";
@@ -101,7 +101,7 @@ public class AITests : GameTest
 	/// </summary>
 	static GameObject BuildPiratePrefab()
 	{
-		GameObject go = TestPawns.BuildPlayerPrefab();
+		GameObject go = PawnPrefabs.BuildPlayerPrefab();
 		Object.DestroyImmediate(go.GetComponent<SideviewCharacterPlayerController>());
 		go.name = "Pirate";
 		go.tag = "EnemyPawn";
@@ -172,8 +172,8 @@ public class AITests : GameTest
 	/// </summary>
 	static void LoadLevel(System.Action extra)
 	{
-		TestLevel.Register(TestLevel.Name).m_extra = () => {
-			TestPawns.BuildFloor(-40, 80, -1);
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_extra = () => {
+			PawnPrefabs.BuildFloor(-40, 80, -1);
 			GameObject camera = new GameObject("Main Camera");
 			camera.tag = "MainCamera";
 			camera.transform.position = new Vector3(8, 0, -20);
@@ -186,7 +186,7 @@ public class AITests : GameTest
 					trigger.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
 			extra();
 		};
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 	}
 
 	static GameObject NewNoise(float x)

@@ -40,13 +40,13 @@ public class CameraTests : GameTest
 	/// </summary>
 	static void LoadLevel()
 	{
-		TestLevel level = TestLevel.Register(TestLevel.Name);
+		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.Name);
 		level.m_numCheckPoints = 1;
 		level.m_nextLevel = null;
 		level.m_extra = () => {
 			// The pawn stands with its origin 1 above the floor.
-			TestPawns.BuildFloor(-20.0f, 40.0f, -1.0f);
-			SideviewPlayerController player = TestPawns.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
+			PawnPrefabs.BuildFloor(-20.0f, 40.0f, -1.0f);
+			SideviewPlayerController player = PawnPrefabs.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
 			foreach (PlayerStart start in UnityEngine.Object.FindObjectsOfType(typeof(PlayerStart)))
 				start.m_playerTypeToSpawn = player;
 
@@ -59,7 +59,7 @@ public class CameraTests : GameTest
 			box.m_constrainVolume = Box(2.0f, 3.0f);
 			NewArea<QuadrangleCameraArea>("Quad", 10.0f).m_constrainQuad = Quad(3.0f, 3.0f);
 		};
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 	}
 
 	static void MovePlayer(float x)

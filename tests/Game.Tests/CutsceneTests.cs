@@ -15,7 +15,7 @@ public class CutsceneTests : GameTest
 	/// </summary>
 	static void BuildCameraAndFloor()
 	{
-		TestPawns.BuildFloor(-20.0f, 40.0f, -1.0f);
+		PawnPrefabs.BuildFloor(-20.0f, 40.0f, -1.0f);
 		CameraSettings settings = new CameraSettings();
 		settings.m_advancedCameraSettings = new AdvancedCameraSettings();
 		GameObject cameraObject = new GameObject("Main Camera");
@@ -112,7 +112,7 @@ public class CutsceneTests : GameTest
 	T LoadLevelWithCutscene<T>() where T : CutsceneBase
 	{
 		T cutscene = null;
-		TestLevel level = TestLevel.Register(TestLevel.Name);
+		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.Name);
 		level.m_numCheckPoints = 1;
 		level.m_nextLevel = null;
 		level.m_extra = () => {
@@ -128,7 +128,7 @@ public class CutsceneTests : GameTest
 			}
 		};
 		EngineHost.SetJoystickNames("Gamepad");
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		return cutscene;
 	}
 
@@ -169,7 +169,7 @@ public class CutsceneTests : GameTest
 		Cutscene_C3L1_Arrival arrival = null;
 		GameObject skyler = null;
 		LogicParent room = null;
-		TestLevel level = TestLevel.Register("Chapter3_Level1");
+		LevelSceneBuilder level = LevelSceneBuilder.Register("Chapter3_Level1");
 		level.m_scriptType = typeof(Chapter3_Level1_Script);
 		level.m_numCheckPoints = 1;
 		level.m_nextLevel = null;

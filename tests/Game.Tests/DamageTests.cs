@@ -107,20 +107,20 @@ public class DamageTests : GameTest
 	}
 
 	/// <summary>
-	/// Loads the test level with TestPawns' player, whose death effect is "PlayerRemains", and
+	/// Loads the test level with PawnPrefabs' player, whose death effect is "PlayerRemains", and
 	/// returns the player's pawn.
 	/// </summary>
 	static CharacterPawn LoadLevelWithPlayer(System.Action extra)
 	{
-		TestLevel.Register(TestLevel.Name).m_extra = () => {
-			TestPawns.BuildFloor(-5, 5, -1);
-			GameObject player = TestPawns.BuildPlayerPrefab();
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_extra = () => {
+			PawnPrefabs.BuildFloor(-5, 5, -1);
+			GameObject player = PawnPrefabs.BuildPlayerPrefab();
 			player.GetComponent<OnDamageSpawner>().m_deathEffect = NewEffect("PlayerRemains");
 			foreach (PlayerStart start in Object.FindObjectsOfType(typeof(PlayerStart)))
 				start.m_playerTypeToSpawn = player.GetComponent<SideviewPlayerController>();
 			extra();
 		};
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		return GameObject.FindWithTag("Player").GetComponent<CharacterPawn>();
 	}
 

@@ -35,8 +35,8 @@ public class DebugTests : GameTest
 	/// </summary>
 	void LoadLevel()
 	{
-		TestLevel.Register(TestLevel.Name).m_extra = () => {
-			TestPawns.BuildFloor(-5, 25, -1);
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_extra = () => {
+			PawnPrefabs.BuildFloor(-5, 25, -1);
 			GameObject debug = new GameObject("Debug");
 			GameObject fps = EngineHost.CreatePrefab("FPSCounter");
 			fps.AddComponent<GUIText>();
@@ -47,7 +47,7 @@ public class DebugTests : GameTest
 			form.m_skin = ScriptableObject.CreateInstance<GUISkin>();
 			form.m_skin.customStyles = Array.ConvertAll(new[] { "TitleBox", "ScreenshotArea", "ScreenshotBox", "MessageBox", "CancelButton", "SendButton" }, name => new GUIStyle { name = name });
 		};
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 	}
 
 	/// <summary>
@@ -115,7 +115,7 @@ public class DebugTests : GameTest
 	void OpenBugReportAtCheckPoint1(string address)
 	{
 		LoadLevel();
-		Player.transform.position = TestLevel.FindCheckPoint(1).transform.position;
+		Player.transform.position = LevelSceneBuilder.FindCheckPoint(1).transform.position;
 		RunUntil(() => gameManager.activeCheckPointId == 1, 1.0f);
 		PlayerPrefs.SetString("BugReportEmailAddress", address);
 		BugReportMenu.GetInstance().Open();
@@ -136,7 +136,7 @@ public class DebugTests : GameTest
 		RunUntilReal(() => Shows("Report sent"));
 
 		BugReport report = Assert.Single(m_server.Reports);
-		Assert.Equal(TestLevel.Name, report.Fields["level"]);
+		Assert.Equal(LevelSceneBuilder.Name, report.Fields["level"]);
 		Assert.Equal("1", report.Fields["checkpoint"]);
 		Assert.Equal("door stuck", report.Fields["description"]);
 		Assert.Equal("tester@example.org", report.Fields["email"]);
@@ -211,7 +211,7 @@ public class DebugTests : GameTest
 	[Fact]
 	public void TheFlightRecorderWritesALineOnlyWhileRecordingIsOn()
 	{
-		string log = Path.Combine(Path.GetDirectoryName(Application.dataPath), "BlackBox", TestLevel.Name + ".txt");
+		string log = Path.Combine(Path.GetDirectoryName(Application.dataPath), "BlackBox", LevelSceneBuilder.Name + ".txt");
 		if (File.Exists(log))
 			File.Delete(log);
 

@@ -17,18 +17,18 @@ public class HUDTests : GameTest
 		EngineHost.SetJoystickNames("Gamepad");
 		GameManager.CreateInstance(Scenes.BuildGameManagerPrefab());
 		gameManager.m_inventoryTemplates = WeaponTemplates();
-		TestLevel level = TestLevel.Register(TestLevel.Name);
+		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.Name);
 		level.m_extra = () => {
-			TestPawns.BuildFloor(-20, 40, 0);
+			PawnPrefabs.BuildFloor(-20, 40, 0);
 			GameObject camera = new GameObject("MainCamera");
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
 			camera.transform.position = new Vector3(0.0f, 2.0f, -20.0f);
-			SideviewPlayerController player = TestPawns.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
+			SideviewPlayerController player = PawnPrefabs.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
 			foreach (PlayerStart start in Object.FindObjectsOfType(typeof(PlayerStart)))
 				start.m_playerTypeToSpawn = player;
 		};
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		m_hud = (MainHUDLogic)Object.FindObjectOfType(typeof(MainHUDLogic));
 		m_player = GameObject.FindWithTag("Player");
 		Inventory inventory = m_player.GetComponent<Inventory>();
@@ -109,7 +109,7 @@ public class HUDTests : GameTest
 		m_hud.SetHUDHint(HUDHintCategory.STATUS, "Press to use", 0.0f, (int)HUDHintPriority.medium);
 		EngineHost.RunSeconds(0.5f);
 		Assert.True(Shows("Press to use"));
-		m_player.transform.position = TestLevel.FindCheckPoint(1).transform.position;
+		m_player.transform.position = LevelSceneBuilder.FindCheckPoint(1).transform.position;
 		RunUntil(() => Shows("Checkpoint reached"), 1.0f);
 		Assert.False(Shows("Press to use"));
 

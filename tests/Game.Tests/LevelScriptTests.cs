@@ -99,10 +99,10 @@ public class LevelScriptTests : GameTest
 	[Fact]
 	public void TheSecondLevelSetsUpItsFirstCheckPointReactsToItsEventsAndMovesOnAtTheNext()
 	{
-		TestLevel level = TestLevel.Register(TestLevel.NextName);
+		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.NextName);
 		level.m_scriptType = typeof(Chapter1_Level2_Script);
 		level.m_extra = () => {
-			TestPawns.BuildFloor(-20, 40, -1);
+			PawnPrefabs.BuildFloor(-20, 40, -1);
 			GameObject camera = new GameObject("Main Camera");
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
@@ -117,7 +117,7 @@ public class LevelScriptTests : GameTest
 			s.m_CS_C1L2_THE_ATTACK_010 = attack.AddComponent<CutsceneBase>();
 			new GameObject("Notifier").AddComponent<LevelScriptNotifier>();
 		};
-		TestLevel.Load(TestLevel.NextName, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.NextName, null);
 		Chapter1_Level2_Script script = Find<Chapter1_Level2_Script>();
 
 		// StartFrom_CP0: the control room only, the HUD and the player hidden, the asteroid shown.
@@ -142,7 +142,7 @@ public class LevelScriptTests : GameTest
 
 		// Reaching checkpoint 1 starts its Script_CP1: the asteroid shakes and rocks fall.
 		Assert.DoesNotContain("Spawn m_FallingRockParents", MessageRecorder.s_log);
-		Player.transform.position = TestLevel.FindCheckPoint(1).transform.position;
+		Player.transform.position = LevelSceneBuilder.FindCheckPoint(1).transform.position;
 		RunUntil(() => MessageRecorder.s_log.Contains("Spawn m_FallingRockParents"), 1.0f);
 		Assert.Contains("Spawn m_FallingDebrisParents", MessageRecorder.s_log);
 	}
@@ -158,8 +158,8 @@ public class LevelScriptTests : GameTest
 	[Fact]
 	public void AnEventIsKeptForALaterWaitUntilTheScriptMovesToTheNextCheckPoint()
 	{
-		TestLevel.Register(TestLevel.Name).m_scriptType = typeof(AlarmLevelScript);
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_scriptType = typeof(AlarmLevelScript);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		AlarmLevelScript script = Find<AlarmLevelScript>();
 		// The alarm of the setup ends the wait that looks back; the next wait needs a new one.
 		EngineHost.RunFrames(10);
@@ -169,7 +169,7 @@ public class LevelScriptTests : GameTest
 		Assert.Equal(new[] { "kept", "new" }, script.m_heard);
 
 		// A new checkpoint forgets the alarms heard before it.
-		Player.transform.position = TestLevel.FindCheckPoint(1).transform.position;
+		Player.transform.position = LevelSceneBuilder.FindCheckPoint(1).transform.position;
 		RunUntil(() => gameManager.activeCheckPointId == 1, 1.0f);
 		EngineHost.RunFrames(10);
 		Assert.Equal(2, script.m_heard.Count);
@@ -197,15 +197,15 @@ public class LevelScriptTests : GameTest
 		save.Create();
 		save.m_levelName = level;
 		save.m_checkpointID = checkPointId;
-		TestLevel.Load(level, save);
+		LevelSceneBuilder.Load(level, save);
 	}
 
 	[Fact]
 	public void ThePlayerIsEquippedForTheProgressTheLevelNameAndCheckPointGive()
 	{
-		TestLevel.Register("Chapter1_Level3").m_numCheckPoints = 4;
-		TestLevel.Register("Chapter2_Level2");
-		TestLevel.Register("Dlc1_Level1").m_levelType = PlayerProfile.ProgressEntries.DLC1;
+		LevelSceneBuilder.Register("Chapter1_Level3").m_numCheckPoints = 4;
+		LevelSceneBuilder.Register("Chapter2_Level2");
+		LevelSceneBuilder.Register("Dlc1_Level1").m_levelType = PlayerProfile.ProgressEntries.DLC1;
 
 		LoadAt("Chapter1_Level3", 2);
 		Assert.Equal(new[] { true, false, false, false }, Kit());

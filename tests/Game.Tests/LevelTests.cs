@@ -48,42 +48,42 @@ public class LevelTests : GameTest
 	/// </summary>
 	static void AssertStandsAt(int checkPointId)
 	{
-		Assert.InRange(Vector3.Distance(TestLevel.FindCheckPoint(checkPointId).transform.position, Player.transform.position), 0.0f, 0.5f);
+		Assert.InRange(Vector3.Distance(LevelSceneBuilder.FindCheckPoint(checkPointId).transform.position, Player.transform.position), 0.0f, 0.5f);
 	}
 
 	[Fact]
 	public void TheLevelRunsFromCheckPointToCheckPointAndOnToTheNextLevel()
 	{
-		TestLevel.Register(TestLevel.Name).m_scriptType = typeof(RecordingLevelScript);
-		TestLevel.Register(TestLevel.NextName);
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_scriptType = typeof(RecordingLevelScript);
+		LevelSceneBuilder.Register(LevelSceneBuilder.NextName);
 		List<string> scenes = new List<string>();
 		EngineHost.RegisterScene(Scenes.LoadingScene, () => { scenes.Add(Scenes.LoadingScene); Scenes.BuildLoadingScene(); });
 
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		Assert.Equal(new[] { Scenes.LoadingScene }, scenes);
 		Assert.NotNull(Object.FindObjectOfType(typeof(MainHUDLogic)));
 		AssertStandsAt(0);
 		Assert.Equal(new[] { "StartFrom_CP0", "Script_CP0" }, RecordingLevelScript.s_runs);
 
 		// Reaching checkpoint 1 saves there and moves the script on.
-		MovePlayerTo(TestLevel.FindCheckPoint(1).transform.position);
+		MovePlayerTo(LevelSceneBuilder.FindCheckPoint(1).transform.position);
 		RunUntil(() => RecordingLevelScript.s_runs.Count == 3, 1.0f);
 		Assert.Equal("Script_CP1", RecordingLevelScript.s_runs[2]);
 		SaveGame saved = gameManager.saveGameManager.LoadSaveGame(SaveGame.DEFAULT_SAVE_NAME, PlayerProfile.ProgressEntries.Normal);
-		Assert.Equal(TestLevel.Name, saved.m_levelName);
+		Assert.Equal(LevelSceneBuilder.Name, saved.m_levelName);
 		Assert.Equal(1, saved.m_checkpointID);
 
 		// Dying reloads the level at checkpoint 1.
 		RecordingLevelScript.s_runs.Clear();
 		Player.GetComponent<HittableObject>().Kill(null, null);
-		RunUntil(() => TestLevel.IsRunning(TestLevel.Name) && RecordingLevelScript.s_runs.Count == 2, 10.0f);
+		RunUntil(() => LevelSceneBuilder.IsRunning(LevelSceneBuilder.Name) && RecordingLevelScript.s_runs.Count == 2, 10.0f);
 		Assert.Equal(new[] { "StartFrom_CP1", "Script_CP1" }, RecordingLevelScript.s_runs);
 		AssertStandsAt(1);
 
 		// The trigger past the last checkpoint loads the next level.
-		MovePlayerTo(new Vector3(2 * TestLevel.kSpacing, 0.0f, 0.0f));
-		RunUntil(() => TestLevel.IsRunning(TestLevel.NextName), 5.0f);
-		Assert.Equal(TestLevel.NextName, gameManager.saveGameManager.LoadSaveGame(SaveGame.DEFAULT_SAVE_NAME, PlayerProfile.ProgressEntries.Normal).m_levelName);
+		MovePlayerTo(new Vector3(2 * LevelSceneBuilder.kSpacing, 0.0f, 0.0f));
+		RunUntil(() => LevelSceneBuilder.IsRunning(LevelSceneBuilder.NextName), 5.0f);
+		Assert.Equal(LevelSceneBuilder.NextName, gameManager.saveGameManager.LoadSaveGame(SaveGame.DEFAULT_SAVE_NAME, PlayerProfile.ProgressEntries.Normal).m_levelName);
 	}
 
 	static GameObject NewRecorded(string name, Transform parent)
@@ -108,7 +108,7 @@ public class LevelTests : GameTest
 	public void ARoomTogglesItsListsInOrderAsItsFiltersAllowAndWakesItsFuseSockets()
 	{
 		LogicParent room = null;
-		TestLevel.Register(TestLevel.Name).m_extra = () => {
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_extra = () => {
 			room = new GameObject("Lab").AddComponent<LogicParent>();
 			Transform t = room.transform;
 			// Made in another order than the lists give.
@@ -123,7 +123,7 @@ public class LevelTests : GameTest
 			socket.m_poweredObjects = new GameObject[] { NewRecorded("Door", null) };
 			room.m_toggleableObjects.Add(socket.transform);
 		};
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		ToggleRecorder.s_log.Clear();
 
 		gameManager.DisableRoom(room);
@@ -151,8 +151,8 @@ public class LevelTests : GameTest
 	[Fact]
 	public void ThePauseKeyStopsTimeAndThePlayTimeAndResumeGoesOnAtTheTimeScaleSetMeanwhile()
 	{
-		TestLevel.Register(TestLevel.Name);
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		gameManager.SetTimeScale(0.5f);
 
 		Step(KeyCode.Escape);
@@ -178,15 +178,15 @@ public class LevelTests : GameTest
 	[Fact]
 	public void RestartAndExitInThePauseMenuAskFirstThenRestartTheLevelOrGoToTheMainMenu()
 	{
-		TestLevel.Register(TestLevel.Name);
-		TestLevel.Load(TestLevel.Name, null);
-		MovePlayerTo(TestLevel.FindCheckPoint(1).transform.position);
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
+		MovePlayerTo(LevelSceneBuilder.FindCheckPoint(1).transform.position);
 		RunUntil(() => gameManager.activeCheckPointId == 1, 1.0f);
 
 		Step(KeyCode.Escape, KeyCode.DownArrow, KeyCode.Return);
 		Assert.True(Shows("Restart the level from the beginning?"));
 		Step(KeyCode.Return);
-		RunUntil(() => TestLevel.IsRunning(TestLevel.Name), 5.0f);
+		RunUntil(() => LevelSceneBuilder.IsRunning(LevelSceneBuilder.Name), 5.0f);
 		AssertStandsAt(0);
 		Assert.Equal(1.0f, Time.timeScale);
 

@@ -15,10 +15,10 @@ public class PlayerTests : GameTest
 	/// </summary>
 	static void LoadLevel(System.Action extra, System.Action<GameObject> editPrefab = null)
 	{
-		TestLevel level = TestLevel.Register(TestLevel.Name);
+		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.Name);
 		level.m_extra = () => {
-			TestPawns.BuildFloor(-30, 30, -1);
-			GameObject prefab = TestPawns.BuildPlayerPrefab();
+			PawnPrefabs.BuildFloor(-30, 30, -1);
+			GameObject prefab = PawnPrefabs.BuildPlayerPrefab();
 			if (editPrefab != null)
 				editPrefab(prefab);
 			SideviewPlayerController template = prefab.GetComponent<SideviewPlayerController>();
@@ -27,7 +27,7 @@ public class PlayerTests : GameTest
 			if (extra != null)
 				extra();
 		};
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		gameManager.playerProfile.settings.m_inputDevice = PlayerSettings.InputDevice.KeyboardMouse;
 		EngineHost.RunSeconds(0.5f);
 	}
@@ -133,7 +133,7 @@ public class PlayerTests : GameTest
 		float deathY = hips.position.y;
 		EngineHost.RunSeconds(1.0f);
 		Assert.True(hips.position.y < deathY - 1.0f);
-		RunUntil(() => TestLevel.IsRunning(TestLevel.Name) && player != first, 5);
+		RunUntil(() => LevelSceneBuilder.IsRunning(LevelSceneBuilder.Name) && player != first, 5);
 	}
 
 	[Fact]
@@ -219,7 +219,7 @@ public class PlayerTests : GameTest
 	{
 		HittableObject sameLayer = null, front = null, behind = null;
 		LoadLevel(() => {
-			sameLayer = NewTarget("SameLayer", 0.6f, TestPawns.kPlayerLayer);
+			sameLayer = NewTarget("SameLayer", 0.6f, PawnPrefabs.kPlayerLayer);
 			front = NewTarget("Front", 0.9f, "Default");
 			behind = NewTarget("Behind", -0.6f, "Default");
 		});

@@ -47,11 +47,11 @@ public class PostProcessTests : GameTest
 	/// </summary>
 	static void LoadLevel(Action<PostProcessSettings, PostProcessSettings, PostProcessSettings> setup)
 	{
-		TestLevel level = TestLevel.Register(TestLevel.Name);
+		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.Name);
 		level.m_numCheckPoints = 1;
 		level.m_nextLevel = null;
 		level.m_extra = () => {
-			TestPawns.BuildFloor(-20.0f, 40.0f, -1.0f);
+			PawnPrefabs.BuildFloor(-20.0f, 40.0f, -1.0f);
 			GameObject cameraObject = new GameObject("Main Camera");
 			cameraObject.tag = "MainCamera";
 			cameraObject.AddComponent<Camera>();
@@ -62,7 +62,7 @@ public class PostProcessTests : GameTest
 			CameraArea a = NewArea("A", 0.0f), b = NewArea("B", 10.0f);
 			setup(((GameMode)UnityEngine.Object.FindObjectOfType(typeof(GameMode))).m_defaultPostProcessSettings, a.m_postProcessSettings, b.m_postProcessSettings);
 		};
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 	}
 
 	static CameraArea NewArea(string name, float x)

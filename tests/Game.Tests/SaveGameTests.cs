@@ -30,31 +30,31 @@ public class SaveGameTests : GameTest
 	/// </summary>
 	static void ReachCheckPoint1(string levelName)
 	{
-		TestLevel.Load(levelName, null);
-		Player.transform.position = TestLevel.FindCheckPoint(1).transform.position;
+		LevelSceneBuilder.Load(levelName, null);
+		Player.transform.position = LevelSceneBuilder.FindCheckPoint(1).transform.position;
 		RunUntil(() => gameManager.activeCheckPointId == 1, 1.0f);
 	}
 
 	[Fact]
 	public void ACheckPointReachedIsContinuedFromTheMainMenuAfterARestart()
 	{
-		TestLevel.Register(TestLevel.Name);
-		ReachCheckPoint1(TestLevel.Name);
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name);
+		ReachCheckPoint1(LevelSceneBuilder.Name);
 		Assert.True(File.Exists(SavePath(SaveGame.DEFAULT_SAVE_NAME)));
 
 		// The game starts again: only the files are left.
 		EngineHost.Reset();
 		Scenes.RegisterAll();
-		TestLevel.Register(TestLevel.Name);
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name);
 		StartGame();
 		OpenMainMenu();
 		Assert.Equal(LevelScriptBase.GetProgress(1, 1, 1), gameManager.playerProfile.m_progress[0]);
 
 		// Continue is the first entry.
 		Press(KeyCode.Return);
-		RunUntil(() => TestLevel.IsRunning(TestLevel.Name), 5.0f);
+		RunUntil(() => LevelSceneBuilder.IsRunning(LevelSceneBuilder.Name), 5.0f);
 		Assert.Equal(1, gameManager.activeCheckPoint.checkPointId);
-		Assert.InRange(Player.transform.position.x, TestLevel.kSpacing - 0.1f, TestLevel.kSpacing + 0.1f);
+		Assert.InRange(Player.transform.position.x, LevelSceneBuilder.kSpacing - 0.1f, LevelSceneBuilder.kSpacing + 0.1f);
 	}
 
 	[Theory]
@@ -82,19 +82,19 @@ public class SaveGameTests : GameTest
 	[Fact]
 	public void ProgressOnlyRisesAndCountsForChapterAndDlcLevelsOnly()
 	{
-		TestLevel.Register("Chapter1_Level2");
-		TestLevel.Register(TestLevel.Name);
-		TestLevel.Register("Intro_Level");
-		TestLevel.Register("Dlc1_Level1").m_levelType = PlayerProfile.ProgressEntries.DLC1;
+		LevelSceneBuilder.Register("Chapter1_Level2");
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name);
+		LevelSceneBuilder.Register("Intro_Level");
+		LevelSceneBuilder.Register("Dlc1_Level1").m_levelType = PlayerProfile.ProgressEntries.DLC1;
 
 		ReachCheckPoint1("Chapter1_Level2");
-		TestLevel.Load(TestLevel.Name, null);
-		TestLevel.Load("Intro_Level", null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
+		LevelSceneBuilder.Load("Intro_Level", null);
 		Assert.Equal(LevelScriptBase.GetProgress(1, 2, 1), gameManager.playerProfile.m_progress[0]);
 		Assert.Equal("Intro_Level", gameManager.saveGameManager.LoadSaveGame(SaveGame.DEFAULT_SAVE_NAME, PlayerProfile.ProgressEntries.Normal).m_levelName);
 
 		// A DLC level counts in its own slot and saves to its own file.
-		TestLevel.Load("Dlc1_Level1", null);
+		LevelSceneBuilder.Load("Dlc1_Level1", null);
 		Assert.Equal(LevelScriptBase.GetProgress(1, 1, 0), gameManager.playerProfile.m_progress[1]);
 		Assert.Equal("Dlc1_Level1", gameManager.saveGameManager.LoadSaveGame("GAME_DLC1.DAT", PlayerProfile.ProgressEntries.DLC1).m_levelName);
 		Assert.Equal(LevelScriptBase.GetProgress(1, 2, 1), gameManager.saveGameManager.LoadProfile().m_progress[0]);

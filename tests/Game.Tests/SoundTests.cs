@@ -19,12 +19,12 @@ public class SoundTests : GameTest
 
 	static void LoadLevel(System.Action extra = null)
 	{
-		TestLevel level = TestLevel.Register(TestLevel.Name);
+		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.Name);
 		level.m_numCheckPoints = 1;
 		level.m_nextLevel = null;
 		level.m_extra = () => {
-			TestPawns.BuildFloor(-20.0f, 40.0f, -1.0f);
-			SideviewPlayerController player = TestPawns.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
+			PawnPrefabs.BuildFloor(-20.0f, 40.0f, -1.0f);
+			SideviewPlayerController player = PawnPrefabs.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
 			foreach (PlayerStart start in Object.FindObjectsOfType(typeof(PlayerStart)))
 				start.m_playerTypeToSpawn = player;
 
@@ -50,7 +50,7 @@ public class SoundTests : GameTest
 			if (extra != null)
 				extra();
 		};
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 	}
 
 	static AmbienceArea NewAmbienceArea(string name, float x)

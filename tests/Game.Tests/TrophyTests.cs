@@ -21,8 +21,8 @@ public class TrophyTests : GameTest
 		PlayerProfile profile = new PlayerProfile();
 		profile.settings.m_disableGPGS = playGamesEnabled ? 0 : 1;
 		new SaveGameManager().SavePlayerProfile(profile);
-		TestLevel.Register(TestLevel.Name).m_extra = () => TestPawns.BuildFloor(-5, 5, -1);
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_extra = () => PawnPrefabs.BuildFloor(-5, 5, -1);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		return gameManager.playerProfile.statistics;
 	}
 
@@ -158,8 +158,8 @@ public class TrophyTests : GameTest
 		EngineHost.RunSeconds(1.1f);
 		Assert.Empty(Unlocked());
 
-		TestLevel.Register("Dlc1_Level3").m_levelType = PlayerProfile.ProgressEntries.DLC1;
-		TestLevel.Load("Dlc1_Level3", null);
+		LevelSceneBuilder.Register("Dlc1_Level3").m_levelType = PlayerProfile.ProgressEntries.DLC1;
+		LevelSceneBuilder.Load("Dlc1_Level3", null);
 		gameManager.LevelCompleted();
 		EngineHost.RunSeconds(1.1f);
 		Assert.Equal(new[] { TrophyManager.Trophy.clearDlc1Level3.m_uid }, Unlocked());

@@ -20,11 +20,11 @@ public class WeaponTests : GameTest
 	/// </summary>
 	static void LoadLevel(string name, System.Action extra)
 	{
-		TestLevel level = TestLevel.Register(name);
+		LevelSceneBuilder level = LevelSceneBuilder.Register(name);
 		level.m_numCheckPoints = 1;
 		level.m_nextLevel = null;
 		level.m_extra = () => {
-			TestPawns.BuildFloor(-30, 30, -1);
+			PawnPrefabs.BuildFloor(-30, 30, -1);
 			GameObject camera = new GameObject("Main Camera");
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
@@ -32,7 +32,7 @@ public class WeaponTests : GameTest
 			if (extra != null)
 				extra();
 		};
-		TestLevel.Load(name, null);
+		LevelSceneBuilder.Load(name, null);
 		gameManager.playerProfile.settings.m_inputDevice = PlayerSettings.InputDevice.KeyboardMouse;
 		EngineHost.RunSeconds(0.5f);
 	}

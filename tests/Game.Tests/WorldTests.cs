@@ -42,18 +42,18 @@ public class WorldTests : GameTest
 
 	internal static void LoadLevel(System.Action build)
 	{
-		TestLevel level = TestLevel.Register(TestLevel.Name);
+		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.Name);
 		level.m_scriptType = typeof(WorldLevelScript);
 		level.m_numCheckPoints = 1;
 		level.m_nextLevel = null;
 		level.m_extra = () => {
-			TestPawns.BuildFloor(-30, 30, -1);
-			SideviewPlayerController template = TestPawns.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
+			PawnPrefabs.BuildFloor(-30, 30, -1);
+			SideviewPlayerController template = PawnPrefabs.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
 			foreach (PlayerStart start in Object.FindObjectsOfType(typeof(PlayerStart)))
 				start.m_playerTypeToSpawn = template;
 			build();
 		};
-		TestLevel.Load(TestLevel.Name, null);
+		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		gameManager.playerProfile.settings.m_inputDevice = PlayerSettings.InputDevice.KeyboardMouse;
 		EngineHost.RunSeconds(0.5f);
 	}

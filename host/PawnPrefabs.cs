@@ -4,7 +4,7 @@ using UnityEngine;
 /// The player pawn as the game's prefab sets it up, for levels and tests that need a player: the pawn with its
 /// controller, movements, body and a rigged model with the clips the code plays.
 /// </summary>
-public static class TestPawns
+public static class PawnPrefabs
 {
 	public const string kPlayerLayer = "PlayerPawn";
 

@@ -8,7 +8,7 @@ using UnityEngine;
 /// a LevelLoadTrigger past the last checkpoint.
 /// Register it under a level name, then Load it through the game manager.
 /// </summary>
-public class TestLevel
+public class LevelSceneBuilder
 {
 	public const string Name = "Chapter1_Level1";
 	public const string NextName = "Chapter1_Level2";
@@ -31,9 +31,9 @@ public class TestLevel
 	/// <summary>
 	/// Registers a level scene named name with these settings.
 	/// </summary>
-	public static TestLevel Register(string name)
+	public static LevelSceneBuilder Register(string name)
 	{
-		TestLevel level = new TestLevel();
+		LevelSceneBuilder level = new LevelSceneBuilder();
 		EngineHost.RegisterScene(name, level.Build);
 		return level;
 	}
@@ -92,7 +92,7 @@ public class TestLevel
 
 		new GameObject("LevelScript").AddComponent(m_scriptType);
 
-		SideviewPlayerController pawnTemplate = TestPawns.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
+		SideviewPlayerController pawnTemplate = PawnPrefabs.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
 		for (int id = 0; id < m_numCheckPoints; ++id)
 		{
 			BuildCheckPoint(id, pawnTemplate);
