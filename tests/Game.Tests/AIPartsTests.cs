@@ -7,25 +7,9 @@ public class AIPartsTests : GameTest
 	static GameObject player { get { return GameObject.FindWithTag("Player"); } }
 
 	/// <summary>
-	/// The test level: the player at the origin on a floor whose top is y = -1, and a main camera
-	/// that shows x from about -12 to 28.
+	/// AITests' level: the player at the origin on a floor whose top is y = -1, and a main camera.
 	/// </summary>
-	static void LoadLevel(System.Action extra)
-	{
-		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_extra = () => {
-			PawnPrefabs.BuildFloor(-40, 80, -1);
-			GameObject camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
-			camera.transform.position = new Vector3(8, 0, -20);
-			camera.AddComponent<Camera>();
-			camera.AddComponent<SideviewCamera>().enabled = false;
-			foreach (Collider trigger in Object.FindObjectsOfType(typeof(Collider)))
-				if (trigger.isTrigger)
-					trigger.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
-			extra();
-		};
-		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
-	}
+	static void LoadLevel(System.Action extra) { AITests.LoadLevel(extra); }
 
 	/// <summary>
 	/// An enemy pawn prefab on the BotPawn layer: a box body, a model with a head that looks along

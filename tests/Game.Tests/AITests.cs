@@ -170,7 +170,7 @@ public class AITests : GameTest
 	/// The test level: the player at the origin on a floor whose top is y = -1, and a main camera
 	/// that shows x from about -12 to 28 (bots farther out have not been seen by the player).
 	/// </summary>
-	static void LoadLevel(System.Action extra)
+	internal static void LoadLevel(System.Action extra)
 	{
 		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_extra = () => {
 			PawnPrefabs.BuildFloor(-40, 80, -1);
