@@ -209,8 +209,6 @@ public static class HUDSceneBuilder
 	{
 		SingleSound sound = ScriptableObject.CreateInstance<SingleSound>();
 		sound.name = clip;
-		sound.m_sound = new SoundSet();
-		sound.m_sound.m_soundGroup = SoundGroup.Generic;
 		sound.m_sound.m_audioClips = new AudioClip[] { new AudioClip(clip, 0.5f) };
 		return sound;
 	}

@@ -88,7 +88,6 @@ public class LevelSceneBuilder
 		mode.m_defaultPostProcessSettings = new PostProcessSettings();
 		mode.m_defaultPostProcessSettings.m_colorCorrectionRamp = new Texture2D(256, 2, TextureFormat.ARGB32, false);
 		mode.m_defaultPostProcessSettings.m_colorCorrectionRampLowG = new Texture2D(256, 2, TextureFormat.ARGB32, false);
-		mode.m_cachedObjects = new GameMode.CachedObject[0];
 
 		new GameObject("LevelScript").AddComponent(m_scriptType);
 
@@ -121,8 +120,6 @@ public class LevelSceneBuilder
 		go.tag = "CheckPoint";
 		CheckPoint cp = go.AddComponent<CheckPoint>();
 		cp.m_checkPointId = id;
-		cp.m_delayedActivateObjects = new GameObject[0];
-		cp.m_delayedDestroyObjects = new GameObject[0];
 
 		GameObject startObject = new GameObject("PlayerStart" + id);
 		startObject.tag = "PlayerStart";

@@ -62,8 +62,6 @@ public static class PawnPrefabs
 		pawn.m_defaultModel = BuildModelPrefab().transform;
 		pawn.m_headBoneName = kHeadBone;
 		pawn.m_pawnId = "Player";
-		pawn.m_specialJumpAnim = "";
-		pawn.m_voiceOverSoundSets = new CharacterVOSounds[0];
 		pawn.m_team = 0;
 		// Moving, the capsule slides without friction; standing still it grips (slopes).
 		pawn.m_physicMaterial = new PhysicMaterial("Pawn");
@@ -83,13 +81,9 @@ public static class PawnPrefabs
 		go.AddComponent<PhysicsDummy>();
 
 		PMSideviewCharacterNormal normal = go.AddComponent<PMSideviewCharacterNormal>();
-		normal.m_stressSettings = new PMSideviewCharacterNormal.StressSettings();
-		normal.m_movementEffects = new CharacterMovementEffect[0];
 		normal.m_hardLandingDamageAmount = 25;
 		go.AddComponent<PMSideviewCharacterLadder>();
-		PMSideviewCharacterGSwing swing = go.AddComponent<PMSideviewCharacterGSwing>();
-		swing.m_stressSettings = new PMSideviewCharacterGSwing.StressSettings();
-		swing.m_movementEffects = new CharacterMovementEffect[0];
+		go.AddComponent<PMSideviewCharacterGSwing>();
 		go.AddComponent<PMSideviewCharacterIncapacitate>();
 		go.AddComponent<PMSideviewCharacterUseAdvanced>();
 		go.AddComponent<PMSideviewCharacterUseForwardAnimation>();
@@ -100,10 +94,7 @@ public static class PawnPrefabs
 		go.AddComponent<CMSideviewCharacterUseHitAndRun>();
 		go.AddComponent<SideviewCharacterMovementController>();
 
-		Inventory inventory = go.AddComponent<Inventory>();
-		inventory.m_defaultInventory = new InventoryItem[0];
-		inventory.m_defaultWeaponIdentifier = "";
-		inventory.m_defaultInventoryIdentifiers = new string[0];
+		go.AddComponent<Inventory>();
 
 		SideviewCharacterPlayerController controller = go.AddComponent<SideviewCharacterPlayerController>();
 		controller.m_cursor = BuildCursorPrefab().GetComponent<Cursor>();

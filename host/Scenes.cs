@@ -75,7 +75,6 @@ public static class Scenes
 			NewScreen(null, "ID_SPLASH_HEALTH_WARNING", 0.5f, 1.0f, 4.0f, 1.0f, true),
 			NewScreen(null, "ID_SPLASH_AUTOSAVE", 0.5f, 1.0f, 3.0f, 1.0f, true),
 		};
-		splash.m_extraScreens = new SplashScreens.SplashScreen[0];
 		splash.m_esrbScreen = NewScreen("ESRB", string.Empty, 0.0f, 1.0f, 3.0f, 1.0f, false);
 		splash.m_pegiScreen = NewScreen("PEGI", string.Empty, 0.0f, 1.0f, 3.0f, 1.0f, false);
 		splash.m_textStyle = new GUIStyle();

@@ -16,7 +16,7 @@ public partial class GameManager
 	/// Objects toggled per frame by an asynchronous room toggle whose room has no slices of its
 	/// own.
 	/// </summary>
-	public const int kAsyncToggleSliceSize = 16;
+	protected const int kAsyncToggleSliceSize = 16;
 
 	/// <summary>
 	/// Only these level names count for progress; other scenes (Intro_Level, MainMenu) would read

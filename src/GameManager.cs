@@ -28,14 +28,14 @@ public partial class GameManager : JALTAVELMonoBehaviour
 	/// <summary>
 	/// The scene shown while a level loads; its LoadingBackground picks m_fadeTextures[currentDlcNum].
 	/// </summary>
-	public const string kLoadingSceneName = "LoadingScene";
+	protected const string kLoadingSceneName = "LoadingScene";
 
 	/// <summary>
 	/// A menu transition fades over at most 0.3 s of real time, and a menu can close and ask for a
 	/// level in the same frame. A load waits this long first, so the closing menu's transition
 	/// ends before its scene goes away, which frees the menus for the next scene.
 	/// </summary>
-	public const float kMenuTransitionTime = 0.3f;
+	protected const float kMenuTransitionTime = 0.3f;
 
 	public static PlatformID s_platformID = GetPlatformID();
 

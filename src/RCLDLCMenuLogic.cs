@@ -53,7 +53,7 @@ public class RCLDLCMenuLogic : JALTAVELMenu
 		else
 		{
 			string id = "ID_DLC" + level;
-			//Show confirm screen (ConfirmOK shows one only when dirty, so set it as the purchase results below do)
+			//Show confirm screen
 			m_dirty = true;
 			ConfirmOK(locale.GetMenuText(id), "DLC not available");			
 		}

@@ -16,7 +16,7 @@ public class SaveGameManager
 	/// <summary>
 	/// The copy of the profile that ExportData writes and ImportData reads.
 	/// </summary>
-	public const string EXPORT_FILE_NAME = "PROFILE_EXPORT.DAT";
+	protected const string EXPORT_FILE_NAME = "PROFILE_EXPORT.DAT";
 
 	protected bool m_isLoading;
 
@@ -28,7 +28,7 @@ public class SaveGameManager
 		get { return m_isLoading; }
 	}
 
-	public string GetFilePath(string fileName)
+	protected string GetFilePath(string fileName)
 	{
 		return Path.Combine(Application.persistentDataPath, fileName);
 	}

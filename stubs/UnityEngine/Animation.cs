@@ -10,7 +10,6 @@ namespace UnityEngine
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
 
 	/// <summary>A reference to an engine-owned item (AnimationState); compares by identity, false when null.</summary>
 	public class TrackedReference
@@ -44,7 +43,6 @@ namespace UnityEngine
 		public float length { get; set; }
 		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
-		public Bounds localBounds { get; set; }
 		public AnimationEvent[] events
 		{
 			get { return m_events.ConvertAll(e => e.Copy()).ToArray(); }
@@ -99,7 +97,6 @@ namespace UnityEngine
 		}
 		public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
 		public void AddMixingTransform(Transform mix, bool recursive) { if (!m_mixing.Contains(mix)) m_mixing.Add(mix); }
-		public void RemoveMixingTransform(Transform mix) { m_mixing.Remove(mix); }
 
 		internal WrapMode EffectiveWrap
 		{
@@ -129,9 +126,6 @@ namespace UnityEngine
 		bool m_wasLive;
 
 		public bool playAutomatically { get; set; } = true;
-		public bool animatePhysics { get; set; }
-		public AnimationCullingType cullingType { get; set; }
-		public Bounds localBounds { get; set; }
 
 		public AnimationClip clip
 		{
@@ -153,7 +147,6 @@ namespace UnityEngine
 		public bool isPlaying { get { foreach (AnimationState s in m_states) if (s.enabled) return true; return false; } }
 
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states).GetEnumerator(); }
-		public int GetClipCount() { return m_states.Count; }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -173,8 +166,6 @@ namespace UnityEngine
 				if (e.time >= start && e.time <= start + part.length) { AnimationEvent c = e.Copy(); c.time -= start; part.AddEvent(c); }
 			AddClip(part, newName);
 		}
-		public void RemoveClip(string clipName) { AnimationState s = this[clipName]; if (s != null) m_states.Remove(s); }
-		public void RemoveClip(AnimationClip clip) { m_states.RemoveAll(s => s.clip == clip); }
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
 
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
@@ -248,7 +239,6 @@ namespace UnityEngine
 		public void Rewind() { foreach (AnimationState s in m_states) s.time = 0f; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 		public void Sample() { }
-		public void SyncLayer(int layer) { }
 
 		void StopOthers(AnimationState keep, PlayMode mode)
 		{

@@ -22,7 +22,6 @@ namespace UnityEngine
 		public int frequency { get; set; }
 		public int channels { get; set; }
 		public int samples { get { return (int)(length * frequency); } }
-		public bool isReadyToPlay { get { return true; } }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
 		{
 			AudioClip c = new AudioClip();
@@ -53,15 +52,11 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public bool ignoreListenerVolume { get; set; }
 		public bool ignoreListenerPause { get; set; }
 		public bool bypassEffects { get; set; }
-		public bool bypassListenerEffects { get; set; }
-		public bool bypassReverbZones { get; set; }
 		public int priority { get; set; } = 128;
 		public float dopplerLevel { get; set; } = 1f;
 		public float spread { get; set; }
-		public float panLevel { get; set; } = 1f;
 		public float pan { get; set; }
 		public float minDistance { get; set; } = 1f;
 		public float maxDistance { get; set; } = 500f;
@@ -74,11 +69,6 @@ namespace UnityEngine
 			get { return m_time; }
 			set { m_time = m_clip != null ? Mathf.Clamp(value, 0f, m_clip.length) : value; }
 		}
-		public int timeSamples
-		{
-			get { return m_clip != null ? (int)(m_time * m_clip.frequency) : 0; }
-			set { if (m_clip != null && m_clip.frequency > 0) time = (float)value / m_clip.frequency; }
-		}
 
 		public void Play() { Play(0UL); }
 		/// <summary>Delay in samples at 44.1 kHz, as Unity 4 counts it. A stopped source starts from the time it was given (0 after Stop or its end), a playing one starts over.</summary>
@@ -89,7 +79,6 @@ namespace UnityEngine
 			if (m_playing && !m_paused) m_time = 0f;
 			m_paused = false; m_playing = true; m_delay = delay / 44100f;
 		}
-		public void PlayDelayed(float delay) { Play(); m_delay = Mathf.Max(0f, delay); }
 		/// <summary>Rewinds a playing or paused source; a stopped one keeps the time it was given.</summary>
 		public void Stop() { m_wasLive = true; if (m_playing) m_time = 0f; m_playing = false; m_paused = false; m_delay = 0f; }
 		public void Pause() { if (m_playing) m_paused = true; }
@@ -152,22 +141,19 @@ namespace UnityEngine
 	public sealed class AudioLowPassFilter : Behaviour
 	{
 		public float cutoffFrequency { get; set; } = 5000f;
-		public float lowpassResonaceQ { get; set; } = 1f;
 	}
 
 	/// <summary>Holds its settings; setting any single value switches the preset to User, as in Unity.</summary>
 	public sealed class AudioReverbFilter : Behaviour
 	{
-		float m_dryLevel, m_room, m_roomHF, m_roomLF, m_decayTime = 1f, m_decayHFRatio = 0.5f, m_reflectionsLevel = -10000f,
+		float m_room, m_roomHF, m_roomLF, m_decayTime = 1f, m_decayHFRatio = 0.5f, m_reflectionsLevel = -10000f,
 			m_reflectionsDelay, m_reverbLevel, m_reverbDelay = 0.04f, m_diffusion = 100f, m_density = 100f, m_hfReference = 5000f,
-			m_lFReference = 250f, m_roomRolloff;
+			m_lFReference = 250f;
 		float Set(float v) { reverbPreset = AudioReverbPreset.User; return v; }
 		public AudioReverbPreset reverbPreset { get; set; } = AudioReverbPreset.User;
-		public float dryLevel { get { return m_dryLevel; } set { m_dryLevel = Set(value); } }
 		public float room { get { return m_room; } set { m_room = Set(value); } }
 		public float roomHF { get { return m_roomHF; } set { m_roomHF = Set(value); } }
 		public float roomLF { get { return m_roomLF; } set { m_roomLF = Set(value); } }
-		public float roomRolloff { get { return m_roomRolloff; } set { m_roomRolloff = Set(value); } }
 		public float decayTime { get { return m_decayTime; } set { m_decayTime = Set(value); } }
 		public float decayHFRatio { get { return m_decayHFRatio; } set { m_decayHFRatio = Set(value); } }
 		public float reflectionsLevel { get { return m_reflectionsLevel; } set { m_reflectionsLevel = Set(value); } }

@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		internal Collider m_Collider;
 		internal Vector3 m_Point, m_Normal, m_MoveDirection;
-		internal float m_MoveLength;
 
 		public Collider collider { get { return m_Collider; } }
 		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
@@ -21,6 +20,5 @@ namespace UnityEngine
 		public Vector3 point { get { return m_Point; } }
 		public Vector3 normal { get { return m_Normal; } }
 		public Vector3 moveDirection { get { return m_MoveDirection; } }
-		public float moveLength { get { return m_MoveLength; } }
 	}
 }

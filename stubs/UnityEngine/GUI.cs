@@ -45,7 +45,6 @@ namespace UnityEngine
 		public bool control { get { return (modifiers & EventModifiers.Control) != 0; } }
 		public bool alt { get { return (modifiers & EventModifiers.Alt) != 0; } }
 		public bool command { get { return (modifiers & EventModifiers.Command) != 0; } }
-		public bool capsLock { get { return (modifiers & EventModifiers.CapsLock) != 0; } }
 		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
 		public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; } }
 		public void Use() { type = EventType.Used; }
@@ -205,12 +204,6 @@ namespace UnityEngine
 			int perLine = Math.Max(1, (int)(inner / CharWidth)), lines = 0;
 			foreach (string l in text.Split('\n')) lines += Math.Max(1, (l.Length + perLine - 1) / perLine);
 			return lines * lineHeight + padding.top + padding.bottom;
-		}
-
-		public void CalcMinMaxWidth(GUIContent content, out float minWidth, out float maxWidth)
-		{
-			maxWidth = CalcSize(content).x;
-			minWidth = wordWrap ? Math.Min(maxWidth, CharWidth + padding.left + padding.right) : maxWidth;
 		}
 
 		public override string ToString() { return "GUIStyle '" + name + "'"; }
@@ -743,15 +736,6 @@ namespace UnityEngine
 		public static Rect GetRect(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUILayout.Internal_GetRect(content, style, options); }
 	}
 
-	public static class GUIUtility
-	{
-		public static int hotControl { get; set; }
-		public static int keyboardControl { get { return GUI.Internal_FocusId; } set { GUI.Internal_FocusId = value; } }
-		/// <summary>From the current GUI space to screen pixels (y from the top), and back.</summary>
-		public static Vector2 GUIToScreenPoint(Vector2 guiPoint) { return GUI.Internal_LocalToScreen(guiPoint); }
-		public static Vector2 ScreenToGUIPoint(Vector2 screenPoint) { return GUI.Internal_ScreenToLocal(screenPoint); }
-	}
-
 	/// <summary>Screen-space GUI elements placed by their transform position in viewport units.</summary>
 	public class GUIElement : Behaviour
 	{
@@ -781,7 +765,6 @@ namespace UnityEngine
 		public TextAlignment alignment { get; set; }
 		public Vector2 pixelOffset { get; set; }
 		public float lineSpacing { get; set; } = 1f;
-		public float tabSize { get; set; } = 4f;
 		public bool richText { get; set; } = true;
 		public Color color { get { return material.color; } set { material.color = value; } }
 		/// <summary>The text's own material: made on first use (white), or, as a renderer's, a copy of the one assigned (e.g. a font's).</summary>

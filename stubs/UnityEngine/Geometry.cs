@@ -31,7 +31,6 @@ namespace UnityEngine
 
 		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
 		public bool Contains(Vector3 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-		public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }
 
 		public static bool operator ==(Rect a, Rect b) { return a.m_x == b.m_x && a.m_y == b.m_y && a.m_width == b.m_width && a.m_height == b.m_height; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
@@ -80,8 +79,6 @@ namespace UnityEngine
 
 		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public void Expand(float amount) { m_extents += new Vector3(amount, amount, amount) * 0.5f; }
-		public void Expand(Vector3 amount) { m_extents += amount * 0.5f; }
 
 		public bool Contains(Vector3 p)
 		{
@@ -94,14 +91,6 @@ namespace UnityEngine
 			Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
 			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
 		}
-
-		public Vector3 ClosestPoint(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			return new Vector3(Mathf.Clamp(p.x, lo.x, hi.x), Mathf.Clamp(p.y, lo.y, hi.y), Mathf.Clamp(p.z, lo.z, hi.z));
-		}
-
-		public float SqrDistance(Vector3 p) { return (ClosestPoint(p) - p).sqrMagnitude; }
 
 		public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
 
@@ -143,7 +132,6 @@ namespace UnityEngine
 
 		public Vector3 origin { get { return m_origin; } set { m_origin = value; } }
 		public Vector3 direction { get { return m_direction; } set { m_direction = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return m_origin + m_direction * distance; }
 		public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", m_origin, m_direction); }
 	}
 
@@ -159,10 +147,8 @@ namespace UnityEngine
 		public Vector3 normal { get { return m_normal; } set { m_normal = value; } }
 		public float distance { get { return m_distance; } set { m_distance = value; } }
 
-		public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) { this = new Plane(inNormal, inPoint); }
 		public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(m_normal, p) + m_distance; }
 		public bool GetSide(Vector3 p) { return GetDistanceToPoint(p) > 0f; }
-		public bool SameSide(Vector3 a, Vector3 b) { return GetSide(a) == GetSide(b); }
 
 		// enter is the distance along the ray; false when parallel or behind the origin.
 		public bool Raycast(Ray ray, out float enter)
@@ -215,8 +201,6 @@ namespace UnityEngine
 			m_keys.Add(key); Sort();
 			return m_keys.IndexOf(key);
 		}
-		public void RemoveKey(int index) { m_keys.RemoveAt(index); }
-		public int MoveKey(int index, Keyframe key) { m_keys.RemoveAt(index); m_keys.Add(key); Sort(); return m_keys.IndexOf(key); }
 
 		public float Evaluate(float time)
 		{
@@ -239,11 +223,6 @@ namespace UnityEngine
 		{
 			float t = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 		}
 	}
 }

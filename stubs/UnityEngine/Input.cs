@@ -140,15 +140,12 @@ namespace UnityEngine
 			float v;
 			return !s_reset && axisName != null && s_axes.TryGetValue(axisName, out v) ? v : 0f;
 		}
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		/// <summary>Screen pixels, y from the bottom.</summary>
 		public static Vector3 mousePosition { get { return s_mouse; } }
 		public static bool anyKey { get { return !s_reset && s_keys.Count > 0; } }
-		public static bool anyKeyDown { get { return !s_reset && s_keysDown.Count > 0; } }
 		public static string[] GetJoystickNames() { return (string[])s_joystickNames.Clone(); }
 
 		/// <summary>All axes and buttons read 0/false for the rest of this frame; the next frame's edges are unaffected.</summary>

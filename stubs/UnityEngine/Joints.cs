@@ -46,7 +46,6 @@ namespace UnityEngine
 		public Rigidbody connectedBody { get { return m_connectedBody; } set { m_connectedBody = value; Internal_Capture(); } }
 		public Vector3 anchor { get { return m_anchor; } set { m_anchor = value; Internal_Capture(); } }
 		public Vector3 axis { get { return m_axis; } set { m_axis = value; } }
-		public Vector3 connectedAnchor { get { return m_connectedAnchor; } set { m_connectedAnchor = value; } }
 		public float breakForce { get { return m_breakForce; } set { m_breakForce = value; } }
 		public float breakTorque { get { return m_breakTorque; } set { m_breakTorque = value; } }
 

@@ -26,7 +26,6 @@ namespace UnityEngine
 		static bool s_shown;
 
 		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { s_style = style; }
-		public static int GetActivityIndicatorStyle() { return (int)s_style; }
 		public static void StartActivityIndicator() { s_shown = s_style != AndroidActivityIndicatorStyle.DontShow; }
 		public static void StopActivityIndicator() { s_shown = false; }
 		internal static bool Internal_IndicatorShown { get { return s_shown; } }
@@ -72,12 +71,6 @@ namespace UnityEngine
 			if (s_nextUserLayer > 31) return -1;
 			s_layers[layerName] = s_nextUserLayer;
 			return s_nextUserLayer++;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			foreach (KeyValuePair<string, int> p in s_layers) if (p.Value == layer) return p.Key;
-			return "";
 		}
 	}
 }

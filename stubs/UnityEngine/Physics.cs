@@ -321,10 +321,9 @@ namespace UnityEngine
 			{
 				if (!rb.isKinematic) continue;
 				Vector3 pos; Quaternion rot;
-				bool moved = rb.m_hasMovePosition, turned = rb.m_hasMoveRotation;
+				bool moved = rb.m_hasMovePosition;
 				rb.Internal_NextPose(dt, out pos, out rot);
 				if (moved) rb.transform.position = pos;
-				if (turned) rb.transform.rotation = rot;
 				rb.m_kinematicVelocity = rb.m_hasLastPosition ? (pos - rb.m_lastPosition) / dt : Vector3.zero;
 				rb.Internal_ClearForces();
 			}
@@ -346,7 +345,7 @@ namespace UnityEngine
 			for (int i = 0; i < bodies.Count; i++)
 			{
 				Rigidbody rb = bodies[i];
-				moves[i] = !rb.isKinematic && (!rb.m_sleeping || rb.m_hasMovePosition || rb.m_hasMoveRotation);
+				moves[i] = !rb.isKinematic && (!rb.m_sleeping || rb.m_hasMovePosition);
 				if (moves[i]) rb.Internal_NextPose(dt, out poses[i], out rots[i]);
 			}
 			for (int i = 0; i < bodies.Count; i++)

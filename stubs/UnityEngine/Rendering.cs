@@ -8,7 +8,6 @@ namespace UnityEngine
 {
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 	[Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2 }
 	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
 	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
 	public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
@@ -38,17 +37,12 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
-		public int eventMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public RenderTexture targetTexture { get; set; }
 		public DepthTextureMode depthTextureMode { get; set; }
-		public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
-		public bool hdr { get; set; }
-		public bool useOcclusionCulling { get; set; } = true;
 		public float[] layerCullDistances { get; set; } = new float[32];
-		public bool layerCullSpherical { get; set; }
 
 		float TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		float TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -65,7 +59,6 @@ namespace UnityEngine
 			get { return m_aspect ?? (pixelHeight > 0f ? pixelWidth / pixelHeight : 1f); }
 			set { m_aspect = value; }
 		}
-		public void ResetAspect() { m_aspect = null; }
 
 		public Matrix4x4 projectionMatrix
 		{
@@ -78,7 +71,6 @@ namespace UnityEngine
 			}
 			set { m_projection = value; }
 		}
-		public void ResetProjectionMatrix() { m_projection = null; }
 		/// <summary>World to camera space (OpenGL style: the camera looks down -Z in camera space).</summary>
 		public Matrix4x4 worldToCameraMatrix
 		{
@@ -89,8 +81,6 @@ namespace UnityEngine
 			}
 			set { m_worldToCamera = value; }
 		}
-		public void ResetWorldToCameraMatrix() { m_worldToCamera = null; }
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
 		internal static Camera s_current;
 		/// <summary>The first enabled camera tagged "MainCamera".</summary>
@@ -110,7 +100,6 @@ namespace UnityEngine
 				return l.ToArray();
 			}
 		}
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
@@ -160,23 +149,12 @@ namespace UnityEngine
 		}
 
 		public void Render() { }
-		public void RenderWithShader(Shader shader, string replacementTag) { }
 		public bool RenderToCubemap(Cubemap cubemap) { return true; }
 		public bool RenderToCubemap(Cubemap cubemap, int faceMask) { return true; }
 		public bool RenderToCubemap(RenderTexture cubemap) { return true; }
 		public bool RenderToCubemap(RenderTexture cubemap, int faceMask) { return true; }
 		public void SetReplacementShader(Shader shader, string replacementTag) { }
-		public void ResetReplacementShader() { }
 		public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer) { }
-		public void CopyFrom(Camera other)
-		{
-			fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
-			orthographic = other.orthographic; orthographicSize = other.orthographicSize; depth = other.depth; cullingMask = other.cullingMask;
-			clearFlags = other.clearFlags; backgroundColor = other.backgroundColor; rect = other.rect; targetTexture = other.targetTexture;
-			depthTextureMode = other.depthTextureMode; renderingPath = other.renderingPath; hdr = other.hdr;
-			m_aspect = other.m_aspect; m_projection = other.m_projection;
-			transform.position = other.transform.position; transform.rotation = other.transform.rotation;
-		}
 		internal override void Internal_AfterClone(Component source) { layerCullDistances = (float[])((Camera)source).layerCullDistances.Clone(); }
 	}
 
@@ -191,9 +169,7 @@ namespace UnityEngine
 
 		internal Shader() { }
 		public bool isSupported { get { return true; } }
-		public int maximumLOD { get; set; } = -1;
 		public int renderQueue { get; internal set; } = 2000;
-		public static int globalMaximumLOD { get; set; } = -1;
 
 		/// <summary>The shader of that name (the same instance for the same name).</summary>
 		public static Shader Find(string name)
@@ -215,29 +191,14 @@ namespace UnityEngine
 		}
 		internal static string Internal_NameOf(int id) { return id >= 0 && id < s_names.Count ? s_names[id] : null; }
 
-		public static void SetGlobalColor(string propertyName, Color color) { s_globals[PropertyToID(propertyName)] = color; }
-		public static void SetGlobalVector(string propertyName, Vector4 vec) { s_globals[PropertyToID(propertyName)] = vec; }
 		public static void SetGlobalFloat(string propertyName, float value) { s_globals[PropertyToID(propertyName)] = value; }
 		public static void SetGlobalTexture(string propertyName, Texture tex) { s_globals[PropertyToID(propertyName)] = tex; }
 		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { s_globals[PropertyToID(propertyName)] = mat; }
 		public static void SetGlobalFloat(int nameID, float value) { s_globals[nameID] = value; }
-		public static void SetGlobalColor(int nameID, Color color) { s_globals[nameID] = color; }
-		public static void SetGlobalVector(int nameID, Vector4 vec) { s_globals[nameID] = vec; }
 		public static float GetGlobalFloat(string propertyName) { object v; return s_globals.TryGetValue(PropertyToID(propertyName), out v) && v is float ? (float)v : 0f; }
-		public static Vector4 GetGlobalVector(string propertyName)
-		{
-			object v;
-			if (!s_globals.TryGetValue(PropertyToID(propertyName), out v)) return Vector4.zero;
-			return v is Color ? (Vector4)(Color)v : v is Vector4 ? (Vector4)v : Vector4.zero;
-		}
-		public static Color GetGlobalColor(string propertyName) { return GetGlobalVector(propertyName); }
-		public static Texture GetGlobalTexture(string propertyName) { object v; return s_globals.TryGetValue(PropertyToID(propertyName), out v) ? v as Texture : null; }
-		public static Matrix4x4 GetGlobalMatrix(string propertyName) { object v; return s_globals.TryGetValue(PropertyToID(propertyName), out v) && v is Matrix4x4 ? (Matrix4x4)v : Matrix4x4.identity; }
 
 		public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
 		public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
-		public static bool IsKeywordEnabled(string keyword) { return s_keywords.Contains(keyword); }
-		public static void WarmupAllShaders() { }
 
 		internal static void Internal_Reset() { s_globals.Clear(); s_keywords.Clear(); s_found.Clear(); }
 	}
@@ -267,12 +228,10 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 		public string[] shaderKeywords { get; set; } = new string[0];
-		public int passCount { get { return 1; } }
 		public int renderQueue { get { return m_renderQueue >= 0 ? m_renderQueue : shader != null ? shader.renderQueue : 2000; } set { m_renderQueue = value; } }
 		public Color color { get { return GetColor(s_color); } set { SetColor(s_color, value); } }
 		public Texture mainTexture { get { return GetTexture(s_mainTex); } set { SetTexture(s_mainTex, value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public void SetColor(string propertyName, Color color) { SetColor(Shader.PropertyToID(propertyName), color); }
 		public void SetColor(int nameID, Color color) { m_values[nameID] = color; }
@@ -293,7 +252,6 @@ namespace UnityEngine
 		public void SetFloat(int nameID, float value) { m_values[nameID] = value; }
 		public float GetFloat(string propertyName) { return GetFloat(Shader.PropertyToID(propertyName)); }
 		public float GetFloat(int nameID) { object v; return m_values.TryGetValue(nameID, out v) && v is float ? (float)v : 0f; }
-		public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
 		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
 		public void SetTexture(string propertyName, Texture texture) { SetTexture(Shader.PropertyToID(propertyName), texture); }
 		public void SetTexture(int nameID, Texture texture) { m_values[nameID] = texture; }
@@ -321,32 +279,14 @@ namespace UnityEngine
 		{
 			m_values = new Dictionary<int, object>(mat.m_values);
 		}
-		public bool SetPass(int pass) { return true; }
 		public void EnableKeyword(string keyword) { if (Array.IndexOf(shaderKeywords, keyword) < 0) { List<string> l = new List<string>(shaderKeywords); l.Add(keyword); shaderKeywords = l.ToArray(); } }
 		public void DisableKeyword(string keyword) { shaderKeywords = Array.FindAll(shaderKeywords, k => k != keyword); }
 	}
 
 	public sealed class MaterialPropertyBlock
 	{
-		internal Dictionary<int, object> m_values = new Dictionary<int, object>();
-		public void AddFloat(string name, float value) { m_values[Shader.PropertyToID(name)] = value; }
-		public void AddFloat(int nameID, float value) { m_values[nameID] = value; }
-		public void AddVector(string name, Vector4 value) { m_values[Shader.PropertyToID(name)] = value; }
+		Dictionary<int, object> m_values = new Dictionary<int, object>();
 		public void AddVector(int nameID, Vector4 value) { m_values[nameID] = value; }
-		public void AddColor(string name, Color value) { m_values[Shader.PropertyToID(name)] = (Vector4)value; }
-		public void AddColor(int nameID, Color value) { m_values[nameID] = (Vector4)value; }
-		public void AddMatrix(string name, Matrix4x4 value) { m_values[Shader.PropertyToID(name)] = value; }
-		public void AddMatrix(int nameID, Matrix4x4 value) { m_values[nameID] = value; }
-		public void AddTexture(string name, Texture value) { m_values[Shader.PropertyToID(name)] = value; }
-		public void AddTexture(int nameID, Texture value) { m_values[nameID] = value; }
-		public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
-		public float GetFloat(int nameID) { object v; return m_values.TryGetValue(nameID, out v) && v is float ? (float)v : 0f; }
-		public Vector4 GetVector(string name) { return GetVector(Shader.PropertyToID(name)); }
-		public Vector4 GetVector(int nameID) { object v; return m_values.TryGetValue(nameID, out v) && v is Vector4 ? (Vector4)v : Vector4.zero; }
-		public Matrix4x4 GetMatrix(string name) { return GetMatrix(Shader.PropertyToID(name)); }
-		public Matrix4x4 GetMatrix(int nameID) { object v; return m_values.TryGetValue(nameID, out v) && v is Matrix4x4 ? (Matrix4x4)v : Matrix4x4.identity; }
-		public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
-		public Texture GetTexture(int nameID) { object v; return m_values.TryGetValue(nameID, out v) ? v as Texture : null; }
 		public void Clear() { m_values.Clear(); }
 	}
 
@@ -356,16 +296,10 @@ namespace UnityEngine
 		bool m_enabled = true;
 		Material[] m_materials = new Material[0];
 		bool[] m_owned = new bool[0];
-		Dictionary<int, object> m_block;
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public bool castShadows { get; set; } = true;
 		public bool receiveShadows { get; set; } = true;
-		public int lightmapIndex { get; set; } = -1;
-		public Vector4 lightmapTilingOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
-		public bool useLightProbes { get; set; }
-		public Transform lightProbeAnchor { get; set; }
-		public int sortingOrder { get; set; }
 		public bool isVisible { get { return m_enabled && gameObject.activeInHierarchy; } }
 
 		public Material sharedMaterial
@@ -401,12 +335,7 @@ namespace UnityEngine
 			return m_materials[i];
 		}
 
-		public void SetPropertyBlock(MaterialPropertyBlock properties) { m_block = properties != null ? new Dictionary<int, object>(properties.m_values) : null; }
-		public void GetPropertyBlock(MaterialPropertyBlock dest)
-		{
-			dest.m_values.Clear();
-			if (m_block != null) foreach (KeyValuePair<int, object> kv in m_block) dest.m_values[kv.Key] = kv.Value;
-		}
+		public void SetPropertyBlock(MaterialPropertyBlock properties) { }
 
 		/// <summary>The world box: the local bounds (mesh, else a unit box) through the transform.</summary>
 		public Bounds bounds
@@ -436,7 +365,6 @@ namespace UnityEngine
 		{
 			m_materials = (Material[])m_materials.Clone();
 			m_owned = new bool[m_materials.Length];
-			if (m_block != null) m_block = new Dictionary<int, object>(m_block);
 		}
 	}
 
@@ -449,7 +377,6 @@ namespace UnityEngine
 		public Transform[] bones { get { return (Transform[])m_bones.Clone(); } set { m_bones = value != null ? (Transform[])value.Clone() : new Transform[0]; } }
 		public SkinQuality quality { get; set; }
 		public bool updateWhenOffscreen { get; set; }
-		public Bounds localBounds { get; set; }
 		internal override Bounds Internal_LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one); }
 		internal override void Internal_AfterClone(Component source) { base.Internal_AfterClone(source); m_bones = (Transform[])m_bones.Clone(); }
 	}
@@ -463,7 +390,6 @@ namespace UnityEngine
 		public float endWidth { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
 		public Color endColor { get; set; } = Color.white;
-		public int positionCount { get { return m_positions.Count; } set { SetVertexCount(value); } }
 
 		public void SetVertexCount(int count)
 		{
@@ -476,7 +402,6 @@ namespace UnityEngine
 			if (index < 0 || index >= m_positions.Count) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
 			m_positions[index] = position;
 		}
-		public Vector3 GetPosition(int index) { return m_positions[index]; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 
@@ -503,58 +428,25 @@ namespace UnityEngine
 		public float time { get; set; } = 5f;
 		public float startWidth { get; set; } = 1f;
 		public float endWidth { get; set; } = 1f;
-		public bool autodestruct { get; set; }
 	}
 
 	public sealed class ParticleRenderer : Renderer
 	{
-		public float lengthScale { get; set; } = 2f;
-		public float velocityScale { get; set; }
-		public float cameraVelocityScale { get; set; }
-		public float maxParticleSize { get; set; } = 0.25f;
 	}
 
-	/// <summary>Counts the particles emitted; none move or die (nothing is simulated).</summary>
+	/// <summary>Holds its settings; nothing is emitted or simulated.</summary>
 	public class ParticleEmitter : Component
 	{
 		bool m_enabled = true;
-		int m_count;
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public bool emit { get; set; } = true;
-		public float minSize { get; set; } = 0.1f;
-		public float maxSize { get; set; } = 0.1f;
-		public float minEnergy { get; set; } = 3f;
-		public float maxEnergy { get; set; } = 3f;
-		public float minEmission { get; set; } = 50f;
-		public float maxEmission { get; set; } = 50f;
-		public float emitterVelocityScale { get; set; } = 0.05f;
-		public Vector3 worldVelocity { get; set; }
-		public Vector3 localVelocity { get; set; }
-		public Vector3 rndVelocity { get; set; }
 		public bool useWorldSpace { get; set; } = true;
-		public bool rndRotation { get; set; }
 		public float angularVelocity { get; set; }
-		public float rndAngularVelocity { get; set; }
-		public int particleCount { get { return m_count; } }
-		/// <summary>Emits the mean of minEmission and maxEmission.</summary>
-		public void Emit() { m_count += (int)((minEmission + maxEmission) * 0.5f); }
-		public void Emit(int count) { m_count += Math.Max(0, count); }
-		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { m_count++; }
-		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color, float rotation, float angularVelocity) { m_count++; }
-		public void ClearParticles() { m_count = 0; }
-		public void Simulate(float deltaTime) { }
 	}
 
 	public sealed class ParticleAnimator : Component
 	{
 		public Vector3 force { get; set; }
-		public Vector3 rndForce { get; set; }
-		public Vector3 worldRotationAxis { get; set; }
-		public Vector3 localRotationAxis { get; set; }
-		public float sizeGrow { get; set; }
-		public float damping { get; set; } = 1f;
-		public bool doesAnimateColor { get; set; } = true;
-		public bool autodestruct { get; set; }
 		public Color[] colorAnimation { get; set; } = { Color.white, Color.white, Color.white, Color.white, Color.white };
 		internal override void Internal_AfterClone(Component source) { colorAnimation = (Color[])colorAnimation.Clone(); }
 	}
@@ -567,14 +459,9 @@ namespace UnityEngine
 		public float range { get; set; } = 10f;
 		public float spotAngle { get; set; } = 30f;
 		public LightShadows shadows { get; set; }
-		public float shadowStrength { get; set; } = 1f;
-		public float shadowBias { get; set; } = 0.05f;
-		public float shadowSoftness { get; set; } = 4f;
-		public float shadowSoftnessFade { get; set; } = 1f;
 		public LightRenderMode renderMode { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public Texture cookie { get; set; }
-		public float cookieSize { get; set; } = 10f;
 		public Flare flare { get; set; }
 	}
 
@@ -595,7 +482,6 @@ namespace UnityEngine
 		public float aspectRatio { get; set; } = 1f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 2f;
-		public int ignoreLayers { get; set; }
 		public Material material { get; set; }
 	}
 
@@ -605,8 +491,6 @@ namespace UnityEngine
 		public Font(string name) { this.name = name; }
 		/// <summary>The font's material (white), which texts and text meshes using the font are given.</summary>
 		public Material material { get; set; } = new Material((Shader)null) { name = "Font Material" };
-		public string[] fontNames { get; set; } = new string[0];
-		public bool HasCharacter(char c) { return true; }
 	}
 
 	public sealed class TextMesh : Component
@@ -615,12 +499,9 @@ namespace UnityEngine
 		public Font font { get; set; }
 		public int fontSize { get; set; }
 		public FontStyle fontStyle { get; set; }
-		public float offsetZ { get; set; }
 		public TextAlignment alignment { get; set; }
 		public TextAnchor anchor { get; set; }
-		public float characterSize { get; set; } = 1f;
 		public float lineSpacing { get; set; } = 1f;
-		public float tabSize { get; set; } = 4f;
 		public bool richText { get; set; } = true;
 		public Color color { get; set; } = Color.white;
 	}
@@ -628,27 +509,22 @@ namespace UnityEngine
 	/// <summary>Vertex data; the arrays are copied in and out, as in Unity.</summary>
 	public sealed class Mesh : Object
 	{
-		Vector3[] m_vertices = new Vector3[0], m_normals = new Vector3[0];
-		Vector4[] m_tangents = new Vector4[0];
-		Vector2[] m_uv = new Vector2[0], m_uv2 = new Vector2[0];
+		Vector3[] m_vertices = new Vector3[0];
+		Vector2[] m_uv = new Vector2[0];
 		Color[] m_colors = new Color[0];
-		List<int[]> m_triangles = new List<int[]> { new int[0] };
+		int[] m_triangles = new int[0];
 		public Mesh() { }
 		internal Mesh Internal_Copy()
 		{
 			Mesh m = new Mesh();
-			m.name = name; m.bounds = bounds; m.m_vertices = m_vertices; m.m_normals = m_normals; m.m_tangents = m_tangents;
-			m.m_uv = m_uv; m.m_uv2 = m_uv2; m.m_colors = m_colors; m.m_triangles = new List<int[]>(m_triangles);
+			m.name = name; m.bounds = bounds; m.m_vertices = m_vertices;
+			m.m_uv = m_uv; m.m_colors = m_colors; m.m_triangles = m_triangles;
 			return m;
 		}
 
 		static T[] Copy<T>(T[] a) { return a != null ? (T[])a.Clone() : new T[0]; }
 		public Vector3[] vertices { get { return Copy(m_vertices); } set { m_vertices = Copy(value); } }
-		public Vector3[] normals { get { return Copy(m_normals); } set { m_normals = Copy(value); } }
-		public Vector4[] tangents { get { return Copy(m_tangents); } set { m_tangents = Copy(value); } }
 		public Vector2[] uv { get { return Copy(m_uv); } set { m_uv = Copy(value); } }
-		public Vector2[] uv1 { get { return uv2; } set { uv2 = value; } }
-		public Vector2[] uv2 { get { return Copy(m_uv2); } set { m_uv2 = Copy(value); } }
 		public Color[] colors { get { return Copy(m_colors); } set { m_colors = Copy(value); } }
 		public Color32[] colors32
 		{
@@ -658,24 +534,17 @@ namespace UnityEngine
 		/// <summary>Setting the triangles recomputes the bounds, as in Unity.</summary>
 		public int[] triangles
 		{
-			get { List<int> all = new List<int>(); foreach (int[] t in m_triangles) all.AddRange(t); return all.ToArray(); }
-			set { m_triangles = new List<int[]> { Copy(value) }; RecalculateBounds(); }
+			get { return Copy(m_triangles); }
+			set { m_triangles = Copy(value); RecalculateBounds(); }
 		}
-		public int subMeshCount
-		{
-			get { return m_triangles.Count; }
-			set { while (m_triangles.Count > Math.Max(1, value)) m_triangles.RemoveAt(m_triangles.Count - 1); while (m_triangles.Count < value) m_triangles.Add(new int[0]); }
-		}
-		public int[] GetTriangles(int submesh) { return Copy(m_triangles[submesh]); }
-		public void SetTriangles(int[] triangles, int submesh) { if (submesh >= m_triangles.Count) subMeshCount = submesh + 1; m_triangles[submesh] = Copy(triangles); RecalculateBounds(); }
 		public int vertexCount { get { return m_vertices.Length; } }
 		public Bounds bounds { get; set; }
 
 		public void Clear() { Clear(true); }
 		public void Clear(bool keepVertexLayout)
 		{
-			m_vertices = new Vector3[0]; m_normals = new Vector3[0]; m_tangents = new Vector4[0]; m_uv = new Vector2[0]; m_uv2 = new Vector2[0];
-			m_colors = new Color[0]; m_triangles = new List<int[]> { new int[0] }; bounds = new Bounds();
+			m_vertices = new Vector3[0]; m_uv = new Vector2[0];
+			m_colors = new Color[0]; m_triangles = new int[0]; bounds = new Bounds();
 		}
 		public void RecalculateBounds()
 		{
@@ -684,22 +553,6 @@ namespace UnityEngine
 			foreach (Vector3 v in m_vertices) b.Encapsulate(v);
 			bounds = b;
 		}
-		/// <summary>Each vertex normal is the normalised sum of the face normals of its triangles.</summary>
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[m_vertices.Length];
-			foreach (int[] tris in m_triangles)
-				for (int i = 0; i + 2 < tris.Length; i += 3)
-				{
-					int a = tris[i], b = tris[i + 1], c = tris[i + 2];
-					Vector3 f = Vector3.Cross(m_vertices[b] - m_vertices[a], m_vertices[c] - m_vertices[a]);
-					n[a] += f; n[b] += f; n[c] += f;
-				}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			m_normals = n;
-		}
-		public void Optimize() { }
-		public void MarkDynamic() { }
 	}
 
 	public sealed class MeshFilter : Component
@@ -728,10 +581,6 @@ namespace UnityEngine
 		public virtual int height { get { return m_height; } set { m_height = value; } }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
-		public Vector2 texelSize { get { return new Vector2(m_width > 0 ? 1f / m_width : 0f, m_height > 0 ? 1f / m_height : 0f); } }
-		public static int masterTextureLimit { get; set; }
 		public int GetNativeTextureID() { return GetInstanceID(); }
 	}
 
@@ -762,7 +611,6 @@ namespace UnityEngine
 		}
 		public Color GetPixel(int x, int y) { return m_pixels.Length == 0 ? Color.clear : m_pixels[Index(x, y)]; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_width && y < m_height) m_pixels[y * m_width + x] = Store(color); }
-		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)Math.Floor(u * m_width), (int)Math.Floor(v * m_height)); }
 		public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
 		public Color[] GetPixels(int miplevel) { return GetPixels(); }
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
@@ -777,8 +625,6 @@ namespace UnityEngine
 		{
 			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
 		}
-		public Color32[] GetPixels32() { return Array.ConvertAll(m_pixels, c => (Color32)c); }
-		public void SetPixels32(Color32[] colors) { SetPixels(Array.ConvertAll(colors, c => (Color)c)); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
@@ -874,10 +720,8 @@ namespace UnityEngine
 		public bool isVolume { get; set; }
 		public int volumeDepth { get; set; }
 		public bool useMipMap { get; set; }
-		public bool generateMips { get; set; } = true;
 		public bool sRGB { get { return false; } }
 		public bool enableRandomWrite { get; set; }
-		public int antiAliasing { get; set; } = 1;
 		public RenderBuffer colorBuffer { get { return new RenderBuffer(this, false); } }
 		public RenderBuffer depthBuffer { get { return new RenderBuffer(this, true); } }
 		public static RenderTexture active { get; set; }
@@ -886,7 +730,6 @@ namespace UnityEngine
 		public void Release() { m_created = false; }
 		public bool IsCreated() { return m_created; }
 		public void DiscardContents() { }
-		public void MarkRestoreExpected() { }
 		public void SetGlobalShaderProperty(string propertyName) { Shader.SetGlobalTexture(propertyName, this); }
 
 		public static RenderTexture GetTemporary(int width, int height) { return GetTemporary(width, height, 0, RenderTextureFormat.Default); }
@@ -911,28 +754,17 @@ namespace UnityEngine
 	public static class GL
 	{
 		public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1;
-		public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
-		public static bool wireframe { get; set; }
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
-		public static void ClearWithSkybox(bool clearDepth, Camera camera) { }
 		public static void LoadPixelMatrix() { }
 		public static void LoadPixelMatrix(float left, float right, float bottom, float top) { }
-		public static void LoadOrtho() { }
-		public static void LoadIdentity() { }
-		public static void LoadProjectionMatrix(Matrix4x4 mat) { }
-		public static void MultMatrix(Matrix4x4 mat) { }
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
 		public static void Viewport(Rect pixelRect) { }
 		public static void Begin(int mode) { }
 		public static void End() { }
-		public static void Vertex3(float x, float y, float z) { }
 		public static void Vertex(Vector3 v) { }
 		public static void Color(Color c) { }
-		public static void TexCoord2(float x, float y) { }
-		public static void TexCoord(Vector3 v) { }
-		public static void MultiTexCoord2(int unit, float x, float y) { }
 		public static void Flush() { }
 	}
 
@@ -953,8 +785,5 @@ namespace UnityEngine
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera) { }
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex) { }
-		public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation) { }
-		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
-		public static void SetRenderTarget(RenderTexture rt) { RenderTexture.active = rt; }
 	}
 }

@@ -42,9 +42,8 @@ namespace UnityEngine
 		internal Vector3 m_accel, m_deltaV, m_angAccel, m_deltaW;
 		internal bool m_sleeping;
 		internal float m_lowSpeedTime;
-		internal bool m_hasMovePosition, m_hasMoveRotation;
+		internal bool m_hasMovePosition;
 		internal Vector3 m_movePosition;
-		internal Quaternion m_moveRotation;
 		// A kinematic body's velocity, from how far it moved in the last step.
 		internal Vector3 m_kinematicVelocity;
 		internal Vector3 m_lastPosition;
@@ -76,7 +75,6 @@ namespace UnityEngine
 		public bool detectCollisions { get { return m_detectCollisions; } set { m_detectCollisions = value; } }
 		public RigidbodyInterpolation interpolation { get { return m_interpolation; } set { m_interpolation = value; } }
 		public CollisionDetectionMode collisionDetectionMode { get { return m_collisionDetectionMode; } set { m_collisionDetectionMode = value; } }
-		public float maxAngularVelocity { get { return m_maxAngularVelocity; } set { m_maxAngularVelocity = value; } }
 
 		// Local centre of mass: the one set, else the middle of the body's colliders.
 		public Vector3 centerOfMass
@@ -117,11 +115,6 @@ namespace UnityEngine
 			WakeUp();
 		}
 
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(transform.TransformDirection(force), mode);
-		}
-
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
 		{
 			if (m_isKinematic) return;
@@ -142,19 +135,6 @@ namespace UnityEngine
 			AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
 		}
 
-		// The force falls off linearly to zero at explosionRadius; upwardsModifier lowers the
-		// explosion's centre to lift the body.
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-		{
-			Vector3 com = worldCenterOfMass;
-			float dist = (com - explosionPosition).magnitude;
-			if (explosionRadius > 0f && dist > explosionRadius) return;
-			float scale = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
-			Vector3 dir = com - (explosionPosition - Vector3.up * upwardsModifier);
-			dir = dir.sqrMagnitude > 1e-12f ? dir.normalized : Vector3.up;
-			AddForce(dir * (explosionForce * scale), mode);
-		}
-
 		public Vector3 GetPointVelocity(Vector3 worldPoint)
 		{
 			if (m_isKinematic) return m_kinematicVelocity;
@@ -162,7 +142,6 @@ namespace UnityEngine
 		}
 
 		public void MovePosition(Vector3 position) { m_movePosition = position; m_hasMovePosition = true; }
-		public void MoveRotation(Quaternion rot) { m_moveRotation = rot; m_hasMoveRotation = true; }
 
 		// The colliders that move with this body (its own and its children's without a body of their own).
 		internal List<Collider> Internal_Colliders()
@@ -220,13 +199,12 @@ namespace UnityEngine
 			rot = transform.rotation;
 			if (m_hasMovePosition) pos = m_movePosition;
 			else if (!m_isKinematic && !m_sleeping) pos += m_velocity * dt;
-			if (m_hasMoveRotation) rot = m_moveRotation;
-			else if (!m_isKinematic && !m_sleeping)
+			if (!m_isKinematic && !m_sleeping)
 			{
 				float w = m_angularVelocity.magnitude;
 				if (w > 1e-6f) rot = Quaternion.AngleAxis(w * dt * 57.29578f, m_angularVelocity / w) * rot;
 			}
-			m_hasMovePosition = m_hasMoveRotation = false;
+			m_hasMovePosition = false;
 		}
 	}
 }

@@ -257,12 +257,6 @@ namespace UnityEngine
 
 		public Transform FindChild(string name) { return Find(name); }
 
-		public void DetachChildren()
-		{
-			foreach (Transform c in m_children.ToArray())
-				c.parent = null;
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return m_children.ToArray().GetEnumerator();

@@ -141,7 +141,6 @@ namespace UnityEngine
 		public string error { get { lock (m_lock) return m_done ? m_error : null; } }
 		public byte[] bytes { get { lock (m_lock) return m_done ? m_bytes : new byte[0]; } }
 		public string text { get { byte[] b = bytes; return Encoding.UTF8.GetString(b); } }
-		public Dictionary<string, string> responseHeaders { get { lock (m_lock) return new Dictionary<string, string>(m_responseHeaders); } }
 		public float progress { get { return m_done ? 1f : 0f; } }
 		public float uploadProgress { get { return m_done ? 1f : m_uploadProgress; } }
 		public void Dispose() { }

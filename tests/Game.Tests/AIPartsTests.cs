@@ -35,14 +35,9 @@ public class AIPartsTests : GameTest
 		foreach (System.Type part in parts)
 			go.AddComponent(part);
 		Inventory inventory = go.AddComponent<Inventory>();
-		inventory.m_defaultInventory = new InventoryItem[] { Gun() };
+		inventory.m_defaultInventory = AITests.BuildGunTemplates();
 		inventory.m_defaultWeaponIdentifier = "BotGun";
 		return go;
-	}
-
-	static InventoryItem Gun()
-	{
-		return AITests.BuildGunTemplates()[0];
 	}
 
 	static T Place<T>(GameObject prefab, float x, float y) where T : Component
@@ -123,23 +118,11 @@ public class AIPartsTests : GameTest
 				typeof(PMSideviewMaximillianNormal), typeof(CMSideviewMaximillianAim), typeof(SideviewMaximillianMovementController),
 				typeof(AIStateMaximillian_Idle), typeof(AIStateMaximillian_Alert));
 			prefab.AddComponent<Rigidbody>().drag = 2;
-			JointDrive turn = new JointDrive();
-			turn.mode = JointDriveMode.Position;
-			turn.positionSpring = 20;
-			turn.positionDamper = 4;
-			turn.maximumForce = 100;
-			prefab.AddComponent<ConfigurableJoint>().slerpDrive = turn;
+			AITests.AddTurnJoint(prefab);
 			GameObject anims = new GameObject("Maximillian_Anims");
 			anims.transform.parent = prefab.transform;
 			anims.AddComponent<Animation>().AddClip(new AnimationClip("Stand_Idle", 1.0f), "Stand_Idle");
-			PathNode[] nodes = new PathNode[5];
-			for (int i = 0; i < nodes.Length; ++i)
-			{
-				nodes[i] = new GameObject("N" + i).AddComponent<PathNode>();
-				nodes[i].transform.position = new Vector3(4 + 4 * i, 2, 0);
-				if (i > 0)
-					nodes[i - 1].AddConnection(nodes[i], PathNode.MoveType.Fly);
-			}
+			PathNode[] nodes = AITests.AirRoute(4, 20, 4);
 			AIStateMaximillian_Idle idle = prefab.GetComponent<AIStateMaximillian_Idle>();
 			idle.m_patrol = new GameObject[] { nodes[4].gameObject };
 			idle.m_oddsForSeekingToPlayer = 1.0f;
@@ -240,7 +223,7 @@ public class AIPartsTests : GameTest
 	}
 
 	/// <summary>
-	/// A pirate (the character pawn, without emote clips) at x = 8 is alerted to the
+	/// A pirate (AITests' pirate, without emote clips, standing idle) at x = 8 is alerted to the
 	/// player, who then goes far off; it searches and, after its timeout, turns suspicious.
 	/// </summary>
 	[Fact]
@@ -248,17 +231,7 @@ public class AIPartsTests : GameTest
 	{
 		PirateController pirate = null;
 		LoadLevel(() => {
-			GameObject go = PawnPrefabs.BuildPlayerPrefab();
-			Object.DestroyImmediate(go.GetComponent<SideviewCharacterPlayerController>());
-			go.tag = "EnemyPawn";
-			go.layer = LayerMask.NameToLayer("PiratePawn");
-			go.GetComponent<CharacterPawn>().m_team = 1;
-			go.GetComponent<Inventory>().m_defaultInventory = new InventoryItem[] { Gun() };
-			go.GetComponent<Inventory>().m_defaultWeaponIdentifier = "BotGun";
-			go.AddComponent<PirateController>();
-			go.AddComponent<AIStateIdle>();
-			go.AddComponent<AIStateSuspicious_Investigate>();
-			go.AddComponent<AIStateAlert_Aggressive>();
+			GameObject go = AITests.BuildPiratePrefab(typeof(AIStateIdle));
 			pirate = ((GameObject)Object.Instantiate(go, new Vector3(8, 0, 0), Quaternion.identity)).GetComponent<PirateController>();
 		});
 		EngineHost.RunSeconds(0.5f);

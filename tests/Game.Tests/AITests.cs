@@ -26,12 +26,7 @@ public class AITests : GameTest
 		body.mass = 1.0f;
 		body.drag = 2.0f;
 		go.AddComponent<SphereCollider>().radius = 0.4f;
-		JointDrive turn = new JointDrive();
-		turn.mode = JointDriveMode.Position;
-		turn.positionSpring = 20.0f;
-		turn.positionDamper = 4.0f;
-		turn.maximumForce = 100.0f;
-		go.AddComponent<ConfigurableJoint>().slerpDrive = turn;
+		AddTurnJoint(go);
 
 		go.AddComponent<PMSideviewBotNormal>();
 		go.AddComponent<CMSideviewBotAim>();
@@ -42,6 +37,19 @@ public class AITests : GameTest
 		if (withAI)
 			AddBotAI(go, alertState);
 		return go;
+	}
+
+	/// <summary>
+	/// The joint that turns a hovering body to face where it looks.
+	/// </summary>
+	internal static void AddTurnJoint(GameObject go)
+	{
+		JointDrive turn = new JointDrive();
+		turn.mode = JointDriveMode.Position;
+		turn.positionSpring = 20.0f;
+		turn.positionDamper = 4.0f;
+		turn.maximumForce = 100.0f;
+		go.AddComponent<ConfigurableJoint>().slerpDrive = turn;
 	}
 
 	static void AddBotAI(GameObject go, System.Type alertState)
@@ -97,9 +105,9 @@ public class AITests : GameTest
 
 	/// <summary>
 	/// A pirate: the character pawn with the player's body and model, on the PiratePawn layer, with
-	/// the bot's gun, a pirate controller and the patrol, investigate and aggressive alert states.
+	/// the bot's gun, a pirate controller and the given idle, investigate and aggressive alert states.
 	/// </summary>
-	static GameObject BuildPiratePrefab()
+	internal static GameObject BuildPiratePrefab(System.Type idleState)
 	{
 		GameObject go = PawnPrefabs.BuildPlayerPrefab();
 		Object.DestroyImmediate(go.GetComponent<SideviewCharacterPlayerController>());
@@ -113,7 +121,7 @@ public class AITests : GameTest
 		inventory.m_defaultInventory = BuildGunTemplates();
 		inventory.m_defaultWeaponIdentifier = "BotGun";
 		go.AddComponent<PirateController>();
-		go.AddComponent<AIStateIdle_Patrol>();
+		go.AddComponent(idleState);
 		go.AddComponent<AIStateSuspicious_Investigate>();
 		go.AddComponent<AIStateAlert_Aggressive>();
 		return go;
@@ -159,7 +167,7 @@ public class AITests : GameTest
 		return nodes.ToArray();
 	}
 
-	static PathNode[] AirRoute(float x0, float x1, float step)
+	internal static PathNode[] AirRoute(float x0, float x1, float step)
 	{
 		return NodeRow(x0, x1, step, 2, PathNode.MoveType.Fly);
 	}
@@ -174,10 +182,8 @@ public class AITests : GameTest
 	{
 		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_extra = () => {
 			PawnPrefabs.BuildFloor(-40, 80, -1);
-			GameObject camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
+			GameObject camera = NewMainCamera();
 			camera.transform.position = new Vector3(8, 0, -20);
-			camera.AddComponent<Camera>();
 			// The level's side-view camera, held still.
 			camera.AddComponent<SideviewCamera>().enabled = false;
 			// Trigger volumes keep out of sight lines, as the level's do.
@@ -417,7 +423,7 @@ public class AITests : GameTest
 		PirateController p = null;
 		LoadLevel(() => {
 			PathNode[] route = NodeRow(0, 28, 4, 0, PathNode.MoveType.Walk);
-			GameObject go = (GameObject)Object.Instantiate(BuildPiratePrefab(), new Vector3(20, 0, 0), Quaternion.identity);
+			GameObject go = (GameObject)Object.Instantiate(BuildPiratePrefab(typeof(AIStateIdle_Patrol)), new Vector3(20, 0, 0), Quaternion.identity);
 			go.GetComponent<AIStateIdle_Patrol>().m_patrol1 = route[6].gameObject;
 			go.GetComponent<AIStateIdle_Patrol>().m_patrol2 = route[4].gameObject;
 			p = go.GetComponent<PirateController>();

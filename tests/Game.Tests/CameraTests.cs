@@ -46,14 +46,8 @@ public class CameraTests : GameTest
 		level.m_extra = () => {
 			// The pawn stands with its origin 1 above the floor.
 			PawnPrefabs.BuildFloor(-20.0f, 40.0f, -1.0f);
-			SideviewPlayerController player = PawnPrefabs.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
-			foreach (PlayerStart start in UnityEngine.Object.FindObjectsOfType(typeof(PlayerStart)))
-				start.m_playerTypeToSpawn = player;
 
-			GameObject cameraObject = new GameObject("Main Camera");
-			cameraObject.tag = "MainCamera";
-			cameraObject.AddComponent<Camera>();
-			cameraObject.AddComponent<SideviewCamera>();
+			NewMainCamera().AddComponent<SideviewCamera>();
 
 			BoxCameraArea box = NewArea<BoxCameraArea>("Box", 0.0f);
 			box.m_constrainVolume = Box(2.0f, 3.0f);

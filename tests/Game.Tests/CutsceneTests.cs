@@ -18,20 +18,11 @@ public class CutsceneTests : GameTest
 		PawnPrefabs.BuildFloor(-20.0f, 40.0f, -1.0f);
 		CameraSettings settings = new CameraSettings();
 		settings.m_advancedCameraSettings = new AdvancedCameraSettings();
-		GameObject cameraObject = new GameObject("Main Camera");
-		cameraObject.tag = "MainCamera";
-		cameraObject.AddComponent<Camera>();
-		cameraObject.AddComponent<SideviewCamera>().m_settings = settings;
+		NewMainCamera().AddComponent<SideviewCamera>().m_settings = settings;
 
 		GameObject areaObject = new GameObject("Area");
 		areaObject.tag = "CameraArea";
 		BoxCameraArea area = areaObject.AddComponent<BoxCameraArea>();
-		area.m_cameraSettings = new CameraSettings();
-		area.m_cameraSettings.m_advancedCameraSettings = new AdvancedCameraSettings();
-		area.m_areaSettings = new CameraAreaSettings();
-		area.m_interpolationNeighbours = new CameraArea[0];
-		area.m_postProcessSettings = new PostProcessSettings();
-		area.m_areaVolume = new BoxVolume();
 		area.m_areaVolume.m_left = area.m_areaVolume.m_right = area.m_areaVolume.m_top = area.m_areaVolume.m_bottom = 20.0f;
 		area.m_constrainVolume = area.m_areaVolume;
 	}
@@ -71,7 +62,6 @@ public class CutsceneTests : GameTest
 		BendingSegment neck = new BendingSegment();
 		neck.m_firstTransform = neck.m_lastTransform = head.transform;
 		hlc.m_segments = new[] { neck };
-		hlc.m_nonAffectedJoints = new NonAffectedJoints[0];
 		return skyler;
 	}
 
@@ -180,8 +170,6 @@ public class CutsceneTests : GameTest
 			script.m_Room = new[] { room };
 			script.m_rochardCutsceneCharacter = new GameObject("JohnCutsceneCharacter");
 			SingleSound music = ScriptableObject.CreateInstance<SingleSound>();
-			music.m_sound = new SoundSet();
-			music.m_sound.m_audioClips = new AudioClip[0];
 			script.m_musicSkyrig_Full = script.m_musicEvil_Foreboding_March = music;
 			script.m_C3L1_A_HUGE_FAN_010 = new GameObject("C3L1_A_HUGE_FAN_010").AddComponent<CutsceneBase>();
 

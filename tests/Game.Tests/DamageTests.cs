@@ -70,13 +70,6 @@ public class DamageTests : GameTest
 		return EngineHost.CreatePrefab(name).transform;
 	}
 
-	static SoundSet NoSound()
-	{
-		SoundSet sound = new SoundSet();
-		sound.m_audioClips = new AudioClip[0];
-		return sound;
-	}
-
 	/// <summary>
 	/// A bullet fired by owner.
 	/// </summary>
@@ -102,7 +95,6 @@ public class DamageTests : GameTest
 		MaterialHitEffect hitEffect = ScriptableObject.CreateInstance<MaterialHitEffect>();
 		hitEffect.m_materialTypes = new[] { material };
 		hitEffect.m_hitEffect = NewEffect(effect);
-		hitEffect.m_hitSound = NoSound();
 		return hitEffect;
 	}
 
@@ -114,10 +106,7 @@ public class DamageTests : GameTest
 	{
 		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_extra = () => {
 			PawnPrefabs.BuildFloor(-5, 5, -1);
-			GameObject player = PawnPrefabs.BuildPlayerPrefab();
-			player.GetComponent<OnDamageSpawner>().m_deathEffect = NewEffect("PlayerRemains");
-			foreach (PlayerStart start in Object.FindObjectsOfType(typeof(PlayerStart)))
-				start.m_playerTypeToSpawn = player.GetComponent<SideviewPlayerController>();
+			PlayerTemplate().GetComponent<OnDamageSpawner>().m_deathEffect = NewEffect("PlayerRemains");
 			extra();
 		};
 		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
@@ -244,10 +233,9 @@ public class DamageTests : GameTest
 		OnDamageSpawner spawner = crate.gameObject.AddComponent<OnDamageSpawner>();
 		spawner.m_hitEffect = NewEffect("Sparks");
 		spawner.m_deathEffect = NewEffect("Debris");
-		crate.gameObject.AddComponent<OnDeathDestroyer>().m_eventName = string.Empty;
+		crate.gameObject.AddComponent<OnDeathDestroyer>();
 		OnEventSpawner destroySpawner = crate.gameObject.AddComponent<OnEventSpawner>();
 		destroySpawner.m_destroyEffect = NewEffect("Smoke");
-		destroySpawner.m_destroySound = NoSound();
 		ConditionalObject conditional = crate.gameObject.AddComponent<ConditionalObject>();
 		conditional.m_objectID = "Crate1";
 		conditional.m_persistentDestroy = true;
@@ -358,9 +346,6 @@ public class DamageTests : GameTest
 				animation.AddClip(new AnimationClip(clip, 1.0f), clip);
 			station = go.AddComponent<HealthStation>();
 			station.m_collectibleID = "UPGRADE_HEALTH_1";
-			station.m_requiredInventoryItems = new string[0];
-			station.m_endUseText = string.Empty;
-			station.m_activationSound = station.m_useSound = station.m_endSound = NoSound();
 		});
 		HittableObject health = player.GetComponent<HittableObject>();
 		Hit(health, 50, Shot());

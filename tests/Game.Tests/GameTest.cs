@@ -58,6 +58,34 @@ public abstract class GameTest : IDisposable
 		EngineHost.SetKeys();
 	}
 
+	/// <summary>
+	/// The level scene's pawn template, which every player start spawns.
+	/// </summary>
+	protected static GameObject PlayerTemplate()
+	{
+		return ((PlayerStart)UnityEngine.Object.FindObjectOfType(typeof(PlayerStart))).m_playerTypeToSpawn.gameObject;
+	}
+
+	/// <summary>
+	/// The main camera, as the game looks it up.
+	/// </summary>
+	protected static GameObject NewMainCamera()
+	{
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		return camera;
+	}
+
+	protected static GameObject NewBox(string name, float x, float y, Vector3 size, bool trigger = false)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = new Vector3(x, y, 0);
+		go.AddComponent<BoxCollider>().size = size;
+		go.GetComponent<BoxCollider>().isTrigger = trigger;
+		return go;
+	}
+
 	protected static bool Shows(string text)
 	{
 		return Array.IndexOf(EngineHost.GuiTexts(), text) >= 0;

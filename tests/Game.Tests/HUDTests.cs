@@ -20,13 +20,7 @@ public class HUDTests : GameTest
 		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.Name);
 		level.m_extra = () => {
 			PawnPrefabs.BuildFloor(-20, 40, 0);
-			GameObject camera = new GameObject("MainCamera");
-			camera.tag = "MainCamera";
-			camera.AddComponent<Camera>();
-			camera.transform.position = new Vector3(0.0f, 2.0f, -20.0f);
-			SideviewPlayerController player = PawnPrefabs.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
-			foreach (PlayerStart start in Object.FindObjectsOfType(typeof(PlayerStart)))
-				start.m_playerTypeToSpawn = player;
+			NewMainCamera().transform.position = new Vector3(0.0f, 2.0f, -20.0f);
 		};
 		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		m_hud = (MainHUDLogic)Object.FindObjectOfType(typeof(MainHUDLogic));
@@ -241,7 +235,7 @@ public class HUDTests : GameTest
 		display.m_titleMesh = NewTextMesh("Title", display.transform);
 		display.m_descriptionMesh = NewTextMesh("Description", display.transform);
 		Transform target = new GameObject("Terminal").transform;
-		target.gameObject.AddComponent<InfoLaserDescription>().m_infoLaserID = "";
+		target.gameObject.AddComponent<InfoLaserDescription>();
 		EngineHost.Frame();
 		int since = Time.frameCount;
 		Transform aimedAt = target;

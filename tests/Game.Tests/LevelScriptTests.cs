@@ -103,10 +103,7 @@ public class LevelScriptTests : GameTest
 		level.m_scriptType = typeof(Chapter1_Level2_Script);
 		level.m_extra = () => {
 			PawnPrefabs.BuildFloor(-20, 40, -1);
-			GameObject camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
-			camera.AddComponent<Camera>();
-			camera.AddComponent<SideviewCamera>();
+			NewMainCamera().AddComponent<SideviewCamera>();
 			Chapter1_Level2_Script s = Find<Chapter1_Level2_Script>();
 			BuildReferencedObjects(s);
 			s.m_Skyler_Intro = Music("Skyler_Intro");

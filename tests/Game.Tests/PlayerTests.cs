@@ -18,12 +18,8 @@ public class PlayerTests : GameTest
 		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.Name);
 		level.m_extra = () => {
 			PawnPrefabs.BuildFloor(-30, 30, -1);
-			GameObject prefab = PawnPrefabs.BuildPlayerPrefab();
 			if (editPrefab != null)
-				editPrefab(prefab);
-			SideviewPlayerController template = prefab.GetComponent<SideviewPlayerController>();
-			foreach (PlayerStart start in Object.FindObjectsOfType(typeof(PlayerStart)))
-				start.m_playerTypeToSpawn = template;
+				editPrefab(PlayerTemplate());
 			if (extra != null)
 				extra();
 		};
@@ -49,44 +45,14 @@ public class PlayerTests : GameTest
 		EngineHost.SetKeys();
 	}
 
-	static GameObject NewVolume(string name, float x, float y, Vector3 size)
-	{
-		GameObject go = NewBox(name, x, y, size);
-		go.GetComponent<BoxCollider>().isTrigger = true;
-		return go;
-	}
-
-	static GameObject NewBox(string name, float x, float y, Vector3 size)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = new Vector3(x, y, 0);
-		go.AddComponent<BoxCollider>().size = size;
-		return go;
-	}
-
-	static SoundSet NoSound()
-	{
-		SoundSet set = new SoundSet();
-		set.m_audioClips = new AudioClip[0];
-		return set;
-	}
-
 	/// <summary>
 	/// A terminal the player can use once, 1.5 wide around x; using it tells the level script.
 	/// </summary>
 	static GenericConsole NewConsole(float x)
 	{
-		GenericConsole console = NewVolume("Console", x, 0, new Vector3(1.5f, 2, 2)).AddComponent<GenericConsole>();
-		console.m_requiredInventoryItems = new string[0];
-		console.m_activationSound = NoSound();
-		console.m_endSound = NoSound();
-		console.m_useSound = NoSound();
+		GenericConsole console = NewBox("Console", x, 0, new Vector3(1.5f, 2, 2), true).AddComponent<GenericConsole>();
 		console.m_useEvent = "ConsoleUsed";
 		console.m_canUseText = "ID_HINT_MOVE";
-		console.m_endUseText = "";
-		console.m_pawnAnimation = "";
-		console.m_additionalEventTargets = new GameObject[0];
-		console.m_additionalEvent = "";
 		console.m_useOnce = true;
 		return console;
 	}
@@ -97,7 +63,7 @@ public class PlayerTests : GameTest
 		GenericConsole console = null;
 		LoadLevel(() => {
 			console = NewConsole(-4);
-			NewVolume("Ladder", 6, 2.5f, new Vector3(1.2f, 7, 2)).AddComponent<LadderVolume>();
+			NewBox("Ladder", 6, 2.5f, new Vector3(1.2f, 7, 2), true).AddComponent<LadderVolume>();
 		});
 		GameObject first = player;
 
@@ -254,8 +220,8 @@ public class PlayerTests : GameTest
 	public void TheLadderHoldsThePawnBelowItsTopAndSidewaysInItsExitVolumeLetsGo()
 	{
 		LoadLevel(() => {
-			NewVolume("Ladder", 0, 1.5f, new Vector3(1.2f, 5, 2)).AddComponent<LadderVolume>();
-			NewVolume("LadderExit", 0, 3.5f, new Vector3(3, 1, 2)).AddComponent<LadderExitVolume>().m_canExitLeft = false;
+			NewBox("Ladder", 0, 1.5f, new Vector3(1.2f, 5, 2), true).AddComponent<LadderVolume>();
+			NewBox("LadderExit", 0, 3.5f, new Vector3(3, 1, 2), true).AddComponent<LadderExitVolume>().m_canExitLeft = false;
 		});
 
 		HoldUntil(() => physicMovement is PMSideviewCharacterLadder, 1.0f, KeyCode.W);
@@ -277,7 +243,7 @@ public class PlayerTests : GameTest
 		GenericConsole console = null;
 		LoadLevel(() => {
 			// A health station whose upgrade is taken cannot be used (-1).
-			GameObject go = NewVolume("HealthStation", 0, 0, new Vector3(1.5f, 2, 2));
+			GameObject go = NewBox("HealthStation", 0, 0, new Vector3(1.5f, 2, 2), true);
 			go.AddComponent<Animation>().AddClip(new AnimationClip("Health Station Animation 1", 1.0f), "Health Station Animation 1");
 			HealthStation station = go.AddComponent<HealthStation>();
 			station.m_collectibleID = "UPGRADE_HEALTH_1";

@@ -52,9 +52,7 @@ public class PostProcessTests : GameTest
 		level.m_nextLevel = null;
 		level.m_extra = () => {
 			PawnPrefabs.BuildFloor(-20.0f, 40.0f, -1.0f);
-			GameObject cameraObject = new GameObject("Main Camera");
-			cameraObject.tag = "MainCamera";
-			cameraObject.AddComponent<Camera>();
+			GameObject cameraObject = NewMainCamera();
 			cameraObject.AddComponent<RTCamera>();
 			cameraObject.AddComponent<UberPostProcessProbe>();
 			cameraObject.AddComponent<SideviewCamera>();

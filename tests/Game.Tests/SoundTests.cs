@@ -24,13 +24,8 @@ public class SoundTests : GameTest
 		level.m_nextLevel = null;
 		level.m_extra = () => {
 			PawnPrefabs.BuildFloor(-20.0f, 40.0f, -1.0f);
-			SideviewPlayerController player = PawnPrefabs.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
-			foreach (PlayerStart start in Object.FindObjectsOfType(typeof(PlayerStart)))
-				start.m_playerTypeToSpawn = player;
 
-			GameObject cameraObject = new GameObject("Main Camera");
-			cameraObject.tag = "MainCamera";
-			cameraObject.AddComponent<Camera>();
+			GameObject cameraObject = NewMainCamera();
 			cameraObject.AddComponent<SideviewCamera>();
 			GameObject listener = new GameObject("AudioListener");
 			listener.tag = "AudioListener";

@@ -25,25 +25,13 @@ public class WeaponTests : GameTest
 		level.m_nextLevel = null;
 		level.m_extra = () => {
 			PawnPrefabs.BuildFloor(-30, 30, -1);
-			GameObject camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
-			camera.AddComponent<Camera>();
-			camera.AddComponent<SideviewCamera>();
+			NewMainCamera().AddComponent<SideviewCamera>();
 			if (extra != null)
 				extra();
 		};
 		LevelSceneBuilder.Load(name, null);
 		gameManager.playerProfile.settings.m_inputDevice = PlayerSettings.InputDevice.KeyboardMouse;
 		EngineHost.RunSeconds(0.5f);
-	}
-
-	static GameObject NewBox(string name, float x, float y, Vector3 size, bool trigger = false)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = new Vector3(x, y, 0);
-		go.AddComponent<BoxCollider>().size = size;
-		go.GetComponent<BoxCollider>().isTrigger = trigger;
-		return go;
 	}
 
 	static GameObject NewCrate(float x)

@@ -14,8 +14,6 @@ public class WorldPartsTests : GameTest
 
 	static void LoadLevel(System.Action build) { WorldTests.LoadLevel(build); }
 
-	static SoundSet Silent() { return WorldTests.Silent(); }
-
 	static GameObject NewBox(string name, Vector3 at, Vector3 size, bool isTrigger) { return WorldTests.NewBox(name, at, size, isTrigger); }
 
 	/// <summary>
@@ -28,38 +26,12 @@ public class WorldPartsTests : GameTest
 		return go.AddComponent<Rigidbody>();
 	}
 
-	/// <summary>
-	/// A usable object of type T in a volume at x, with its sounds and texts.
-	/// </summary>
-	static T NewUsable<T>(float x) where T : UsableObject
-	{
-		T usable = NewBox(typeof(T).Name, new Vector3(x, 0.0f, 0.0f), new Vector3(1.5f, 2.0f, 2.0f), true).AddComponent<T>();
-		usable.m_requiredInventoryItems = new string[0];
-		usable.m_activationSound = Silent();
-		usable.m_endSound = Silent();
-		usable.m_useSound = Silent();
-		usable.m_endUseText = "";
-		usable.m_pawnAnimation = "";
-		return usable;
-	}
+	static T NewUsable<T>(float x) where T : UsableObject { return WorldTests.NewUsable<T>(x); }
 
 	/// <summary>
 	/// An elevator platform at x with a stop on the floor and one 6 units up.
 	/// </summary>
-	static Elevator NewElevator(float x)
-	{
-		GameObject go = NewBox("Elevator", new Vector3(x, -1.25f, 0.0f), new Vector3(3.0f, 0.5f, 3.0f), false);
-		go.AddComponent<Rigidbody>().isKinematic = true;
-		Elevator elevator = go.AddComponent<Elevator>();
-		elevator.m_elevatorGoals = new ElevatorGoal[2];
-		for (int i = 0; i < 2; ++i)
-		{
-			elevator.m_elevatorGoals[i] = new GameObject("Stop" + i).AddComponent<ElevatorGoal>();
-			elevator.m_elevatorGoals[i].transform.position = new Vector3(x, -1.25f + 6.0f * i, 0.0f);
-			elevator.m_elevatorGoals[i].m_door = new Door[0];
-		}
-		return elevator;
-	}
+	static Elevator NewElevator(float x) { return WorldTests.BuildElevator(x, new float[] { -1.25f, 4.75f }); }
 
 	static Animation NewAnimation(GameObject go, string clip, float length)
 	{
@@ -125,7 +97,6 @@ public class WorldPartsTests : GameTest
 			projector.targetElevator = elevator;
 			projector.messageToBroadcastUp = "RequestMoveUp";
 			projector.messageToBroadcastDown = "RequestMoveDown";
-			projector.m_projectorDisplayInfo = new AdvancedUsableObject.ProjectorDisplayInfo[0];
 		});
 
 		WalkToAndUse(projector);
@@ -168,7 +139,7 @@ public class WorldPartsTests : GameTest
 			anchor.AddComponent<MagnetBlock>().m_forceAttach = true;
 			loose = NewBox("Loose", new Vector3(-27.3f, 2.5f, 0.0f), Vector3.one, false).AddComponent<Rigidbody>();
 			loose.useGravity = false;
-			loose.gameObject.AddComponent<MagnetBlock>().m_attachSound = Silent();
+			loose.gameObject.AddComponent<MagnetBlock>();
 		});
 
 		RunUntil(() => loose.position == new Vector3(-27.0f, 2.0f, 0.0f), 1.0f);
@@ -259,8 +230,6 @@ public class WorldPartsTests : GameTest
 			go = NewBox("Descending", new Vector3(-14.0f, 3.0f, 0.0f), new Vector3(2.0f, 0.3f, 1.0f), false);
 			descending = go.AddComponent<Rigidbody>();
 			DescendingPlatform platform = go.AddComponent<DescendingPlatform>();
-			platform.m_StartSound = Silent();
-			platform.m_StopSound = Silent();
 		});
 
 		EngineHost.RunSeconds(4.0f);
@@ -274,10 +243,7 @@ public class WorldPartsTests : GameTest
 	{
 		GameObject carts = null, crushers = null, rockTarget = null;
 		LoadLevel(() => {
-			GameObject cameraObject = new GameObject("Main Camera");
-			cameraObject.tag = "MainCamera";
-			cameraObject.AddComponent<Camera>();
-			cameraObject.AddComponent<SideviewCamera>();
+			NewMainCamera().AddComponent<SideviewCamera>();
 
 			carts = new GameObject("RockCarts");
 			RockCartParentScript cartParent = carts.AddComponent<RockCartParentScript>();

@@ -48,21 +48,11 @@ public class WorldTests : GameTest
 		level.m_nextLevel = null;
 		level.m_extra = () => {
 			PawnPrefabs.BuildFloor(-30, 30, -1);
-			SideviewPlayerController template = PawnPrefabs.BuildPlayerPrefab().GetComponent<SideviewPlayerController>();
-			foreach (PlayerStart start in Object.FindObjectsOfType(typeof(PlayerStart)))
-				start.m_playerTypeToSpawn = template;
 			build();
 		};
 		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		gameManager.playerProfile.settings.m_inputDevice = PlayerSettings.InputDevice.KeyboardMouse;
 		EngineHost.RunSeconds(0.5f);
-	}
-
-	internal static SoundSet Silent()
-	{
-		SoundSet sound = new SoundSet();
-		sound.m_audioClips = new AudioClip[0];
-		return sound;
 	}
 
 	internal static GameObject NewBox(string name, Vector3 at, Vector3 size, bool isTrigger)
@@ -98,7 +88,6 @@ public class WorldTests : GameTest
 		door.m_startingState = startingState;
 		door.m_doorSpeed = 4.0f;
 		door.m_integrationSpeed = 10.0f;
-		door.m_audio_DoorLocked = Silent();
 		door.m_doorObject = NewBox("Leaf", at, new Vector3(0.5f, 4.0f, 4.0f), false);
 		door.m_doorObject.AddComponent<Rigidbody>().isKinematic = true;
 		door.m_doorObject.transform.parent = go.transform;
@@ -119,15 +108,13 @@ public class WorldTests : GameTest
 		GameObject go = NewBox("Fuse", at, new Vector3(0.3f, 0.3f, 0.3f), false);
 		go.AddComponent<Rigidbody>();
 		Fuse fuse = go.AddComponent<Fuse>();
-		fuse.m_attachEffects = new GameObject[0];
-		fuse.m_attachSound = Silent();
 		return fuse;
 	}
 
 	/// <summary>
 	/// An elevator platform at x with a stop at each height; the stops have the doors given.
 	/// </summary>
-	static Elevator BuildElevator(float x, float[] heights, params Door[] doors)
+	internal static Elevator BuildElevator(float x, float[] heights, params Door[] doors)
 	{
 		GameObject go = NewBox("Elevator", new Vector3(x, heights[0], 0.0f), new Vector3(3.0f, 0.5f, 3.0f), false);
 		go.AddComponent<Rigidbody>().isKinematic = true;
@@ -141,17 +128,19 @@ public class WorldTests : GameTest
 		return elevator;
 	}
 
+	/// <summary>
+	/// A usable object of type T in a volume at x.
+	/// </summary>
+	internal static T NewUsable<T>(float x) where T : UsableObject
+	{
+		return NewBox(typeof(T).Name, new Vector3(x, 0.0f, 0.0f), new Vector3(1.5f, 2.0f, 2.0f), true).AddComponent<T>();
+	}
+
 	static ElevatorCallButton BuildCallButton(float x, Elevator elevator, int goal)
 	{
-		ElevatorCallButton button = NewBox("CallButton", new Vector3(x, 0.0f, 0.0f), new Vector3(1.5f, 2.0f, 2.0f), true).AddComponent<ElevatorCallButton>();
+		ElevatorCallButton button = NewUsable<ElevatorCallButton>(x);
 		button.m_targetElevator = elevator;
 		button.m_targetGoal = elevator.m_elevatorGoals[goal];
-		button.m_requiredInventoryItems = new string[0];
-		button.m_activationSound = Silent();
-		button.m_endSound = Silent();
-		button.m_useSound = Silent();
-		button.m_endUseText = "";
-		button.m_pawnAnimation = "";
 		return button;
 	}
 
@@ -165,10 +154,7 @@ public class WorldTests : GameTest
 		T mover = go.AddComponent<T>();
 		mover.m_elevatorGoals = new ElevatorGoal[stops];
 		for (int i = 0; i < stops; ++i)
-		{
 			mover.m_elevatorGoals[i] = NewObject<ElevatorGoal>("Stop" + i, new Vector3(x + 2.0f * i, 3.0f, 0.0f));
-			mover.m_elevatorGoals[i].m_door = new Door[0];
-		}
 		return mover;
 	}
 
@@ -328,8 +314,6 @@ public class WorldTests : GameTest
 			dark = new GameObject("Dark");
 			lamp.m_onObjects = new GameObject[] { lit };
 			lamp.m_offObjects = new GameObject[] { dark };
-			lamp.m_onSound = Silent();
-			lamp.m_offSound = Silent();
 			socket = BuildSocket(-5.0f, lamp.gameObject);
 			socket.m_damageDetachDuration = 1.0f;
 			fuse = BuildFuse(new Vector3(-9.0f, 5.0f, 0.0f));
@@ -421,7 +405,6 @@ public class WorldTests : GameTest
 			GameObject volume = NewBox("Trigger", new Vector3(4.0f, 0.0f, 0.0f), new Vector3(1.0f, 2.0f, 2.0f), true);
 			trigger = volume.AddComponent<GenericTrigger>();
 			trigger.m_eventName = "EnteredHall";
-			trigger.m_exitEventName = "";
 			trigger.m_additionalEventTarget = mediator.gameObject;
 			trigger.m_additionalEvent = "ActivateSet";
 			trigger.m_additionalEventParam = "Close";
@@ -429,7 +412,6 @@ public class WorldTests : GameTest
 			Timer timer = volume.AddComponent<Timer>();
 			timer.m_triggerOnCollision = true;
 			timer.m_timerMin = timer.m_timerMax = 1.0f;
-			timer.m_behavioursToRun = new Behaviour[0];
 			timer.m_gameObjectsToRun = new GameObject[] { alarm = new GameObject("Alarm") };
 		});
 		Assert.True(on.active && !off.active && !alarm.active);
@@ -449,10 +431,8 @@ public class WorldTests : GameTest
 		CargoMover cargo = null;
 		LoadLevel(() => {
 			mover = BuildMover<ObjectMover>(-20.0f, 3);
-			mover.m_goalSpecificSettings = new SpeedChange[0];
 			mover.m_onDestroyNotifyEvent = "MoverGone";
 			cargo = BuildMover<CargoMover>(10.0f, 2);
-			cargo.m_goalSpecificSettings = new GoalChange[0];
 			cargo.m_isLooping = true;
 			CargoMoverSettings kill = cargo.gameObject.AddComponent<CargoMoverSettings>();
 			kill.m_frontKill = new GameObject("FrontKill");
