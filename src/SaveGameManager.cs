@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class SaveGameManager
 {
-	public const string PROFILE_FILE_NAME = "PROFILE.DAT";
+	private const string PROFILE_FILE_NAME = "PROFILE.DAT";
 
 	/// <summary>
 	/// The copy of the profile that ExportData writes and ImportData reads.

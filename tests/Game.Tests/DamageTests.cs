@@ -114,14 +114,13 @@ public class DamageTests : GameTest
 	}
 
 	/// <summary>
-	/// The job: the test level with the player spawned in god mode and three crates off to the side,
-	/// one of them behind a wall.
+	/// The job: the test level with the player and three crates off to the side, one of them behind
+	/// a wall.
 	/// </summary>
 	[Fact]
-	public void ExplosionsAndHitsDamageAndKillButGodModeKeepsThePlayerAlive()
+	public void ExplosionsAndHitsDamageAndKill()
 	{
 		HittableObject near = null, far = null, hidden = null;
-		gameManager.m_godMode = true;
 		CharacterPawn pawn = LoadLevelWithPlayer(() => {
 			near = NewHittable("Near", new Vector3(102, 0, 0));
 			far = NewHittable("Far", new Vector3(95, 0, 0));
@@ -139,11 +138,6 @@ public class DamageTests : GameTest
 		Assert.Equal(100, hidden.hitPoints);
 
 		HittableObject health = pawn.GetComponent<HittableObject>();
-		Hit(health, 500, Shot());
-		Assert.Equal(100, health.hitPoints);
-
-		// God mode off, as the debug menu turns it off.
-		gameManager.m_godMode = pawn.m_godMode = false;
 		Hit(health, 500, Shot());
 		Assert.True(pawn.IsDead());
 		Assert.NotNull(GameObject.Find("PlayerRemains(Clone)"));

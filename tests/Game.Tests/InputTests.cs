@@ -140,6 +140,7 @@ public class InputTests : GameTest
 		StepPad("Axis6", 13);
 		StepPad("Button0");
 		Assert.True(Shows("Settings saved"));
+		Assert.Equal(15, gameManager.saveGameManager.LoadProfile().settings.m_gamepadBindings[(int)PlayerSettings.GamepadBindings.JUMP].button);
 
 		// Jump, and with it select, is button 15 now; cancel (melee) stays button 1.
 		EngineHost.SetButton("Button15", true);

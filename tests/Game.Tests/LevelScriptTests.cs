@@ -176,15 +176,19 @@ public class LevelScriptTests : GameTest
 	}
 
 	/// <summary>
-	/// What the player's gun can do where the level starts: grab droids, carry the rock cutter,
-	/// carry explosives, grab characters.
+	/// The player's kit where the level starts: the weapon, the attachments it has besides the beam,
+	/// what the beam can grab and the explosium carried.
 	/// </summary>
-	static bool[] Kit()
+	static string Kit()
 	{
 		Pawn pawn = Player.GetComponent<Pawn>();
 		WeaponAttachmentGravityBeamBarrel beam = Find<LevelScriptBase>().GetGravityBeamBarrel(Player);
-		bool rockCutter = pawn.weapon.GetAttachment("RockCutterBarrel", pawn.weapon.transform) != null;
-		return new[] { beam.m_allowGrabbingDroids, rockCutter, pawn.inventory.FindItem("Explosium") != null, beam.m_allowGrabbingCharacters };
+		string kit = pawn.weapon.name;
+		foreach (string id in new[] { "RockCutterBarrel", "AimingLaserRockCutter", "Detonator", "ExplosiveBarrel", "StickyExplosiveBarrel", "AntiGravityBarrel" })
+			if (pawn.weapon.ContainsAttachment(id))
+				kit += " " + id;
+		kit += (beam.m_allowGrabbingDroids ? " droids" : "") + (beam.m_allowGrabbingTurrets ? " turrets" : "") + (beam.m_allowGSwing ? " swing" : "") + (beam.m_allowGrabbingCharacters ? " characters" : "");
+		return kit + " " + pawn.inventory.GetCount("Explosium");
 	}
 
 	static void LoadAt(string level, int checkPointId)
@@ -200,19 +204,28 @@ public class LevelScriptTests : GameTest
 	[Fact]
 	public void ThePlayerIsEquippedForTheProgressTheLevelNameAndCheckPointGive()
 	{
+		const string kExplosives = " Detonator ExplosiveBarrel";
+		string explosium = " " + InventoryTemplates.kExplosiumCount;
 		LevelSceneBuilder.Register("Chapter1_Level3").m_numCheckPoints = 4;
 		LevelSceneBuilder.Register("Chapter2_Level2");
+		LevelSceneBuilder.Register("Chapter3_Level3");
+		LevelSceneBuilder.Register("Chapter5_Level2");
 		LevelSceneBuilder.Register("Dlc1_Level1").m_levelType = PlayerProfile.ProgressEntries.DLC1;
 
 		LoadAt("Chapter1_Level3", 2);
-		Assert.Equal(new[] { true, false, false, false }, Kit());
+		Assert.Equal("G-Lifter(Clone) droids 0", Kit());
 		// The rock cutter comes at checkpoint 3 of the same level.
 		LoadAt("Chapter1_Level3", 3);
-		Assert.Equal(new[] { true, true, false, false }, Kit());
+		Assert.Equal("G-Lifter(Clone) RockCutterBarrel AimingLaserRockCutter droids 0", Kit());
 		LoadAt("Chapter2_Level2", 0);
-		Assert.Equal(new[] { true, true, true, false }, Kit());
+		Assert.Equal("G-Lifter(Clone) RockCutterBarrel AimingLaserRockCutter" + kExplosives + " droids" + explosium, Kit());
+		LoadAt("Chapter3_Level3", 0);
+		Assert.Equal("G-Lifter(Clone) RockCutterBarrel AimingLaserRockCutter" + kExplosives + " StickyExplosiveBarrel droids turrets swing" + explosium, Kit());
+		// From chapter 5, level 1, checkpoint 2 the weapon is Helga.
+		LoadAt("Chapter5_Level2", 0);
+		Assert.Equal("Helga(Clone) RockCutterBarrel AimingLaserRockCutter" + kExplosives + " StickyExplosiveBarrel AntiGravityBarrel droids turrets swing characters" + explosium, Kit());
 		// The add-on levels give the whole kit.
 		LoadAt("Dlc1_Level1", 0);
-		Assert.Equal(new[] { true, true, true, true }, Kit());
+		Assert.Equal("G-Lifter(Clone) RockCutterBarrel AimingLaserRockCutter" + kExplosives + " StickyExplosiveBarrel AntiGravityBarrel droids turrets swing characters" + explosium, Kit());
 	}
 }

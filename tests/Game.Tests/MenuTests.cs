@@ -81,29 +81,6 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void ControlsOpensGamepadBindingsWhereACapturedButtonIsSaved()
-	{
-		OpenMainMenu(0);
-		// Options, controls, then the gamepad bindings row, then the jump row (the tenth).
-		Step(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
-		Step(KeyCode.DownArrow, KeyCode.Return);
-		Assert.True(Shows("Jump:"));
-		Step(Enumerable.Repeat(KeyCode.DownArrow, 9).Concat(new[] { KeyCode.Return }).ToArray());
-		Assert.True(Shows("Press a key"));
-
-		EngineHost.SetButton("Button15", true);
-		EngineHost.Frame();
-		EngineHost.SetButton("Button15", false);
-		EngineHost.RunFrames(30);
-		Assert.True(Shows("Button 15"));
-
-		// Down to save, past the eleven rows left and reset.
-		Step(Enumerable.Repeat(KeyCode.DownArrow, 13).Concat(new[] { KeyCode.Return }).ToArray());
-		Assert.True(Shows("Settings saved"));
-		Assert.Equal(15, gameManager.saveGameManager.LoadProfile().settings.m_gamepadBindings[(int)PlayerSettings.GamepadBindings.JUMP].button);
-	}
-
-	[Fact]
 	public void ContinueLoadsTheSavedLevelAtItsCheckpoint()
 	{
 		RegisterEmptyLevel("Chapter1_Level2");

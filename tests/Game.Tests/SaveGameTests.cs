@@ -113,7 +113,7 @@ public class SaveGameTests : GameTest
 
 		// The same profile as version 2 wrote it: one progress value, the window mode under its
 		// old name and the resolution as an index into Screen.resolutions.
-		string path = SavePath(SaveGameManager.PROFILE_FILE_NAME);
+		string path = SavePath("PROFILE.DAT");
 		string[] old = File.ReadAllLines(path)
 			.Where(l => !l.StartsWith("progressCount") && !l.StartsWith("m_lastActiveProgressType") && !l.StartsWith("m_resolutionWidth") && !l.StartsWith("m_resolutionHeight"))
 			.Select(l => l.Replace("m_version=" + PlayerProfile.VERSION, "m_version=2").Replace("m_fullscreenMode", "m_windowMode"))

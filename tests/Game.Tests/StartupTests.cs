@@ -61,29 +61,13 @@ public class StartupTests : GameTest
 	}
 
 	[Fact]
-	public void TheProfileIsWrittenAndReadBack()
-	{
-		StartGame();
-		gameManager.playerProfile.settings.m_musicVolume = 3;
-		gameManager.playerProfile.settings.m_language = "de";
-		gameManager.playerProfile.m_progress[0] = 10203;
-		gameManager.saveGameManager.SaveProfile();
-
-		PlayerProfile read = gameManager.saveGameManager.LoadProfile();
-		Assert.Equal(3, read.settings.m_musicVolume);
-		Assert.Equal("de", read.settings.m_language);
-		Assert.Equal(10203, read.m_progress[0]);
-		Assert.Equal(gameManager.playerProfile.settings.m_keymouseBindings, read.settings.m_keymouseBindings);
-	}
-
-	[Fact]
 	public void AFreshProfileHasItsBindingsAndTheSystemLanguage()
 	{
 		EngineHost.SystemLanguage = SystemLanguage.French;
 		StartGame();
 
 		PlayerSettings settings = gameManager.playerProfile.settings;
-		Assert.False(File.Exists(Path.Combine(m_saveFolder, SaveGameManager.PROFILE_FILE_NAME)));
+		Assert.False(File.Exists(Path.Combine(m_saveFolder, "PROFILE.DAT")));
 		Assert.NotEqual(KeyCode.None, settings.m_keymouseBindings[(int)PlayerSettings.KeyMouseBindings.JUMP].keyCode);
 		Assert.True(settings.m_gamepadBindings[(int)PlayerSettings.GamepadBindings.JUMP].button > -1);
 		Assert.Equal("fr", gameManager.GetComponent<Locale>().currentLanguage.m_languageCode);

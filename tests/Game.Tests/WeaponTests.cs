@@ -141,25 +141,6 @@ public class WeaponTests : GameTest
 		Assert.Null(GameObject.Find("KeycardPickup"));
 	}
 
-	[Theory]
-	[InlineData("Chapter1_Level2", "G-Lifter", "GravityBeamBarrel", "droids")]
-	[InlineData("Chapter2_Level1", "G-Lifter", "GravityBeamBarrel RockCutterBarrel AimingLaserRockCutter Detonator ExplosiveBarrel", "droids")]
-	[InlineData("Chapter3_Level3", "G-Lifter", "GravityBeamBarrel RockCutterBarrel AimingLaserRockCutter Detonator ExplosiveBarrel StickyExplosiveBarrel", "droids turrets swing")]
-	[InlineData("Chapter5_Level2", "Helga", "GravityBeamBarrel RockCutterBarrel AimingLaserRockCutter Detonator ExplosiveBarrel StickyExplosiveBarrel AntiGravityBarrel", "droids turrets swing characters")]
-	public void TheKitAndTheBeamsGrabsGrowWithTheLevelProgress(string level, string template, string attachments, string grabs)
-	{
-		LoadLevel(level, null);
-
-		Assert.Equal(template + "(Clone)", weapon.name);
-		foreach (string id in new string[] { "GravityBeamBarrel", "RockCutterBarrel", "AimingLaserRockCutter", "Detonator", "ExplosiveBarrel", "StickyExplosiveBarrel", "AntiGravityBarrel" })
-			Assert.True(weapon.ContainsAttachment(id) == (" " + attachments + " ").Contains(" " + id + " "), id);
-		Assert.Equal(grabs.Contains("droids"), beam.m_allowGrabbingDroids);
-		Assert.Equal(grabs.Contains("turrets"), beam.m_allowGrabbingTurrets);
-		Assert.Equal(grabs.Contains("swing"), beam.m_allowGSwing);
-		Assert.Equal(grabs.Contains("characters"), beam.m_allowGrabbingCharacters);
-		Assert.Equal(attachments.Contains("ExplosiveBarrel") ? InventoryTemplates.kExplosiumCount : 0, inventory.GetCount("Explosium"));
-	}
-
 	[Fact]
 	public void TheBeamTakesAllowedTurretsApartAndCannotLiftLargeObjects()
 	{
