@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The HUDScene that GameMode loads additively beside each level: the HUD camera, the HUD object
-/// with MainHUDLogic and its inspector values, the pause menu and the version number. GUIText and
-/// GUITexture positions are fractions of the screen, so the HUD follows the screen size; sizes are
-/// pixels.
+/// with MainHUDLogic and its inspector values, the pause menu, the version number and the debug
+/// menu. GUIText and GUITexture positions are fractions of the screen, so the HUD follows the
+/// screen size; sizes are pixels.
 /// </summary>
 public static class HUDSceneBuilder
 {
@@ -116,6 +116,12 @@ public static class HUDSceneBuilder
 		VersionNumberScript versionNumber = version.AddComponent<VersionNumberScript>();
 		versionNumber.m_font = new Font("VersionFont");
 		versionNumber.m_color = new Color(1.0f, 1.0f, 1.0f, 0.5f);
+
+		// The debug menu a development build opens, with the FPS counter it shows.
+		GameObject fps = EngineHost.CreatePrefab("FPSCounter");
+		fps.AddComponent<GUIText>();
+		fps.AddComponent<HUDFPS>();
+		new GameObject("DebugMenu").AddComponent<DebugMenu>().m_fpsCounterTemplate = fps;
 	}
 
 	/// <summary>

@@ -9,12 +9,14 @@ using UnityEngine;
 /// Each input line is either a count of frames to wait or the names of the keys held for one frame
 /// (KeyCode names, e.g. "Return" or "DownArrow LeftShift"). A line may also hold gamepad buttons and
 /// set gamepad axes for the frame by their Input Manager names ("Button0", "Axis6=1", "Esc"); the
-/// first such line connects a gamepad, which Input.GetJoystickNames then reports.
+/// first such line connects a gamepad, which Input.GetJoystickNames then reports. The end of
+/// input closes the window: the game quits. "--development" runs it as a development build.
 /// </summary>
 public static class Program
 {
 	public static int Main(string[] args)
 	{
+		EngineHost.DebugBuild = Array.IndexOf(args, "--development") >= 0;
 		Scenes.RegisterAll();
 		Application.LoadLevel(Scenes.Startup);
 		EngineHost.Frame();
@@ -75,6 +77,12 @@ public static class Program
 					Console.WriteLine(Time.time.ToString("0.00") + "s " + texts);
 				}
 			}
+		}
+		// Closing the window quits the game as Application.Quit does, at the end of a frame.
+		if (!EngineHost.QuitRequested)
+		{
+			Application.Quit();
+			EngineHost.Frame();
 		}
 		return 0;
 	}

@@ -22,21 +22,40 @@ public static class Scenes
 		EngineHost.RegisterScene(LoadingScene, BuildLoadingScene);
 		EngineHost.RegisterScene(MainMenu, MainMenuScene.Build);
 		EngineHost.RegisterScene(HUDScene, HUDSceneBuilder.Build);
-		// The game's levels are not built here: the new game's level is a plain level whose exit
-		// leads to another plain level.
+		// The game's levels are not built here: every level the menus and the level scripts load
+		// is a plain level whose exit leads to the level that follows it.
 		RegisterPlainLevel(MainMenuScene.NewGameLevel, FirstChapterLevel);
-		RegisterPlainLevel(FirstChapterLevel, null);
+		RegisterLevels("Chapter", MainMenuScene.LevelCounts, false);
+		RegisterLevels("Dlc", MainMenuScene.DlcLevelCounts, true);
+	}
+
+	/// <summary>
+	/// prefix + n + "_Level" + l for each chapter or add-on n and its levels, in the order the
+	/// level scripts go: a chapter's last level leads to the next chapter; the last chapter, like
+	/// an add-on's last level, back to the main menu. An add-on's levels count for its progress.
+	/// </summary>
+	static void RegisterLevels(string prefix, int[] counts, bool dlc)
+	{
+		for (int n = 1; n <= counts.Length; n++)
+		{
+			for (int l = 1; l <= counts[n - 1]; l++)
+			{
+				string next = l < counts[n - 1] ? prefix + n + "_Level" + (l + 1) : !dlc && n < counts.Length ? prefix + (n + 1) + "_Level1" : MainMenu;
+				RegisterPlainLevel(prefix + n + "_Level" + l, next).m_levelType = dlc ? (PlayerProfile.ProgressEntries)n : PlayerProfile.ProgressEntries.Normal;
+			}
+		}
 	}
 
 	/// <summary>
 	/// A plain level: GameMode, the empty level script, the checkpoints with the player's pawn, a
-	/// floor under them and, if nextLevel is given, the exit to it.
+	/// floor under them and the exit to nextLevel.
 	/// </summary>
-	static void RegisterPlainLevel(string name, string nextLevel)
+	static LevelSceneBuilder RegisterPlainLevel(string name, string nextLevel)
 	{
 		LevelSceneBuilder level = LevelSceneBuilder.Register(name);
 		level.m_nextLevel = nextLevel;
 		level.m_extra = () => PawnPrefabs.BuildFloor(-LevelSceneBuilder.kSpacing, (level.m_numCheckPoints + 1) * LevelSceneBuilder.kSpacing, -1.0f);
+		return level;
 	}
 
 	/// <summary>

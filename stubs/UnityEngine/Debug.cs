@@ -6,7 +6,7 @@ namespace UnityEngine
 	// Log messages go to standard error with their kind in front; drawing calls draw nothing.
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
+		public static bool isDebugBuild { get { return EngineHost.DebugBuild; } }
 
 		static void Write(string kind, object message, Object context)
 		{

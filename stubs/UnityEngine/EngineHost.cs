@@ -46,6 +46,9 @@ namespace UnityEngine
 		/// Application.systemLanguage.
 		public static SystemLanguage SystemLanguage { get; set; } = SystemLanguage.English;
 
+		/// Debug.isDebugBuild: a development build (default: false, a retail build).
+		public static bool DebugBuild { get; set; }
+
 		/// Set by Application.Quit.
 		public static bool QuitRequested { get; set; }
 
@@ -102,6 +105,7 @@ namespace UnityEngine
 			ScreenWidth = 1280;
 			ScreenHeight = 720;
 			SystemLanguage = SystemLanguage.English;
+			DebugBuild = false;
 			QuitRequested = false;
 			Input.Internal_Reset();
 			Physics.Internal_Reset();

@@ -6,10 +6,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The debug menu, the bug report form and the flight recorder in the test level. This is not a
-/// debug build (Debug.isDebugBuild is false) and nothing in the game opens the bug report form, so
-/// the tests open both as their keys would (DebugMenu.ShowMenu, BugReportMenu.Open); inside, the
-/// menu and the form are driven by keys and clicks.
+/// The debug menu, the bug report form and the flight recorder in the test level. This is a
+/// development build (as the start program's --development switch makes it), so the debug menu's
+/// pad keys open it; nothing in the game opens the bug report form, so the tests open it as its
+/// key would (BugReportMenu.Open). Inside, the menu and the form are driven by keys and clicks.
 /// </summary>
 public class DebugTests : GameTest
 {
@@ -18,6 +18,7 @@ public class DebugTests : GameTest
 	public DebugTests()
 	{
 		m_server = new BugReportServer(Path.Combine(m_saveFolder, "reports"));
+		EngineHost.DebugBuild = true;
 	}
 
 	public override void Dispose()
@@ -30,19 +31,14 @@ public class DebugTests : GameTest
 	static GameObject Player { get { return GameObject.FindWithTag("Player"); } }
 
 	/// <summary>
-	/// Loads the test level with the debug menu (its FPS counter template: a GUIText with HUDFPS)
-	/// and the bug report form, which posts to the replacement server.
+	/// Loads the test level, with the debug menu from the HUD scene, and the bug report form, which
+	/// posts to the replacement server.
 	/// </summary>
 	void LoadLevel()
 	{
 		LevelSceneBuilder.Register(LevelSceneBuilder.Name).m_extra = () => {
 			PawnPrefabs.BuildFloor(-5, 25, -1);
-			GameObject debug = new GameObject("Debug");
-			GameObject fps = EngineHost.CreatePrefab("FPSCounter");
-			fps.AddComponent<GUIText>();
-			fps.AddComponent<HUDFPS>();
-			debug.AddComponent<DebugMenu>().m_fpsCounterTemplate = fps;
-			BugReportMenu form = debug.AddComponent<BugReportMenu>();
+			BugReportMenu form = new GameObject("Debug").AddComponent<BugReportMenu>();
 			form.m_serverAddress = m_server.Url;
 			form.m_skin = ScriptableObject.CreateInstance<GUISkin>();
 			form.m_skin.customStyles = Array.ConvertAll(new[] { "TitleBox", "ScreenshotArea", "ScreenshotBox", "MessageBox", "CancelButton", "SendButton" }, name => new GUIStyle { name = name });
@@ -51,12 +47,16 @@ public class DebugTests : GameTest
 	}
 
 	/// <summary>
-	/// Opens the debug menu, scrolls to the top and down to the row (the first row is 1), confirms
-	/// it and closes the menu.
+	/// Opens the debug menu with its pad keys (d-pad down with the flashlight button: the gamepad's
+	/// axis 6 holds both), scrolls to the top and down to the row (the first row is 1), confirms it
+	/// and closes the menu.
 	/// </summary>
 	static void ChooseMenuRow(int row)
 	{
-		DebugMenu.GetInstance().ShowMenu(true);
+		EngineHost.SetAxis("Axis6", 1.0f);
+		EngineHost.Frame();
+		EngineHost.SetAxis("Axis6", 0.0f);
+		Assert.True(DebugMenu.GetInstance().showMenu);
 		EngineHost.SetAxis("MouseWheel", 1.0f);
 		EngineHost.RunFrames(20);
 		EngineHost.SetAxis("MouseWheel", -1.0f);

@@ -150,20 +150,23 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void ChapterSelectOffersOnlyWhatProgressUnlocked()
+	public void ChapterSelectOffersOnlyWhatProgressUnlockedAndThePickPlaysOnThroughItsExit()
 	{
-		RegisterEmptyLevel("Chapter2_Level2");
-		OpenMainMenu(20204);
+		OpenMainMenu(10203);
 		// The build is a full one: the trial limits are not reached, the progress limits are.
 		Assert.False(gameManager.trialVersion);
 
-		// Chapter 2, level 2 is the furthest: the keys stop there.
+		// Chapter 1, level 2 is the furthest: the keys stop there.
 		Step(KeyCode.Return, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
-		Assert.Contains(EngineHost.GuiTexts(), t => t.StartsWith("Chapter 2, Level 3"));
+		Assert.Contains(EngineHost.GuiTexts(), t => t.StartsWith("Chapter 1, Level 3"));
 		Step(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
 		Assert.True(Shows("Starting from a chapter overwrites your saved game. Continue?"));
 		Step(KeyCode.Return);
-		RunUntil(() => Application.loadedLevelName == "Chapter2_Level2", 2.0f);
+		RunUntil(() => LevelSceneBuilder.IsRunning("Chapter1_Level2"), 5.0f);
+
+		// The start program's level plays and its exit leads to the level after it.
+		GameObject.FindWithTag("Player").transform.position = ((LevelLoadTrigger)Object.FindObjectOfType(typeof(LevelLoadTrigger))).transform.position;
+		RunUntil(() => LevelSceneBuilder.IsRunning("Chapter1_Level3"), 5.0f);
 	}
 
 	[Fact]

@@ -80,6 +80,25 @@ public class SaveGameTests : GameTest
 	}
 
 	[Fact]
+	public void TheEndOfTheStartProgramsInputQuitsAndSavesThePlayTimeSinceTheCheckPoint()
+	{
+		// New game, then 10 s in the intro level after its start checkpoint saved the profile.
+		TextReader input = System.Console.In;
+		System.Console.SetIn(new StringReader("1100\nReturn\n60\nReturn\n600\n"));
+		try
+		{
+			Program.Main(new string[0]);
+		}
+		finally
+		{
+			System.Console.SetIn(input);
+		}
+
+		Assert.Equal(MainMenuScene.NewGameLevel, Application.loadedLevelName);
+		Assert.InRange(gameManager.saveGameManager.LoadProfile().statistics.m_timePlayedOnThisPlaythrough, 8.0, gameManager.timePlayedOnThisPlaythrough);
+	}
+
+	[Fact]
 	public void ProgressOnlyRisesAndCountsForChapterAndDlcLevelsOnly()
 	{
 		LevelSceneBuilder.Register("Chapter1_Level2");
