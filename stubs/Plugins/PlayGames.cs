@@ -6,13 +6,12 @@ using System.Collections.ObjectModel;
 
 public static class GPGManager
 {
-	public static event Action<string> authenticationFailedEvent;
+	public static event Action<string> authenticationFailedEvent { add { } remove { } }
 	public static event Action<string> authenticationSucceededEvent;
 	public static event Action<string, string> unlockAchievementFailedEvent;
 	public static event Action<string, bool> unlockAchievementSucceededEvent;
 	public static event Action licenseCheckFailedEvent;
 
-	internal static void RaiseAuthenticationFailed(string error) { if (authenticationFailedEvent != null) authenticationFailedEvent(error); }
 	internal static void RaiseAuthenticationSucceeded(string player) { if (authenticationSucceededEvent != null) authenticationSucceededEvent(player); }
 	internal static void RaiseUnlockFailed(string id, string error) { if (unlockAchievementFailedEvent != null) unlockAchievementFailedEvent(id, error); }
 	internal static void RaiseUnlockSucceeded(string id, bool newlyUnlocked) { if (unlockAchievementSucceededEvent != null) unlockAchievementSucceededEvent(id, newlyUnlocked); }

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,7 +8,6 @@ namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
 	/// <summary>A reference to an engine-owned item (AnimationState); compares by identity, false when null.</summary>
@@ -41,13 +40,7 @@ namespace UnityEngine
 		public AnimationClip() { }
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
-		public AnimationEvent[] events
-		{
-			get { return m_events.ConvertAll(e => e.Copy()).ToArray(); }
-			set { m_events = new List<AnimationEvent>(); if (value != null) foreach (AnimationEvent e in value) AddEvent(e); }
-		}
 		public void AddEvent(AnimationEvent evt)
 		{
 			m_events.Add(evt.Copy());
@@ -61,7 +54,6 @@ namespace UnityEngine
 		internal Animation m_owner;
 		internal float m_targetWeight = 1f, m_fadeSpeed;
 		internal bool m_fading, m_stopWhenFaded;
-		internal bool m_queuedCrossFade; internal float m_queuedFade;
 		internal readonly List<Transform> m_mixing = new List<Transform>();
 		bool m_enabled;
 
@@ -120,7 +112,6 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> m_states = new List<AnimationState>();
-		List<AnimationState> m_queue = new List<AnimationState>();
 		AnimationClip m_clip;
 		WrapMode m_wrapMode;
 		bool m_wasLive;
@@ -156,16 +147,6 @@ namespace UnityEngine
 			if (s.wrapMode == WrapMode.Default) s.wrapMode = m_wrapMode;
 			m_states.Add(s);
 		}
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName, firstFrame, lastFrame, false); }
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame)
-		{
-			AnimationClip part = new AnimationClip(newName, Mathf.Max(0, lastFrame - firstFrame + (addLoopFrame ? 1 : 0)) / clip.frameRate);
-			part.frameRate = clip.frameRate; part.wrapMode = clip.wrapMode;
-			float start = firstFrame / clip.frameRate;
-			foreach (AnimationEvent e in clip.Internal_Events)
-				if (e.time >= start && e.time <= start + part.length) { AnimationEvent c = e.Copy(); c.time -= start; part.AddEvent(c); }
-			AddClip(part, newName);
-		}
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
 
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
@@ -196,8 +177,6 @@ namespace UnityEngine
 			s.FadeTo(1f, fadeLength, false);
 		}
 
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
 		public void Blend(string animation, float targetWeight, float fadeLength)
 		{
 			AnimationState s = this[animation];
@@ -207,37 +186,9 @@ namespace UnityEngine
 			s.FadeTo(targetWeight, fadeLength, false);
 		}
 
-		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { return Queue(animation, queue, mode, false, 0f); }
-		public AnimationState CrossFadeQueued(string animation) { return CrossFadeQueued(animation, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return CrossFadeQueued(animation, fadeLength, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return CrossFadeQueued(animation, fadeLength, queue, PlayMode.StopSameLayer); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return Queue(animation, queue, mode, true, fadeLength); }
-
-		AnimationState Queue(string animation, QueueMode queue, PlayMode mode, bool fade, float fadeLength)
-		{
-			AnimationState src = this[animation];
-			if (src == null) return null;
-			// A queued play runs on its own copy of the state, which is removed once it has finished.
-			AnimationState s = new AnimationState(this, src.clip, src.name + " - Queued Clone");
-			s.wrapMode = src.wrapMode; s.speed = src.speed; s.layer = src.layer; s.blendMode = src.blendMode;
-			s.m_queuedCrossFade = fade; s.m_queuedFade = fadeLength;
-			m_states.Add(s);
-			if (queue == QueueMode.PlayNow || !isPlaying) StartQueued(s, mode);
-			else m_queue.Add(s);
-			return s;
-		}
-
-		void StartQueued(AnimationState s, PlayMode mode)
-		{
-			if (s.m_queuedCrossFade) CrossFade(s.name, s.m_queuedFade, mode); else Play(s.name, mode);
-		}
-
-		public void Stop() { foreach (AnimationState s in m_states) s.Internal_Stop(); m_queue.Clear(); }
+		public void Stop() { foreach (AnimationState s in m_states) s.Internal_Stop(); }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.Internal_Stop(); }
 		public void Rewind() { foreach (AnimationState s in m_states) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 		public void Sample() { }
 
 		void StopOthers(AnimationState keep, PlayMode mode)
@@ -253,7 +204,6 @@ namespace UnityEngine
 		{
 			Animation src = (Animation)source;
 			m_states = new List<AnimationState>();
-			m_queue = new List<AnimationState>();
 			foreach (AnimationState o in src.m_states)
 			{
 				AnimationState s = new AnimationState(this, o.clip, o.name);
@@ -310,14 +260,7 @@ namespace UnityEngine
 				if (ended && wrap == WrapMode.Once)
 				{
 					s.Internal_Stop();
-					if (s.name.EndsWith(" - Queued Clone")) m_states.Remove(s);
 				}
-			}
-			if (m_queue.Count > 0 && !isPlaying)
-			{
-				AnimationState next = m_queue[0];
-				m_queue.RemoveAt(0);
-				StartQueued(next, PlayMode.StopSameLayer);
 			}
 			if (fired != null)
 				foreach (KeyValuePair<AnimationState, AnimationEvent> f in fired)

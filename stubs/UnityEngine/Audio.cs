@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections.Generic;
 
@@ -21,14 +21,6 @@ namespace UnityEngine
 		public float length { get; set; }
 		public int frequency { get; set; }
 		public int channels { get; set; }
-		public int samples { get { return (int)(length * frequency); } }
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-		{
-			AudioClip c = new AudioClip();
-			c.name = name; c.channels = channels; c.frequency = frequency;
-			c.length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
-			return c;
-		}
 	}
 
 	public sealed class AudioListener : Behaviour
@@ -42,9 +34,8 @@ namespace UnityEngine
 	public sealed class AudioSource : Behaviour
 	{
 		AudioClip m_clip;
-		bool m_playing, m_paused, m_wasLive;
+		bool m_playing, m_wasLive;
 		float m_time, m_delay;
-		List<float> m_oneShots = new List<float>();
 
 		public AudioClip clip { get { return m_clip; } set { m_clip = value; } }
 		public float volume { get; set; } = 1f;
@@ -56,14 +47,12 @@ namespace UnityEngine
 		public bool bypassEffects { get; set; }
 		public int priority { get; set; } = 128;
 		public float dopplerLevel { get; set; } = 1f;
-		public float spread { get; set; }
-		public float pan { get; set; }
 		public float minDistance { get; set; } = 1f;
 		public float maxDistance { get; set; } = 500f;
 		public AudioRolloffMode rolloffMode { get; set; }
 
 		/// <summary>True while the main clip plays (one-shots do not count, as in Unity).</summary>
-		public bool isPlaying { get { return m_playing && !m_paused; } }
+		public bool isPlaying { get { return m_playing; } }
 		public float time
 		{
 			get { return m_time; }
@@ -76,17 +65,13 @@ namespace UnityEngine
 		{
 			m_wasLive = true;
 			if (m_clip == null) return;
-			if (m_playing && !m_paused) m_time = 0f;
-			m_paused = false; m_playing = true; m_delay = delay / 44100f;
+			if (m_playing) m_time = 0f;
+			m_playing = true; m_delay = delay / 44100f;
 		}
-		/// <summary>Rewinds a playing or paused source; a stopped one keeps the time it was given.</summary>
-		public void Stop() { m_wasLive = true; if (m_playing) m_time = 0f; m_playing = false; m_paused = false; m_delay = 0f; }
-		public void Pause() { if (m_playing) m_paused = true; }
+		/// <summary>Rewinds a playing source; a stopped one keeps the time it was given.</summary>
+		public void Stop() { m_wasLive = true; if (m_playing) m_time = 0f; m_playing = false; m_delay = 0f; }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) m_oneShots.Add(clip.length); }
-
-		/// <summary>Number of one-shot sounds still playing on this source.</summary>
-		internal int Internal_OneShotCount { get { return m_oneShots.Count; } }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
 		// Added at run time the source wakes at once (its clip is not set yet); one built into a loading
 		// scene wakes in its first frame, with the clip the scene gave it, as a scene object does.
@@ -98,8 +83,7 @@ namespace UnityEngine
 
 		internal override void Internal_AfterClone(Component source)
 		{
-			m_oneShots = new List<float>();
-			m_playing = m_paused = false; m_time = 0f; m_delay = 0f;
+			m_playing = false; m_time = 0f; m_delay = 0f;
 			m_wasLive = false;
 			if (isActiveAndEnabled) { m_wasLive = true; if (playOnAwake && m_clip != null) Play(); }
 		}
@@ -120,12 +104,7 @@ namespace UnityEngine
 		void Advance(float dt)
 		{
 			float step = dt * Mathf.Abs(pitch);
-			for (int i = m_oneShots.Count - 1; i >= 0; i--)
-			{
-				m_oneShots[i] -= step;
-				if (m_oneShots[i] <= 0f) m_oneShots.RemoveAt(i);
-			}
-			if (!m_playing || m_paused) return;
+			if (!m_playing) return;
 			if (m_delay > 0f) { m_delay -= dt; if (m_delay > 0f) return; step = -m_delay * Mathf.Abs(pitch); m_delay = 0f; }
 			if (m_clip == null) { m_playing = false; m_time = 0f; return; }
 			m_time += step;

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 
 namespace UnityEngine
@@ -11,14 +11,11 @@ namespace UnityEngine
 	public class ControllerColliderHit
 	{
 		internal Collider m_Collider;
-		internal Vector3 m_Point, m_Normal, m_MoveDirection;
+		internal Vector3 m_Point, m_MoveDirection;
 
-		public Collider collider { get { return m_Collider; } }
 		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-		public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
 		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 		public Vector3 point { get { return m_Point; } }
-		public Vector3 normal { get { return m_Normal; } }
 		public Vector3 moveDirection { get { return m_MoveDirection; } }
 	}
 }

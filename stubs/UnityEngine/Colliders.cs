@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections.Generic;
 
@@ -18,7 +18,6 @@ namespace UnityEngine
 		bool m_enabled = true;
 		bool m_isTrigger;
 		PhysicMaterial m_sharedMaterial;
-		PhysicMaterial m_material;
 
 		// Every collider made (for the queries, which run often); destroyed ones are dropped as met.
 		static readonly List<Collider> s_colliders = new List<Collider>();
@@ -43,28 +42,7 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public bool isTrigger { get { return m_isTrigger; } set { m_isTrigger = value; } }
-		public PhysicMaterial sharedMaterial { get { return m_sharedMaterial; } set { m_sharedMaterial = value; m_material = null; } }
-
-		// The first read gives this collider its own copy of the shared material, as Unity does.
-		public PhysicMaterial material
-		{
-			get
-			{
-				if (m_material == null)
-				{
-					m_material = new PhysicMaterial((m_sharedMaterial != null ? m_sharedMaterial.name : "Default") + " (Instance)");
-					if (m_sharedMaterial != null)
-					{
-						m_material.dynamicFriction = m_sharedMaterial.dynamicFriction;
-						m_material.staticFriction = m_sharedMaterial.staticFriction;
-						m_material.bounciness = m_sharedMaterial.bounciness;
-					}
-					m_sharedMaterial = m_material;
-				}
-				return m_material;
-			}
-			set { m_sharedMaterial = value; m_material = value; }
-		}
+		public PhysicMaterial sharedMaterial { get { return m_sharedMaterial; } set { m_sharedMaterial = value; } }
 
 		// The Rigidbody on this object or on its nearest parent.
 		public Rigidbody attachedRigidbody
@@ -87,16 +65,6 @@ namespace UnityEngine
 			Bounds b = bounds;
 			Vector3 min = b.min, max = b.max;
 			return new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
-		}
-
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			hitInfo = new RaycastHit();
-			PhysShape s = Internal_Shape();
-			float t; Vector3 n;
-			if (!PhysGeo.Raycast(ref s, ray.origin, ray.direction.normalized, distance, out t, out n)) return false;
-			hitInfo = new RaycastHit(ray.origin + ray.direction.normalized * t, n, t, this);
-			return true;
 		}
 
 		internal bool Internal_Active { get { return m_enabled && gameObject.activeInHierarchy; } }
@@ -165,31 +133,6 @@ namespace UnityEngine
 		}
 	}
 
-	// Collides as the box of its mesh's bounds, else of the renderer's bounds, else a unit box.
-	public class MeshCollider : Collider
-	{
-		Mesh m_sharedMesh;
-		bool m_convex;
-		public Mesh sharedMesh { get { return m_sharedMesh; } set { m_sharedMesh = value; } }
-		public bool convex { get { return m_convex; } set { m_convex = value; } }
-
-		internal override PhysShape Internal_Shape()
-		{
-			if (m_sharedMesh != null)
-			{
-				Bounds mb = m_sharedMesh.bounds;
-				if (mb.size != Vector3.zero) return PhysShape.Box(transform, mb.center, mb.size);
-			}
-			Renderer r = GetComponent<Renderer>();
-			if (r != null)
-			{
-				Bounds rb = r.bounds;
-				if (rb.size != Vector3.zero) return PhysShape.WorldBox(rb.center, rb.extents);
-			}
-			return PhysShape.Box(transform, Vector3.zero, Vector3.one);
-		}
-	}
-
 	// A collider's shape in world space: an oriented box, or a capsule (a sphere when p0 == p1).
 	internal struct PhysShape
 	{
@@ -207,14 +150,6 @@ namespace UnityEngine
 			b.c = t.TransformPoint(center);
 			b.ax = q * Vector3.right; b.ay = q * Vector3.up; b.az = q * Vector3.forward;
 			b.h = new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)) * 0.5f;
-			return b;
-		}
-
-		public static PhysShape WorldBox(Vector3 center, Vector3 extents)
-		{
-			PhysShape b = new PhysShape();
-			b.box = true; b.c = center; b.h = extents;
-			b.ax = Vector3.right; b.ay = Vector3.up; b.az = Vector3.forward;
 			return b;
 		}
 

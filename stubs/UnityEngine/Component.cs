@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -49,32 +49,20 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type) { return m_gameObject.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_gameObject.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName) { m_gameObject.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value) { m_gameObject.SendMessageUpwards(methodName, value); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_gameObject.SendMessageUpwards(methodName, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessageUpwards(methodName, value, options); }
 		public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
 	}
 
 	public class Behaviour : Component
@@ -192,11 +180,6 @@ namespace UnityEngine
 			return StartCoroutine(methodName, null, false);
 		}
 
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			return StartCoroutine(methodName, value, true);
-		}
-
 		Coroutine StartCoroutine(string methodName, object value, bool hasArg)
 		{
 			MethodInfo chosen = null;
@@ -251,24 +234,9 @@ namespace UnityEngine
 			CoroutineScheduler.AddInvoke(this, methodName, time, -1f);
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			CoroutineScheduler.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			CoroutineScheduler.CancelInvokes(this, null);
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			CoroutineScheduler.CancelInvokes(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return CoroutineScheduler.IsInvoking(this, null);
 		}
 
 		public bool IsInvoking(string methodName)
@@ -281,17 +249,6 @@ namespace UnityEngine
 	{
 		public ScriptableObject()
 		{
-		}
-
-		public static ScriptableObject CreateInstance(string className)
-		{
-			Type t = TypeLookup.Find(className);
-			if (t == null || !typeof(ScriptableObject).IsAssignableFrom(t))
-			{
-				Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
-				return null;
-			}
-			return CreateInstance(t);
 		}
 
 		public static ScriptableObject CreateInstance(Type type)
@@ -325,11 +282,6 @@ namespace UnityEngine
 		public string text
 		{
 			get { return m_text ?? (m_bytes != null ? Encoding.UTF8.GetString(m_bytes) : ""); }
-		}
-
-		public byte[] bytes
-		{
-			get { return m_bytes ?? Encoding.UTF8.GetBytes(m_text ?? ""); }
 		}
 
 		public override string ToString() { return text; }

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,18 +28,6 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction
 	{
-	}
-
-	public class AsyncOperation : YieldInstruction
-	{
-		internal bool m_isDone;
-
-		public bool isDone { get { return m_isDone; } }
-		public float progress { get { return m_isDone ? 1f : 0f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
-
-		internal override bool Internal_KeepWaiting { get { return !m_isDone; } }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -226,7 +214,7 @@ namespace UnityEngine
 					Finish(c);
 		}
 
-		/// After Update: coroutines waiting on null, WaitForSeconds, a Coroutine that is done, an AsyncOperation/WWW.
+		/// After Update: coroutines waiting on null, WaitForSeconds, a Coroutine that is done, a WWW.
 		internal static void ResumeAfterUpdate()
 		{
 			int n = s_coroutines.Count;

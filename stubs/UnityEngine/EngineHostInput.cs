@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 namespace UnityEngine
 {
 	/// <summary>The host's input: what it sets here is held from the next frame on, until it changes it.</summary>
@@ -6,7 +6,6 @@ namespace UnityEngine
 	{
 		/// <summary>Exactly these keys are held (every other key is released).</summary>
 		public static void SetKeys(params KeyCode[] held) { Input.Internal_HostSetKeys(held); }
-		public static void SetKey(KeyCode key, bool down) { Input.Internal_HostSetKey(key, down); }
 		/// <summary>A virtual button by its Input Manager name ("Button0", "Esc", ...).</summary>
 		public static void SetButton(string name, bool down) { Input.Internal_HostSetButton(name, down); }
 		/// <summary>An axis by its Input Manager name ("Axis1", "Horizontal", "MouseX", ...).</summary>

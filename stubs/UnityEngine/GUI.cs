@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections.Generic;
 
@@ -12,7 +12,6 @@ namespace UnityEngine
 	}
 	[Flags] public enum EventModifiers { None = 0, Shift = 1, Control = 2, Alt = 4, Command = 8, Numeric = 16, CapsLock = 32, FunctionKey = 64 }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 	public enum TextClipping { Overflow, Clip }
 	public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
@@ -24,29 +23,18 @@ namespace UnityEngine
 		static Event s_current;
 		internal Vector2 m_screenMouse;
 		public Event() { }
-		public Event(Event other)
-		{
-			type = other.type; rawType = other.rawType; keyCode = other.keyCode; character = other.character; m_screenMouse = other.m_screenMouse;
-			delta = other.delta; button = other.button; clickCount = other.clickCount; modifiers = other.modifiers; commandName = other.commandName;
-		}
 		public static Event current { get { return s_current; } set { s_current = value; } }
 		public EventType type { get; set; }
 		public EventType rawType { get; private set; }
 		public KeyCode keyCode { get; set; }
 		public char character { get; set; }
-		public string commandName { get; set; }
 		/// <summary>In the current GUI space (GUI.matrix and groups applied), y from the top.</summary>
 		public Vector2 mousePosition { get { return GUI.Internal_ScreenToLocal(m_screenMouse); } set { m_screenMouse = GUI.Internal_LocalToScreen(value); } }
-		public Vector2 delta { get; set; }
 		public int button { get; set; }
 		public int clickCount { get; set; }
 		public EventModifiers modifiers { get; set; }
 		public bool shift { get { return (modifiers & EventModifiers.Shift) != 0; } }
-		public bool control { get { return (modifiers & EventModifiers.Control) != 0; } }
-		public bool alt { get { return (modifiers & EventModifiers.Alt) != 0; } }
-		public bool command { get { return (modifiers & EventModifiers.Command) != 0; } }
 		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; } }
 		public void Use() { type = EventType.Used; }
 
 		internal static void Internal_Clear() { s_current = null; }
@@ -104,11 +92,7 @@ namespace UnityEngine
 		public GUIContent() : this("", null, "") { }
 		public GUIContent(string text) : this(text, null, "") { }
 		public GUIContent(Texture image) : this("", image, "") { }
-		public GUIContent(string text, Texture image) : this(text, image, "") { }
-		public GUIContent(string text, string tooltip) : this(text, null, tooltip) { }
-		public GUIContent(Texture image, string tooltip) : this("", image, tooltip) { }
 		public GUIContent(string text, Texture image, string tooltip) { this.text = text; this.image = image; this.tooltip = tooltip; }
-		public GUIContent(GUIContent src) : this(src.text, src.image, src.tooltip) { }
 	}
 
 	public class GUIStyleState
@@ -168,7 +152,6 @@ namespace UnityEngine
 		public RectOffset overflow { get; set; }
 		public float lineHeight { get { return Mathf.Round(FontPx * 1.2f); } }
 		public static GUIStyle none { get { return new GUIStyle(); } }
-		public static implicit operator GUIStyle(string str) { return GUI.skin.GetStyle(str); }
 
 		float FontPx { get { return fontSize > 0 ? fontSize : 13f; } }
 		float CharWidth { get { return FontPx * 0.55f; } }
@@ -391,27 +374,13 @@ namespace UnityEngine
 		public static void SetNextControlName(string name) { s_nextName = name; }
 		public static void FocusControl(string name) { s_focusName = name; s_focusId = 0; }
 		public static string GetNameOfFocusedControl() { return s_focusName ?? ""; }
-		internal static int Internal_FocusId { get { return s_focusId; } set { s_focusId = value; s_focusName = null; } }
 
-		public static void Label(Rect position, string text) { Label(position, new GUIContent(text), skin.label); }
-		public static void Label(Rect position, Texture image) { Label(position, new GUIContent(image), skin.label); }
-		public static void Label(Rect position, GUIContent content) { Label(position, content, skin.label); }
 		public static void Label(Rect position, string text, GUIStyle style) { Label(position, new GUIContent(text), style); }
-		public static void Label(Rect position, Texture image, GUIStyle style) { Label(position, new GUIContent(image), style); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { Internal_Add("Label", position, content.text); }
 
 		public static void Box(Rect position, string text) { Box(position, new GUIContent(text), skin.box); }
-		public static void Box(Rect position, Texture image) { Box(position, new GUIContent(image), skin.box); }
-		public static void Box(Rect position, GUIContent content) { Box(position, content, skin.box); }
-		public static void Box(Rect position, string text, GUIStyle style) { Box(position, new GUIContent(text), style); }
-		public static void Box(Rect position, Texture image, GUIStyle style) { Box(position, new GUIContent(image), style); }
 		public static void Box(Rect position, GUIContent content, GUIStyle style) { Internal_Add("Box", position, content.text); }
 
-		public static bool Button(Rect position, string text) { return Button(position, new GUIContent(text), skin.button); }
-		public static bool Button(Rect position, Texture image) { return Button(position, new GUIContent(image), skin.button); }
-		public static bool Button(Rect position, GUIContent content) { return Button(position, content, skin.button); }
-		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, new GUIContent(text), style); }
-		public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, new GUIContent(image), style); }
 		public static bool Button(Rect position, GUIContent content, GUIStyle style)
 		{
 			string n; int id = NextControl(out n);
@@ -421,21 +390,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, new GUIContent(text), skin.toggle); }
-		public static bool Toggle(Rect position, bool value, Texture image) { return Toggle(position, value, new GUIContent(image), skin.toggle); }
-		public static bool Toggle(Rect position, bool value, GUIContent content) { return Toggle(position, value, content, skin.toggle); }
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, new GUIContent(text), style); }
-		public static bool Toggle(Rect position, bool value, Texture image, GUIStyle style) { return Toggle(position, value, new GUIContent(image), style); }
-		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style)
-		{
-			string n; int id = NextControl(out n);
-			Internal_Add("Toggle", position, content.text);
-			if (!Clicked(position)) return value;
-			Focus(id, n); changed = true;
-			return !value;
-		}
-
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return HorizontalSlider(position, value, leftValue, rightValue, skin.horizontalSlider, skin.horizontalSliderThumb); }
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb)
 		{
 			string n; int id = NextControl(out n);
@@ -447,13 +401,7 @@ namespace UnityEngine
 			return Mathf.Lerp(leftValue, rightValue, (click.Value.x - screen.x) / screen.width);
 		}
 
-		public static string TextField(Rect position, string text) { return TextField(position, text, -1, skin.textField); }
-		public static string TextField(Rect position, string text, int maxLength) { return TextField(position, text, maxLength, skin.textField); }
-		public static string TextField(Rect position, string text, GUIStyle style) { return TextField(position, text, -1, style); }
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return Text("TextField", position, text, maxLength, false); }
-		public static string TextArea(Rect position, string text) { return TextArea(position, text, -1, skin.textArea); }
-		public static string TextArea(Rect position, string text, int maxLength) { return TextArea(position, text, maxLength, skin.textArea); }
-		public static string TextArea(Rect position, string text, GUIStyle style) { return TextArea(position, text, -1, style); }
 		public static string TextArea(Rect position, string text, int maxLength, GUIStyle style) { return Text("TextArea", position, text, maxLength, true); }
 
 		/// <summary>A text control: a click focuses it; while focused, the frame's KeyDown types its character (Backspace deletes).</summary>
@@ -478,17 +426,12 @@ namespace UnityEngine
 		}
 
 		public static void DrawTexture(Rect position, Texture image) { DrawTexture(position, image, ScaleMode.StretchToFill, true, 0f); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image, scaleMode, true, 0f); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { DrawTexture(position, image, scaleMode, alphaBlend, 0f); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect)
 		{
 			Internal_Add("Texture", position, image != null ? image.name : null);
 		}
 
-		public static void BeginGroup(Rect position) { BeginGroup(position, GUIContent.none, GUIStyle.none); }
-		public static void BeginGroup(Rect position, string text) { BeginGroup(position, new GUIContent(text), GUIStyle.none); }
-		public static void BeginGroup(Rect position, GUIStyle style) { BeginGroup(position, GUIContent.none, style); }
-		public static void BeginGroup(Rect position, string text, GUIStyle style) { BeginGroup(position, new GUIContent(text), style); }
 		public static void BeginGroup(Rect position, GUIContent content, GUIStyle style)
 		{
 			if (!string.IsNullOrEmpty(content.text)) Internal_Add("Box", position, content.text);
@@ -499,7 +442,7 @@ namespace UnityEngine
 
 	public sealed class GUILayoutOption
 	{
-		internal enum Kind { Width, Height, MinWidth, MaxWidth, MinHeight, MaxHeight, ExpandWidth, ExpandHeight }
+		internal enum Kind { Width, Height, ExpandWidth }
 		internal readonly Kind kind; internal readonly float value;
 		internal GUILayoutOption(Kind kind, float value) { this.kind = kind; this.value = value; }
 	}
@@ -542,10 +485,6 @@ namespace UnityEngine
 		static Vector2 Clamp(Vector2 size, GUILayoutOption[] options)
 		{
 			float v;
-			if (Opt(options, GUILayoutOption.Kind.MinWidth, out v)) size.x = Math.Max(size.x, v);
-			if (Opt(options, GUILayoutOption.Kind.MaxWidth, out v)) size.x = Math.Min(size.x, v);
-			if (Opt(options, GUILayoutOption.Kind.MinHeight, out v)) size.y = Math.Max(size.y, v);
-			if (Opt(options, GUILayoutOption.Kind.MaxHeight, out v)) size.y = Math.Min(size.y, v);
 			if (Opt(options, GUILayoutOption.Kind.Width, out v)) size.x = v;
 			if (Opt(options, GUILayoutOption.Kind.Height, out v)) size.y = v;
 			return size;
@@ -579,47 +518,25 @@ namespace UnityEngine
 
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(GUILayoutOption.Kind.Width, width); }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(GUILayoutOption.Kind.Height, height); }
-		public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption(GUILayoutOption.Kind.MinWidth, minWidth); }
-		public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(GUILayoutOption.Kind.MaxWidth, maxWidth); }
-		public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption(GUILayoutOption.Kind.MinHeight, minHeight); }
-		public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption(GUILayoutOption.Kind.MaxHeight, maxHeight); }
 		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(GUILayoutOption.Kind.ExpandWidth, expand ? 1f : 0f); }
-		public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(GUILayoutOption.Kind.ExpandHeight, expand ? 1f : 0f); }
 
 		public static void Label(string text, params GUILayoutOption[] options) { Label(new GUIContent(text), GUI.skin.label, options); }
-		public static void Label(Texture image, params GUILayoutOption[] options) { Label(new GUIContent(image), GUI.skin.label, options); }
-		public static void Label(GUIContent content, params GUILayoutOption[] options) { Label(content, GUI.skin.label, options); }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Label(new GUIContent(text), style, options); }
-		public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { Label(new GUIContent(image), style, options); }
 		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(Internal_GetRect(content, style, options), content, style); }
 
 		public static void Box(string text, params GUILayoutOption[] options) { Box(new GUIContent(text), GUI.skin.box, options); }
-		public static void Box(Texture image, params GUILayoutOption[] options) { Box(new GUIContent(image), GUI.skin.box, options); }
-		public static void Box(GUIContent content, params GUILayoutOption[] options) { Box(content, GUI.skin.box, options); }
 		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { Box(new GUIContent(text), style, options); }
-		public static void Box(Texture image, GUIStyle style, params GUILayoutOption[] options) { Box(new GUIContent(image), style, options); }
 		public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Box(Internal_GetRect(content, style, options), content, style); }
 
 		public static bool Button(string text, params GUILayoutOption[] options) { return Button(new GUIContent(text), GUI.skin.button, options); }
 		public static bool Button(Texture image, params GUILayoutOption[] options) { return Button(new GUIContent(image), GUI.skin.button, options); }
-		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return Button(content, GUI.skin.button, options); }
 		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Button(new GUIContent(text), style, options); }
 		public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return Button(new GUIContent(image), style, options); }
 		public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(Internal_GetRect(content, style, options), content, style); }
 
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return Toggle(value, new GUIContent(text), GUI.skin.toggle, options); }
-		public static bool Toggle(bool value, Texture image, params GUILayoutOption[] options) { return Toggle(value, new GUIContent(image), GUI.skin.toggle, options); }
-		public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return Toggle(value, content, GUI.skin.toggle, options); }
-		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return Toggle(value, new GUIContent(text), style, options); }
-		public static bool Toggle(bool value, Texture image, GUIStyle style, params GUILayoutOption[] options) { return Toggle(value, new GUIContent(image), style, options); }
-		public static bool Toggle(bool value, GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Toggle(Internal_GetRect(content, style, options), value, content, style); }
-
-		public static string TextField(string text, params GUILayoutOption[] options) { return TextField(text, -1, GUI.skin.textField, options); }
-		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return TextField(text, maxLength, GUI.skin.textField, options); }
 		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return TextField(text, -1, style, options); }
 		public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) { return GUI.TextField(Internal_GetRect(new GUIContent(text), style, options), text, maxLength, style); }
 		public static string TextArea(string text, params GUILayoutOption[] options) { return TextArea(text, -1, GUI.skin.textArea, options); }
-		public static string TextArea(string text, int maxLength, params GUILayoutOption[] options) { return TextArea(text, maxLength, GUI.skin.textArea, options); }
 		public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { return TextArea(text, -1, style, options); }
 		public static string TextArea(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) { return GUI.TextArea(Internal_GetRect(new GUIContent(text), style, options), text, maxLength, style); }
 
@@ -666,21 +583,13 @@ namespace UnityEngine
 		}
 
 		public static void BeginHorizontal(params GUILayoutOption[] options) { Begin(true, null, null, options); }
-		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { Begin(true, null, style, options); }
-		public static void BeginHorizontal(string text, GUIStyle style, params GUILayoutOption[] options) { Begin(true, new GUIContent(text), style, options); }
 		public static void EndHorizontal() { End(false); }
 		public static void BeginVertical(params GUILayoutOption[] options) { Begin(false, null, null, options); }
 		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { Begin(false, null, style, options); }
-		public static void BeginVertical(string text, GUIStyle style, params GUILayoutOption[] options) { Begin(false, new GUIContent(text), style, options); }
 		public static void EndVertical() { End(false); }
 
 		public static void BeginArea(Rect screenRect) { BeginArea(screenRect, GUIContent.none, GUIStyle.none); }
-		public static void BeginArea(Rect screenRect, string text) { BeginArea(screenRect, new GUIContent(text), GUIStyle.none); }
-		public static void BeginArea(Rect screenRect, Texture image) { BeginArea(screenRect, new GUIContent(image), GUIStyle.none); }
-		public static void BeginArea(Rect screenRect, GUIContent content) { BeginArea(screenRect, content, GUIStyle.none); }
 		public static void BeginArea(Rect screenRect, GUIStyle style) { BeginArea(screenRect, GUIContent.none, style); }
-		public static void BeginArea(Rect screenRect, string text, GUIStyle style) { BeginArea(screenRect, new GUIContent(text), style); }
-		public static void BeginArea(Rect screenRect, Texture image, GUIStyle style) { BeginArea(screenRect, new GUIContent(image), style); }
 		public static void BeginArea(Rect screenRect, GUIContent content, GUIStyle style)
 		{
 			EnsureRoot();
@@ -696,9 +605,7 @@ namespace UnityEngine
 			GUI.EndGroup();
 		}
 
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return BeginScrollView(scrollPosition, false, false, GUI.skin.horizontalScrollbar, GUI.skin.verticalScrollbar, GUI.skin.scrollView, options); }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style) { return BeginScrollView(scrollPosition, false, false, GUI.skin.horizontalScrollbar, GUI.skin.verticalScrollbar, style); }
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return BeginScrollView(scrollPosition, alwaysShowHorizontal, alwaysShowVertical, GUI.skin.horizontalScrollbar, GUI.skin.verticalScrollbar, GUI.skin.scrollView, options); }
 		/// <summary>The view takes the given height (or the rest of its group) and shows its contents moved by the scroll position.</summary>
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, GUIStyle background, params GUILayoutOption[] options)
 		{
@@ -727,13 +634,6 @@ namespace UnityEngine
 	{
 		/// <summary>The rect of the last layout item or group, in the current GUI space.</summary>
 		public static Rect GetLastRect() { return GUILayout.Internal_LastRect; }
-		public static Rect GetRect(float width, float height, params GUILayoutOption[] options) { return GetRect(width, height, GUIStyle.none, options); }
-		public static Rect GetRect(float width, float height, GUIStyle style, params GUILayoutOption[] options)
-		{
-			GUIStyle s = new GUIStyle(style); s.fixedWidth = width; s.fixedHeight = height; s.stretchWidth = false;
-			return GUILayout.Internal_GetRect(GUIContent.none, s, options);
-		}
-		public static Rect GetRect(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUILayout.Internal_GetRect(content, style, options); }
 	}
 
 	/// <summary>Screen-space GUI elements placed by their transform position in viewport units.</summary>
@@ -741,9 +641,6 @@ namespace UnityEngine
 	{
 		/// <summary>The screen rect, y from the bottom (as Unity's GetScreenRect).</summary>
 		public virtual Rect GetScreenRect() { return new Rect(0, 0, 0, 0); }
-		public Rect GetScreenRect(Camera camera) { return GetScreenRect(); }
-		public bool HitTest(Vector3 screenPosition) { return GetScreenRect().Contains(new Vector2(screenPosition.x, screenPosition.y)); }
-		public bool HitTest(Vector3 screenPosition, Camera camera) { return HitTest(screenPosition); }
 		internal virtual GuiItem Internal_Item()
 		{
 			Rect r = GetScreenRect();
@@ -760,13 +657,9 @@ namespace UnityEngine
 		public string text { get; set; } = "";
 		public Font font { get; set; }
 		public int fontSize { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public TextAnchor anchor { get; set; }
-		public TextAlignment alignment { get; set; }
 		public Vector2 pixelOffset { get; set; }
 		public float lineSpacing { get; set; } = 1f;
-		public bool richText { get; set; } = true;
-		public Color color { get { return material.color; } set { material.color = value; } }
 		/// <summary>The text's own material: made on first use (white), or, as a renderer's, a copy of the one assigned (e.g. a font's).</summary>
 		public Material material
 		{
@@ -800,7 +693,6 @@ namespace UnityEngine
 		public Texture texture { get; set; }
 		public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset { get; set; }
-		public RectOffset border { get; set; } = new RectOffset(0, 0, 0, 0);
 
 		/// <summary>Centred on the position with the scale as a fraction of the screen, then moved and grown by pixelInset.</summary>
 		public override Rect GetScreenRect()

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -44,8 +44,6 @@ namespace UnityEngine
 		public Light light { get { return GetComponent<Light>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
 		// ---- active state ----
 
@@ -212,15 +210,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in m_components)
-				if (!c.m_destroyed && type.IsInstanceOfType(c))
-					list.Add(c);
-			return list.ToArray();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> list = new List<T>();
@@ -260,13 +249,6 @@ namespace UnityEngine
 			return list.Count > 0 ? list[0] : default(T);
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			List<Component> list = new List<Component>();
-			CollectInChildren(list, type, false, true);
-			return list.Count > 0 ? list[0] : null;
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return GetComponentsInChildren<T>(false);
@@ -276,18 +258,6 @@ namespace UnityEngine
 		{
 			List<T> list = new List<T>();
 			CollectInChildren(list, null, includeInactive, false);
-			return list.ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> list = new List<Component>();
-			CollectInChildren(list, type, includeInactive, false);
 			return list.ToArray();
 		}
 
@@ -338,26 +308,11 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver, false); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver, true); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options, false); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, options, true); }
 
 		void SendMessage(string methodName, object value, SendMessageOptions options, bool hasArg)
 		{
 			bool received = Internal_Send(methodName, value, hasArg);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver, false); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver, true); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options, false); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { SendMessageUpwards(methodName, value, options, true); }
-
-		void SendMessageUpwards(string methodName, object value, SendMessageOptions options, bool hasArg)
-		{
-			bool received = false;
-			for (Transform t = m_transform; (object)t != null; t = t.m_parent)
-				received |= t.gameObject.Internal_Send(methodName, value, hasArg);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}

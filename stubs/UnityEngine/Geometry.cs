@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,6 @@ namespace UnityEngine
 		float m_x, m_y, m_width, m_height;
 
 		public Rect(float left, float top, float width, float height) { m_x = left; m_y = top; m_width = width; m_height = height; }
-		public Rect(Rect source) { this = source; }
 
 		public static Rect MinMaxRect(float left, float top, float right, float bottom) { return new Rect(left, top, right - left, bottom - top); }
 
@@ -26,8 +25,6 @@ namespace UnityEngine
 		public float yMin { get { return m_y; } set { float my = yMax; m_y = value; m_height = my - m_y; } }
 		public float xMax { get { return m_x + m_width; } set { m_width = value - m_x; } }
 		public float yMax { get { return m_y + m_height; } set { m_height = value - m_y; } }
-
-		public void Set(float left, float top, float w, float h) { m_x = left; m_y = top; m_width = w; m_height = h; }
 
 		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
 		public bool Contains(Vector3 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
@@ -50,11 +47,6 @@ namespace UnityEngine
 		public RectOffset() { }
 		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
 
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
-
-		public Rect Add(Rect r) { return new Rect(r.x - left, r.y - top, r.width + horizontal, r.height + vertical); }
-		public Rect Remove(Rect r) { return new Rect(r.x + left, r.y + top, r.width - horizontal, r.height - vertical); }
 		public override string ToString() { return string.Format("RectOffset (l:{0} r:{1} t:{2} b:{3})", left, right, top, bottom); }
 	}
 
@@ -78,7 +70,6 @@ namespace UnityEngine
 		}
 
 		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
-		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 
 		public bool Contains(Vector3 p)
 		{
@@ -92,32 +83,6 @@ namespace UnityEngine
 			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
 		}
 
-		public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
-
-		// Slab test; distance is 0 when the origin is inside.
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			Vector3 lo = min, hi = max, o = ray.origin, dir = ray.direction;
-			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			for (int i = 0; i < 3; i++)
-			{
-				if (Math.Abs(dir[i]) < 1e-12f)
-				{
-					if (o[i] < lo[i] || o[i] > hi[i]) { distance = 0f; return false; }
-					continue;
-				}
-				float t1 = (lo[i] - o[i]) / dir[i], t2 = (hi[i] - o[i]) / dir[i];
-				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-				tmin = Math.Max(tmin, t1); tmax = Math.Min(tmax, t2);
-				if (tmin > tmax) { distance = 0f; return false; }
-			}
-			if (tmax < 0f) { distance = 0f; return false; }
-			distance = Math.Max(0f, tmin);
-			return true;
-		}
-
-		public static bool operator ==(Bounds a, Bounds b) { return a.m_center == b.m_center && a.m_extents == b.m_extents; }
-		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Bounds && ((Bounds)o).m_center.Equals(m_center) && ((Bounds)o).m_extents.Equals(m_extents); }
 		public override int GetHashCode() { return m_center.GetHashCode() ^ (m_extents.GetHashCode() << 2); }
 		public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_center, m_extents); }
@@ -141,24 +106,9 @@ namespace UnityEngine
 		float m_distance;
 
 		public Plane(Vector3 inNormal, Vector3 inPoint) { m_normal = inNormal.normalized; m_distance = -Vector3.Dot(m_normal, inPoint); }
-		public Plane(Vector3 inNormal, float d) { m_normal = inNormal.normalized; m_distance = d; }
-		public Plane(Vector3 a, Vector3 b, Vector3 c) { m_normal = Vector3.Cross(b - a, c - a).normalized; m_distance = -Vector3.Dot(m_normal, a); }
-
-		public Vector3 normal { get { return m_normal; } set { m_normal = value; } }
-		public float distance { get { return m_distance; } set { m_distance = value; } }
 
 		public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(m_normal, p) + m_distance; }
 		public bool GetSide(Vector3 p) { return GetDistanceToPoint(p) > 0f; }
-
-		// enter is the distance along the ray; false when parallel or behind the origin.
-		public bool Raycast(Ray ray, out float enter)
-		{
-			float vd = Vector3.Dot(ray.direction, m_normal);
-			float nd = -Vector3.Dot(ray.origin, m_normal) - m_distance;
-			if (Mathf.Approximately(vd, 0f)) { enter = 0f; return false; }
-			enter = nd / vd;
-			return enter > 0f;
-		}
 	}
 
 	public struct Keyframe
@@ -166,7 +116,6 @@ namespace UnityEngine
 		float m_time, m_value, m_inTangent, m_outTangent;
 
 		public Keyframe(float time, float value) { m_time = time; m_value = value; m_inTangent = 0f; m_outTangent = 0f; }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { m_time = time; m_value = value; m_inTangent = inTangent; m_outTangent = outTangent; }
 
 		public float time { get { return m_time; } set { m_time = value; } }
 		public float value { get { return m_value; } set { m_value = value; } }
@@ -189,18 +138,7 @@ namespace UnityEngine
 			set { m_keys = new List<Keyframe>(value ?? new Keyframe[0]); Sort(); }
 		}
 
-		public int length { get { return m_keys.Count; } }
-		public Keyframe this[int index] { get { return m_keys[index]; } }
-
 		void Sort() { m_keys.Sort((a, b) => a.time.CompareTo(b.time)); }
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-		public int AddKey(Keyframe key)
-		{
-			foreach (Keyframe k in m_keys) if (k.time == key.time) return -1;
-			m_keys.Add(key); Sort();
-			return m_keys.IndexOf(key);
-		}
 
 		public float Evaluate(float time)
 		{
@@ -217,12 +155,6 @@ namespace UnityEngine
 			float s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
 			return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * dt * k0.outTangent
 				+ (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * dt * k1.inTangent;
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float t = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
 		}
 	}
 }

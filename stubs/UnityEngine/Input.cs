@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections.Generic;
 
@@ -47,7 +47,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Input as the host set it: EngineHost.SetKey/SetButton/SetAxis/SetMouse change what is held, and
+	/// Input as the host set it: EngineHost.SetKeys/SetButton/SetAxis/SetMouse change what is held, and
 	/// Internal_BeginFrame makes that the frame's state, with Down/Up edges against the frame before.
 	/// Mouse buttons count as the keys Mouse0..Mouse6.
 	/// </summary>
@@ -75,11 +75,6 @@ namespace UnityEngine
 		{
 			s_hostKeys.Clear();
 			if (held != null) foreach (KeyCode k in held) if (k != KeyCode.None && !s_hostKeys.Contains(k)) s_hostKeys.Add(k);
-		}
-		internal static void Internal_HostSetKey(KeyCode key, bool down)
-		{
-			if (down) { if (key != KeyCode.None && !s_hostKeys.Contains(key)) s_hostKeys.Add(key); }
-			else s_hostKeys.Remove(key);
 		}
 		internal static void Internal_HostSetButton(string name, bool down) { s_hostButtons[name] = down; }
 		internal static void Internal_HostSetAxis(string name, float value) { s_hostAxes[name] = value; }
@@ -127,10 +122,8 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return !s_reset && s_keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return !s_reset && s_keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !s_reset && s_keysUp.Contains(key); }
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 
 		public static bool GetButton(string buttonName) { return !s_reset && buttonName != null && s_buttons.Contains(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return GetButton(buttonName) && !s_prevButtons.Contains(buttonName); }

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 
 namespace UnityEngine
@@ -180,18 +180,6 @@ namespace UnityEngine
 			if (!body.isKinematic) body.m_velocity += dir * (f / body.mass * dt);
 			if (other != null && !other.isKinematic) other.m_velocity -= dir * (f / other.mass * dt);
 			return Mathf.Abs(f);
-		}
-	}
-
-	[RequireComponent(typeof(Rigidbody))]
-	public class HingeJoint : Joint
-	{
-		// A ball joint that only lets the body turn about its axis.
-		internal override float Hold(Rigidbody body, Rigidbody other, float dt)
-		{
-			Vector3 ax = (FrameRotation * axis).normalized;
-			if (!body.isKinematic) body.m_angularVelocity = ax * Vector3.Dot(body.m_angularVelocity, ax);
-			return HoldPoint(body, other, dt);
 		}
 	}
 

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,16 +19,12 @@ namespace UnityEngine
 		public const int SystemSetting = -2;
 	}
 
-	// The spinner shown while loading on a handheld; here it only keeps its state.
+	// The spinner shown while loading on a handheld; there is none here.
 	public static class Handheld
 	{
-		static AndroidActivityIndicatorStyle s_style = AndroidActivityIndicatorStyle.DontShow;
-		static bool s_shown;
-
-		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { s_style = style; }
-		public static void StartActivityIndicator() { s_shown = s_style != AndroidActivityIndicatorStyle.DontShow; }
-		public static void StopActivityIndicator() { s_shown = false; }
-		internal static bool Internal_IndicatorShown { get { return s_shown; } }
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
+		public static void StartActivityIndicator() { }
+		public static void StopActivityIndicator() { }
 	}
 
 	// A desktop machine: shadows, image effects and the render texture formats are supported.
@@ -57,8 +53,6 @@ namespace UnityEngine
 		static int s_nextUserLayer = 8;
 
 		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
 
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int mask) { LayerMask m = new LayerMask(); m.m_Mask = mask; return m; }

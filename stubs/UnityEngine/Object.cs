@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -154,11 +154,6 @@ namespace UnityEngine
 			if (IsNull(obj))
 				return;
 			DestroyNow(obj);
-		}
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			DestroyImmediate(obj);
 		}
 
 		/// End of frame: destroys every pending object whose time has come (and those their OnDestroy asks for).

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections.Generic;
 
@@ -35,17 +35,16 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		Vector3 m_Point, m_Normal;
-		Collider m_This, m_Other;
+		Collider m_Other;
 
-		internal ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider, Collider otherCollider)
+		internal ContactPoint(Vector3 point, Vector3 normal, Collider otherCollider)
 		{
-			m_Point = point; m_Normal = normal; m_This = thisCollider; m_Other = otherCollider;
+			m_Point = point; m_Normal = normal; m_Other = otherCollider;
 		}
 
 		public Vector3 point { get { return m_Point; } }
 		// Points out of the other collider, toward this one.
 		public Vector3 normal { get { return m_Normal; } }
-		public Collider thisCollider { get { return m_This; } }
 		public Collider otherCollider { get { return m_Other; } }
 	}
 
@@ -80,7 +79,6 @@ namespace UnityEngine
 		static readonly Vector3 s_defaultGravity = new Vector3(0f, -9.81f, 0f);
 		static Vector3 s_gravity = s_defaultGravity;
 		static readonly HashSet<long> s_ignoredPairs = new HashSet<long>();
-		static readonly int[] s_ignoredLayers = new int[32];
 		static Dictionary<long, Pair> s_pairs = new Dictionary<long, Pair>();
 
 		public static Vector3 gravity { get { return s_gravity; } set { s_gravity = value; } }
@@ -98,25 +96,9 @@ namespace UnityEngine
 			return Cast(origin, origin, 0f, direction, distance, layerMask, null, out hitInfo);
 		}
 
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
-		}
-
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return CastAll(origin, origin, 0f, direction, distance, layerMask);
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return RaycastAll(ray.origin, ray.direction, distance, layerMask);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
@@ -142,17 +124,6 @@ namespace UnityEngine
 			return SphereCast(ray.origin, radius, ray.direction, out hit, distance, layerMask);
 		}
 
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return SphereCast(ray.origin, radius, ray.direction, out hitInfo, distance, layerMask);
-		}
-
-		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return CapsuleCast(point1, point2, radius, direction, out hit, distance, layerMask);
-		}
-
 		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Cast(point1, point2, radius, direction, distance, layerMask, null, out hitInfo);
@@ -168,11 +139,6 @@ namespace UnityEngine
 				if (PhysGeo.Distance(ref s, position, position, out a, out b) <= radius) res.Add(c);
 			}
 			return res.ToArray();
-		}
-
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
-		{
-			return CheckCapsule(position, position, radius, layerMask);
 		}
 
 		public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layerMask = DefaultRaycastLayers)
@@ -192,14 +158,6 @@ namespace UnityEngine
 			long key = Key(collider1, collider2);
 			if (ignore) s_ignoredPairs.Add(key); else s_ignoredPairs.Remove(key);
 		}
-
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-		{
-			if (ignore) { s_ignoredLayers[layer1] |= 1 << layer2; s_ignoredLayers[layer2] |= 1 << layer1; }
-			else { s_ignoredLayers[layer1] &= ~(1 << layer2); s_ignoredLayers[layer2] &= ~(1 << layer1); }
-		}
-
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return (s_ignoredLayers[layer1] & (1 << layer2)) != 0; }
 
 		static List<Collider> Candidates(int layerMask) { return Collider.Internal_Enabled(layerMask); }
 
@@ -273,7 +231,6 @@ namespace UnityEngine
 		{
 			s_gravity = s_defaultGravity;
 			s_ignoredPairs.Clear();
-			Array.Clear(s_ignoredLayers, 0, s_ignoredLayers.Length);
 			s_pairs.Clear();
 		}
 
@@ -284,7 +241,6 @@ namespace UnityEngine
 			public Collider c;
 			public Rigidbody rb;
 			public bool dyn;
-			public int layer;
 			public PhysShape s;
 			public Bounds b;
 			public Vector3 Velocity { get { return rb == null ? Vector3.zero : (rb.isKinematic ? rb.m_kinematicVelocity : rb.m_stepVelocity); } }
@@ -367,7 +323,6 @@ namespace UnityEngine
 				e.rb = c.attachedRigidbody;
 				if (e.rb != null && !e.rb.gameObject.activeInHierarchy) e.rb = null;
 				e.dyn = e.rb != null && !e.rb.isKinematic;
-				e.layer = c.gameObject.layer;
 				e.Refresh();
 				entries.Add(e);
 				if (e.rb != null)
@@ -401,7 +356,7 @@ namespace UnityEngine
 
 		static bool Ignored(Entry x, Entry y)
 		{
-			return (s_ignoredLayers[x.layer] & (1 << y.layer)) != 0 || s_ignoredPairs.Contains(Key(x.c, y.c));
+			return s_ignoredPairs.Contains(Key(x.c, y.c));
 		}
 
 		static bool Near(Bounds a, Bounds b, float margin)
@@ -496,7 +451,7 @@ namespace UnityEngine
 			col.m_Rigidbody = otherRb;
 			col.m_RelativeVelocity = relVel;
 			col.m_ImpactForceSum = -impulseOnSelf / dt;
-			if (withContact) col.m_Contacts = new ContactPoint[] { new ContactPoint(point, normal, self, other) };
+			if (withContact) col.m_Contacts = new ContactPoint[] { new ContactPoint(point, normal, other) };
 			return col;
 		}
 

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,14 +31,11 @@ namespace UnityEngine
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
-		public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
-		public float far { get { return farClipPlane; } set { farClipPlane = value; } }
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public RenderTexture targetTexture { get; set; }
 		public DepthTextureMode depthTextureMode { get; set; }
@@ -137,7 +134,6 @@ namespace UnityEngine
 			ViewportLine(position, out a, out b);
 			return new Ray(a, b - a);
 		}
-		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
 		// The world points of a viewport point on the near and far planes.
 		void ViewportLine(Vector3 v, out Vector3 nearPoint, out Vector3 farPoint)
@@ -149,10 +145,7 @@ namespace UnityEngine
 		}
 
 		public void Render() { }
-		public bool RenderToCubemap(Cubemap cubemap) { return true; }
 		public bool RenderToCubemap(Cubemap cubemap, int faceMask) { return true; }
-		public bool RenderToCubemap(RenderTexture cubemap) { return true; }
-		public bool RenderToCubemap(RenderTexture cubemap, int faceMask) { return true; }
 		public void SetReplacementShader(Shader shader, string replacementTag) { }
 		public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer) { }
 		internal override void Internal_AfterClone(Component source) { layerCullDistances = (float[])((Camera)source).layerCullDistances.Clone(); }
@@ -194,7 +187,6 @@ namespace UnityEngine
 		public static void SetGlobalFloat(string propertyName, float value) { s_globals[PropertyToID(propertyName)] = value; }
 		public static void SetGlobalTexture(string propertyName, Texture tex) { s_globals[PropertyToID(propertyName)] = tex; }
 		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { s_globals[PropertyToID(propertyName)] = mat; }
-		public static void SetGlobalFloat(int nameID, float value) { s_globals[nameID] = value; }
 		public static float GetGlobalFloat(string propertyName) { object v; return s_globals.TryGetValue(PropertyToID(propertyName), out v) && v is float ? (float)v : 0f; }
 
 		public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
@@ -211,12 +203,6 @@ namespace UnityEngine
 		int m_renderQueue = -1;
 		static readonly int s_color = Shader.PropertyToID("_Color"), s_mainTex = Shader.PropertyToID("_MainTex");
 
-		public Material(string contents)
-		{
-			int q = contents != null ? contents.IndexOf('"') : -1, e = q >= 0 ? contents.IndexOf('"', q + 1) : -1;
-			shader = Shader.Find(e > q ? contents.Substring(q + 1, e - q - 1) : "");
-			name = "";
-		}
 		public Material(Shader shader) { this.shader = shader; name = ""; }
 		public Material(Material source)
 		{
@@ -252,15 +238,12 @@ namespace UnityEngine
 		public void SetFloat(int nameID, float value) { m_values[nameID] = value; }
 		public float GetFloat(string propertyName) { return GetFloat(Shader.PropertyToID(propertyName)); }
 		public float GetFloat(int nameID) { object v; return m_values.TryGetValue(nameID, out v) && v is float ? (float)v : 0f; }
-		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
 		public void SetTexture(string propertyName, Texture texture) { SetTexture(Shader.PropertyToID(propertyName), texture); }
 		public void SetTexture(int nameID, Texture texture) { m_values[nameID] = texture; }
 		public Texture GetTexture(string propertyName) { return GetTexture(Shader.PropertyToID(propertyName)); }
 		public Texture GetTexture(int nameID) { object v; return m_values.TryGetValue(nameID, out v) ? v as Texture : null; }
 		public void SetMatrix(string propertyName, Matrix4x4 matrix) { SetMatrix(Shader.PropertyToID(propertyName), matrix); }
 		public void SetMatrix(int nameID, Matrix4x4 matrix) { m_values[nameID] = matrix; }
-		public Matrix4x4 GetMatrix(string propertyName) { return GetMatrix(Shader.PropertyToID(propertyName)); }
-		public Matrix4x4 GetMatrix(int nameID) { object v; return m_values.TryGetValue(nameID, out v) && v is Matrix4x4 ? (Matrix4x4)v : Matrix4x4.identity; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { int id = Shader.PropertyToID(propertyName + "_ST"); Vector4 st = GetVector(id); m_values[id] = new Vector4(st.x, st.y, offset.x, offset.y); }
 		public Vector2 GetTextureOffset(string propertyName) { Vector4 st = GetVector(propertyName + "_ST"); return new Vector2(st.z, st.w); }
 		public void SetTextureScale(string propertyName, Vector2 scale) { int id = Shader.PropertyToID(propertyName + "_ST"); Vector4 st = GetVector(id); m_values[id] = new Vector4(scale.x, scale.y, st.z, st.w); }
@@ -279,8 +262,6 @@ namespace UnityEngine
 		{
 			m_values = new Dictionary<int, object>(mat.m_values);
 		}
-		public void EnableKeyword(string keyword) { if (Array.IndexOf(shaderKeywords, keyword) < 0) { List<string> l = new List<string>(shaderKeywords); l.Add(keyword); shaderKeywords = l.ToArray(); } }
-		public void DisableKeyword(string keyword) { shaderKeywords = Array.FindAll(shaderKeywords, k => k != keyword); }
 	}
 
 	public sealed class MaterialPropertyBlock
@@ -426,8 +407,6 @@ namespace UnityEngine
 	public sealed class TrailRenderer : Renderer
 	{
 		public float time { get; set; } = 5f;
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
 	}
 
 	public sealed class ParticleRenderer : Renderer
@@ -440,8 +419,6 @@ namespace UnityEngine
 		bool m_enabled = true;
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public bool emit { get; set; } = true;
-		public bool useWorldSpace { get; set; } = true;
-		public float angularVelocity { get; set; }
 	}
 
 	public sealed class ParticleAnimator : Component
@@ -460,29 +437,13 @@ namespace UnityEngine
 		public float spotAngle { get; set; } = 30f;
 		public LightShadows shadows { get; set; }
 		public LightRenderMode renderMode { get; set; }
-		public int cullingMask { get; set; } = -1;
 		public Texture cookie { get; set; }
-		public Flare flare { get; set; }
 	}
-
-	public sealed class Flare : Object { }
 
 	public sealed class LensFlare : Behaviour
 	{
-		public Flare flare { get; set; }
 		public float brightness { get; set; } = 1f;
 		public Color color { get; set; } = Color.white;
-	}
-
-	public sealed class Projector : Behaviour
-	{
-		public float nearClipPlane { get; set; } = 0.1f;
-		public float farClipPlane { get; set; } = 100f;
-		public float fieldOfView { get; set; } = 60f;
-		public float aspectRatio { get; set; } = 1f;
-		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 2f;
-		public Material material { get; set; }
 	}
 
 	public sealed class Font : Object
@@ -497,13 +458,6 @@ namespace UnityEngine
 	{
 		public string text { get; set; } = "";
 		public Font font { get; set; }
-		public int fontSize { get; set; }
-		public FontStyle fontStyle { get; set; }
-		public TextAlignment alignment { get; set; }
-		public TextAnchor anchor { get; set; }
-		public float lineSpacing { get; set; } = 1f;
-		public bool richText { get; set; } = true;
-		public Color color { get; set; } = Color.white;
 	}
 
 	/// <summary>Vertex data; the arrays are copied in and out, as in Unity.</summary>
@@ -588,7 +542,6 @@ namespace UnityEngine
 	public sealed class Texture2D : Texture
 	{
 		Color[] m_pixels;
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear)
 		{
@@ -612,7 +565,6 @@ namespace UnityEngine
 		public Color GetPixel(int x, int y) { return m_pixels.Length == 0 ? Color.clear : m_pixels[Index(x, y)]; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_width && y < m_height) m_pixels[y * m_width + x] = Store(color); }
 		public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
-		public Color[] GetPixels(int miplevel) { return GetPixels(); }
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			Color[] r = new Color[blockWidth * blockHeight];
@@ -620,21 +572,12 @@ namespace UnityEngine
 			return r;
 		}
 		public void SetPixels(Color[] colors) { SetPixels(0, 0, m_width, m_height, colors); }
-		public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
 			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
 		}
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public bool Resize(int width, int height) { return Resize(width, height, format, mipmapCount > 1); }
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-		{
-			m_width = width; m_height = height; this.format = format;
-			m_pixels = new Color[Math.Max(0, width * height)];
-			return true;
-		}
 		/// <summary>Nothing is rendered, so the pixels read from the screen or render target are opaque black.</summary>
 		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
@@ -689,10 +632,6 @@ namespace UnityEngine
 
 	public sealed class Cubemap : Texture
 	{
-		public Cubemap(int size, TextureFormat format, bool mipmap) { m_width = m_height = size; this.format = format; }
-		public TextureFormat format { get; private set; }
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 	}
 
 	/// <summary>A colour or depth buffer of a render texture.</summary>
@@ -727,12 +666,10 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 
 		public bool Create() { m_created = true; return true; }
-		public void Release() { m_created = false; }
 		public bool IsCreated() { return m_created; }
 		public void DiscardContents() { }
 		public void SetGlobalShaderProperty(string propertyName) { Shader.SetGlobalTexture(propertyName, this); }
 
-		public static RenderTexture GetTemporary(int width, int height) { return GetTemporary(width, height, 0, RenderTextureFormat.Default); }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default); }
 		/// <summary>A released temporary of the same size and format when there is one, else a new one.</summary>
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
@@ -753,19 +690,10 @@ namespace UnityEngine
 	/// <summary>Immediate-mode drawing: does nothing.</summary>
 	public static class GL
 	{
-		public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1;
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
 		public static void LoadPixelMatrix() { }
-		public static void LoadPixelMatrix(float left, float right, float bottom, float top) { }
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
-		public static void Viewport(Rect pixelRect) { }
-		public static void Begin(int mode) { }
-		public static void End() { }
-		public static void Vertex(Vector3 v) { }
-		public static void Color(Color c) { }
-		public static void Flush() { }
 	}
 
 	/// <summary>Draws nothing.</summary>
@@ -774,16 +702,7 @@ namespace UnityEngine
 		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
-		public static void Blit(Texture source, Material mat) { }
-		public static void Blit(Texture source, Material mat, int pass) { }
 		public static void DrawTexture(Rect screenRect, Texture texture) { }
-		public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { }
-		public static void DrawTexture(Rect screenRect, Texture texture, int leftBorder, int rightBorder, int topBorder, int bottomBorder) { }
-		public static void DrawTexture(Rect screenRect, Texture texture, Rect sourceRect, int leftBorder, int rightBorder, int topBorder, int bottomBorder, Color color) { }
-		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
-		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera) { }
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera) { }
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex) { }
 	}
 }

@@ -1,12 +1,10 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-
-	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
 
 	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
 
@@ -32,7 +30,6 @@ namespace UnityEngine
 		bool m_isKinematic;
 		RigidbodyConstraints m_constraints;
 		bool m_detectCollisions = true;
-		RigidbodyInterpolation m_interpolation;
 		CollisionDetectionMode m_collisionDetectionMode;
 		float m_maxAngularVelocity = 7f;
 		bool m_hasCenterOfMass;
@@ -62,7 +59,6 @@ namespace UnityEngine
 			get { return m_isKinematic; }
 			set { if (m_isKinematic != value) { m_isKinematic = value; m_hasLastPosition = false; WakeUp(); } }
 		}
-		public RigidbodyConstraints constraints { get { return m_constraints; } set { m_constraints = value; } }
 		public bool freezeRotation
 		{
 			get { return (m_constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
@@ -73,7 +69,6 @@ namespace UnityEngine
 			}
 		}
 		public bool detectCollisions { get { return m_detectCollisions; } set { m_detectCollisions = value; } }
-		public RigidbodyInterpolation interpolation { get { return m_interpolation; } set { m_interpolation = value; } }
 		public CollisionDetectionMode collisionDetectionMode { get { return m_collisionDetectionMode; } set { m_collisionDetectionMode = value; } }
 
 		// Local centre of mass: the one set, else the middle of the body's colliders.
@@ -93,7 +88,6 @@ namespace UnityEngine
 
 		public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		// A copy starts with no step history of its own.
 		internal override void Internal_AfterClone(Component source) { m_hasLastPosition = false; m_stepVelocity = m_kinematicVelocity = Vector3.zero; }

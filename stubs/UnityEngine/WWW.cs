@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not Unity's code): see shared/standin.md and the README.
+// A plain stand-in for the Unity engine (not Unity's code): see the README.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -18,8 +18,6 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
 		public void AddField(string fieldName, string value, Encoding e) { m_fields.Add(new Field { name = fieldName, data = e.GetBytes(value ?? "") }); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
 		{
 			m_fields.Add(new Field { name = fieldName, data = contents ?? new byte[0], fileName = fileName ?? fieldName + ".dat", mimeType = mimeType ?? "application/octet-stream", binary = true });
@@ -75,14 +73,11 @@ namespace UnityEngine
 		static readonly HttpClient s_client = new HttpClient();
 		readonly object m_lock = new object();
 		volatile bool m_done;
-		byte[] m_bytes = new byte[0];
 		string m_error;
 		Dictionary<string, string> m_responseHeaders = new Dictionary<string, string>();
 		float m_uploadProgress;
 
-		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null, form != null ? form.headers : null) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
@@ -114,14 +109,12 @@ namespace UnityEngine
 					using (HttpResponseMessage resp = await s_client.SendAsync(req).ConfigureAwait(false))
 					{
 						m_uploadProgress = 1f;
-						byte[] body = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 						Dictionary<string, string> rh = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 						rh["STATUS"] = "HTTP/" + resp.Version + " " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
 						foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Headers) rh[h.Key] = string.Join(", ", h.Value);
 						foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Content.Headers) rh[h.Key] = string.Join(", ", h.Value);
 						lock (m_lock)
 						{
-							m_bytes = body;
 							m_responseHeaders = rh;
 							m_error = resp.IsSuccessStatusCode ? null : (int)resp.StatusCode + " " + resp.ReasonPhrase;
 						}
@@ -139,9 +132,6 @@ namespace UnityEngine
 		public bool isDone { get { return m_done; } }
 		/// <summary>Null when the request succeeded (a 2xx answer); else the status or the failure.</summary>
 		public string error { get { lock (m_lock) return m_done ? m_error : null; } }
-		public byte[] bytes { get { lock (m_lock) return m_done ? m_bytes : new byte[0]; } }
-		public string text { get { byte[] b = bytes; return Encoding.UTF8.GetString(b); } }
-		public float progress { get { return m_done ? 1f : 0f; } }
 		public float uploadProgress { get { return m_done ? 1f : m_uploadProgress; } }
 		public void Dispose() { }
 
@@ -162,7 +152,5 @@ namespace UnityEngine
 			}
 			return sb.ToString();
 		}
-		public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
-		public static string UnEscapeURL(string s, Encoding e) { return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' ')); }
 	}
 }
