@@ -71,14 +71,10 @@ public class JALTAVELAudioMenuLogic : JALTAVELMenu {
 
     public override void OnDiscardAccept() {
         base.OnDiscardAccept();
-        // Only the music group is reset to the original volume here; the other groups keep the
-        // last slider values until they are set again.
-        if((m_originalMusicVolume != m_musicVolume) && (gameManager != null && gameManager.soundMixer != null)) {
-            gameManager.soundMixer.SetGroupVolumes(SoundGroup.Music, m_originalMusicVolume);
-        }
-        m_musicVolume   = m_originalMusicVolume;
-        m_sfxVolume     = m_originalSfxVolume;
-        m_ambientVolume = m_originalAmbientVolume;
+        // The actions put every group's volume, and the effects volume in the profile, back.
+        MenuAction_MusicVolume(m_originalMusicVolume);
+        MenuAction_SfxVolume(m_originalSfxVolume);
+        MenuAction_AmbientVolume(m_originalAmbientVolume);
         GoToPreviousMenu();
     }
 

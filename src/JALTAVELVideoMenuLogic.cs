@@ -177,13 +177,15 @@ public class JALTAVELVideoMenuLogic : JALTAVELMenu
 	public override void OnDiscardAccept()
 	{
 		base.OnDiscardAccept();
-		// Gamma and quality are applied live as they change, so discarding must restore them as
-		// well.
+		// Gamma, resolution and quality are written to the profile as they change, so discarding
+		// must restore them as well.
 		gameManager.playerProfile.settings.m_gamma = m_originalGamma;
 		m_gamma = m_originalGamma;
 		m_pixelScale = m_originalPixelScale;
+		gameManager.playerProfile.settings.m_pixelScale = m_pixelScale;
 
 		m_quality = m_originalQuality;
+		gameManager.playerProfile.settings.m_quality = m_quality;
 		if (m_quality > 2)
 		{
 			if (!SystemInfo.graphicsDeviceName.Contains("Tegra") && !Application.isEditor)

@@ -136,8 +136,8 @@ public class MainHUDLogic : JALTAVELMonoBehaviour
             m_hasGrenades = true;
             m_grenadesIcons[barrel.m_hudIconIdx].enabled = true;
         }
-        // The heat bars read their values from the rock cutter barrel picked up here. Without one,
-        // the heat bars stay hidden.
+        // The heat bars show once a rock cutter barrel is picked up here. Without one, the heat
+        // bars stay hidden.
         if ( item.m_identifier == "RockCutterBarrel" )
         {
             m_rockCutter = item.GetComponent<WeaponAttachmentProjectileBarrel>();
@@ -474,14 +474,18 @@ public class MainHUDLogic : JALTAVELMonoBehaviour
                 m_healthMaxBar[playerId].enabled = true;
             }
 
-            if (p != null && p.weapon != null && m_rockCutter != null)
+            // The weapon attaches a copy of the barrel picked up (AddAttachment instantiates it);
+            // the bars read that copy, the one that fires and heats.
+            WeaponAttachmentProjectileBarrel rockCutter = (p != null && p.weapon != null && m_rockCutter != null)
+                ? SafeCast<WeaponAttachmentProjectileBarrel>(p.weapon.GetAttachment("RockCutterBarrel", p.weapon.transform)) : null;
+            if (rockCutter != null)
             {
                 // Heat is likewise scaled against a fixed 129 and clamped, so heat above 129 shows
                 // as a full bar.
-                float heatPCT = Mathf.Clamp01(m_rockCutter.heat / 129f);
+                float heatPCT = Mathf.Clamp01(rockCutter.heat / 129f);
                 SetBar(heatPCT, m_heatBar[playerId], m_origHeatBarWidths[playerId]);
 
-                float maxHeatPCT = Mathf.Clamp01(m_rockCutter.maxHeat / 129f);
+                float maxHeatPCT = Mathf.Clamp01(rockCutter.maxHeat / 129f);
                 SetBar(maxHeatPCT, m_heatMaxBar[playerId], m_origHeatBarWidths[playerId]);
 
                 m_heatBar[playerId].enabled = true;

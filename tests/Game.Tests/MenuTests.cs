@@ -74,10 +74,32 @@ public class MenuTests : GameTest
 	public void CancelledAudioChangesAreNotSaved()
 	{
 		OpenMainMenu(0);
-		Step(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.Return, KeyCode.LeftArrow, KeyCode.Escape);
+		AudioSource ambience = gameManager.soundMixer.RegisterAudioSource(new GameObject("Ambience").AddComponent<AudioSource>(), SoundGroup.Ambience, 1.0f).audioSource;
+		float volume = ambience.volume;
+		// Music, effects and ambience each one down, then cancel.
+		Step(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.Return, KeyCode.LeftArrow);
+		Step(KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.Escape);
 
 		Assert.True(Shows("Audio"));
 		Assert.Equal(10, gameManager.playerProfile.settings.m_musicVolume);
+		Assert.Equal(10, gameManager.playerProfile.settings.m_sfxVolume);
+		Assert.Equal(volume, ambience.volume, 3);
+	}
+
+	[Fact]
+	public void CancelledVideoChangesAreNotSaved()
+	{
+		OpenMainMenu(0);
+		PlayerSettings settings = gameManager.playerProfile.settings;
+		int pixelScale = settings.m_pixelScale;
+		int quality = settings.m_quality;
+		// Options, video, then resolution and quality each one down, then cancel.
+		Step(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return);
+		Step(KeyCode.LeftArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.Escape);
+
+		Assert.True(Shows("Video"));
+		Assert.Equal(pixelScale, settings.m_pixelScale);
+		Assert.Equal(quality, settings.m_quality);
 	}
 
 	[Fact]

@@ -259,7 +259,7 @@ public class PlayerTests : GameTest
 		HoldUntil(() => movement.usableObject == console, 2.0f, KeyCode.D);
 		EngineHost.Frame();
 		Assert.True(hud.m_currentHint.m_active);
-		Assert.Equal(locale.GetGameText("ID_HINT_MOVE_MOUSEKEYB"), hud.m_currentHint.m_labels[0].text);
+		Assert.Equal("Move (A and D)", hud.m_currentHint.m_labels[0].text);
 
 		console.Use();
 		EngineHost.Frame();

@@ -117,8 +117,15 @@ public class WeaponTests : GameTest
 		Assert.Null(beam.grabbedObject);
 		Assert.True(crate.rigidbody.velocity.x > 10.0f);
 
-		// One rock cutter shot takes the tier 1 damage off the target.
-		Shoot(target.transform.position);
+		// One rock cutter shot takes the tier 1 damage off the target; the HUD's heat bar shows the
+		// heat of the barrel that fired, against its maximum.
+		WeaponAttachmentProjectileBarrel cutter = (WeaponAttachmentProjectileBarrel)weapon.GetAttachment("RockCutterBarrel", weapon.transform);
+		MainHUDLogic hud = (MainHUDLogic)Object.FindObjectOfType(typeof(MainHUDLogic));
+		Mouse(target.transform.position, true, false, false, 2);
+		Assert.True(cutter.heat > 0.0f);
+		float shown = hud.m_heatBar[0].pixelInset.width / hud.m_heatMaxBar[0].pixelInset.width;
+		Assert.InRange(shown, cutter.heat / cutter.maxHeat - 0.01f, cutter.heat / cutter.maxHeat + 0.01f);
+		Mouse(target.transform.position, false, false, false, 30);
 		Assert.Equal(100 - InventoryTemplates.kRockCutterDamage[0], target.hitPoints);
 
 		// 2 picks the sticky charge; the throw button throws it, at the cost of an explosium, it
