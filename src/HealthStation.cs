@@ -17,7 +17,7 @@ public class HealthStation : UsableObject
     protected override void Awake()
     {
         // Stop all animations
-        m_canNotUseText = "ID_UPGRADE_HEALTH_ ALREADY_USED";
+        m_canNotUseText = "ID_UPGRADE_HEALTH_ALREADY_USED";
         base.Awake();
         // Sampling the first frame and stopping poses the station at its start without playing.
         animation.Play("Health Station Animation 1");

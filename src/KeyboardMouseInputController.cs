@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Reads the keyboard and mouse per frame through the player's key bindings; use, melee and
 /// flashlight fire only on the frame their key goes down, the other actions report held state.
-/// Aiming is the direction from the player on screen to the mouse pointer.
+/// Aiming is the direction on screen from where the player's weapon fires to the mouse pointer.
 /// </summary>
 public class KeyboardMouseInputController
 : InputController
@@ -57,7 +57,7 @@ public class KeyboardMouseInputController
 		m_movement.x = GetKeyFloat(settings, PlayerSettings.KeyMouseBindings.RIGHT) - GetKeyFloat(settings, PlayerSettings.KeyMouseBindings.LEFT);
 		m_movement.y = GetKeyFloat(settings, PlayerSettings.KeyMouseBindings.UP) - GetKeyFloat(settings, PlayerSettings.KeyMouseBindings.DOWN);
 
-		// update aiming: from the player's position on screen towards the mouse pointer
+		// update aiming: from the weapon's muzzle in the side-view plane on screen towards the mouse pointer
 		m_aiming = Vector2.zero;
 		if (!m_player)
 		{
@@ -66,7 +66,8 @@ public class KeyboardMouseInputController
 		Camera cam = Camera.main;
 		if (m_player && cam)
 		{
-			Vector3 playerOnScreen = cam.WorldToScreenPoint(m_player.transform.position);
+			Vector3 muzzle = m_player.GetComponent<Pawn>().GetActualProjectileSource();
+			Vector3 playerOnScreen = cam.WorldToScreenPoint(new Vector3(muzzle.x, muzzle.y, 0.0f));
 			Vector3 mouse = Input.mousePosition;
 			m_aiming = new Vector2(mouse.x - playerOnScreen.x, mouse.y - playerOnScreen.y).normalized;
 		}

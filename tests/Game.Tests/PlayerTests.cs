@@ -253,7 +253,7 @@ public class PlayerTests : GameTest
 		MainHUDLogic hud = (MainHUDLogic)Object.FindObjectOfType(typeof(MainHUDLogic));
 		Locale locale = gameManager.GetComponent<Locale>();
 		EngineHost.Frame();
-		Assert.Equal(locale.GetGameText("ID_UPGRADE_HEALTH_ ALREADY_USED"), hud.m_currentHint.m_labels[0].text);
+		Assert.Equal("Health upgrade already used", hud.m_currentHint.m_labels[0].text);
 
 		// On keyboard and mouse the use text is the one made for it.
 		HoldUntil(() => movement.usableObject == console, 2.0f, KeyCode.D);

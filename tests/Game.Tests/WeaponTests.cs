@@ -34,9 +34,9 @@ public class WeaponTests : GameTest
 		EngineHost.RunSeconds(0.5f);
 	}
 
-	static GameObject NewCrate(float x)
+	static GameObject NewCrate(float x, float size = 1.0f)
 	{
-		GameObject crate = NewBox("Crate", x, -0.5f, Vector3.one);
+		GameObject crate = NewBox("Crate", x, size / 2 - 1, Vector3.one * size);
 		crate.AddComponent<Rigidbody>();
 		crate.AddComponent<GravityBeamAffector>().m_size = GravityBeamAffector.Size.Small;
 		return crate;
@@ -103,12 +103,14 @@ public class WeaponTests : GameTest
 		GameObject crate = null;
 		HittableObject target = null;
 		LoadLevel(kFullKitLevel, () => {
-			crate = NewCrate(3);
+			crate = NewCrate(3, 0.6f);
 			target = NewBox("Target", -6, 0, new Vector3(1, 2, 1)).AddComponent<HittableObject>();
 			NewPickup("KeycardPickup", -2, NewKeycard());
 		});
 
-		// The beam (right button) pulls the crate in and holds it; the next click throws it.
+		// Aimed from the muzzle, the pointer on the low crate puts the beam (right button) on it: it
+		// pulls the crate in and holds it; the next click throws it.
+		Mouse(crate.transform.position, false, false, false, 30);
 		Mouse(crate.transform.position, false, true, false, 30);
 		Assert.Same(crate, beam.grabbedObject.gameObject);
 		Assert.InRange(crate.transform.position.x, 1.0f, 2.5f);
