@@ -48,6 +48,11 @@ public class TextureScroll : MonoBehaviour
 		Dictionary<int, Vector2> dict = new Dictionary<int, Vector2>();
 		Dictionary<int, Vector2> dict2 = new Dictionary<int, Vector2>();
 		m_rend = GetComponent<Renderer>();
+		if(m_rend == null)
+		{
+			this.enabled = false;
+			return;
+		}
 		Material mat = m_rend.sharedMaterial;
 		if(m_scaleWithMesh)
 		{
@@ -87,7 +92,7 @@ public class TextureScroll : MonoBehaviour
 			m_values[n++] = new KeyValue(kv.Key, kv.Value);
 
 		// Disables itself when no listed property exists on the shared material.
-		if(m_values.Length == 0 || m_rend == null)
+		if(m_values.Length == 0)
 			this.enabled = false;
 	}
 	

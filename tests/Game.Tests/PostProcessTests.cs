@@ -93,7 +93,7 @@ public class PostProcessTests : GameTest
 	public void EnteringAnotherCameraAreaBlendsTowardItsSettingsAndATextureScrolls()
 	{
 		Texture2D red = Ramp(Color.red);
-		TextureScroll scroll = null;
+		TextureScroll scroll = null, bare = null;
 		LoadLevel((defaults, a, b) => {
 			b.m_applyColorCorrection = true;
 			b.m_colorCorrectionRamp = red;
@@ -106,6 +106,7 @@ public class PostProcessTests : GameTest
 			GameObject water = new GameObject("Water");
 			water.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
 			scroll = water.AddComponent<TextureScroll>();
+			bare = new GameObject("Unrendered").AddComponent<TextureScroll>();
 		});
 		AssertNear(Color.clear, RampColor());
 
@@ -129,6 +130,8 @@ public class PostProcessTests : GameTest
 		float u = scrolled.mainTextureOffset.x;
 		EngineHost.RunSeconds(0.5f);
 		Assert.Equal(u + 0.25f, scrolled.mainTextureOffset.x, 3);
+		// One on an object without a renderer switches itself off.
+		Assert.False(bare.enabled);
 	}
 
 	[Fact]
