@@ -517,6 +517,10 @@ public class TrophyManager : JALTAVELMonoBehaviour
 
 	public void DebugClearTrophies()
 	{
+		foreach (TrophyItem trophy in GetAllTrophies())
+		{
+			trophy.m_isUnlocked = false;
+		}
 	}
 	//--------------------------------------
 	#endregion

@@ -163,5 +163,10 @@ public class TrophyTests : GameTest
 		gameManager.LevelCompleted();
 		EngineHost.RunSeconds(1.1f);
 		Assert.Equal(new[] { TrophyManager.Trophy.clearDlc1Level3.m_uid }, Unlocked());
+
+		// The debug menu's "Clear Achievements" (shown in the editor only) locks it again.
+		Assert.True(TrophyManager.Trophy.clearDlc1Level3.m_isUnlocked);
+		gameManager.trophyManager.DebugClearTrophies();
+		Assert.False(TrophyManager.Trophy.clearDlc1Level3.m_isUnlocked);
 	}
 }
