@@ -376,6 +376,10 @@ public class GameMode : JALTAVELMonoBehaviour
 
     private void WakeUpRigidbodies()
     {
+        foreach (Rigidbody rb in m_rigidbodySet)
+        {
+            rb.WakeUp();
+        }
     }
 
     private void HandleGravityChanged()

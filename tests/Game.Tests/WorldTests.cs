@@ -249,6 +249,26 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
+	public void LowGravityWakesASleepingCrate()
+	{
+		Rigidbody crate = null;
+		LoadLevel(() => {
+			GameObject go = NewBox("Crate", new Vector3(5.0f, 2.0f, 0.0f), new Vector3(0.6f, 0.6f, 0.6f), false);
+			crate = go.AddComponent<Rigidbody>();
+			go.AddComponent<RigidbodyHandler>();
+		});
+		// Put to sleep in the air (as a level's WakeUpRigidbody does), the crate hangs there.
+		crate.position = new Vector3(5.0f, 2.0f, 0.0f);
+		crate.Sleep();
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(2.0f, crate.position.y);
+
+		GameMode.GetInstance().ActivateLowGravity();
+		EngineHost.RunSeconds(1.0f);
+		Assert.True(crate.position.y < 1.5f);
+	}
+
+	[Fact]
 	public void ALaserBeamHittingItsTargetSendsTheTargetsEventToTheLevelScript()
 	{
 		LaserBeam beam = null;
