@@ -170,6 +170,7 @@ public class AIState : JALTAVELMonoBehaviour
 		// Holds the time the pause between bursts ends; -1 means no pause is running.
 		float delayFire = -1;
 		
+		pawn.weapon.m_weaponFiredCallbacks -= OnWeaponFired;
 		pawn.weapon.m_weaponFiredCallbacks += OnWeaponFired;
 		// A negative time keeps firing until a newer FireAt starts or eval returns false.
 		while ((time < 0 || ((Time.time - startTime) < time)) && fireId == m_fireId)
