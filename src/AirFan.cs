@@ -136,7 +136,7 @@ public class AirFan : JALTAVELMonoBehaviour
 
         if (distPointDir < m_distance)
         {
-            float force = gameManager.IsNormalGravity() ? m_normalGravityForce : m_lowGravityForce;
+            float force = (gameManager != null && gameManager.IsNormalGravity()) ? m_normalGravityForce : m_lowGravityForce;
             // Force falls linearly with distance. At half of m_distance, half the force is
             // applied, and at m_distance none.
             force *= (m_distance - distPointDir) / m_distance;
