@@ -192,7 +192,7 @@ public class AntigravityPlatform : JALTAVELMonoBehaviour
             }
             else
             {
-                m_amount = Mathf.Sin((t - start) / (2.0f * m_smoothActivationTime) * Mathf.PI);
+                m_amount = Mathf.Sin(((t - start) / (2.0f * m_smoothActivationTime) - 0.5f) * Mathf.PI);
                 m_amount = (m_amount + 1.0f) * 0.5f;
             }
         }
