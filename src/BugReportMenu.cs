@@ -367,12 +367,13 @@ public class BugReportMenu : JALTAVELMonoBehaviour
     }
 
     /// <summary>
-    /// Checks in order: already sent, then e-mail, then description; the first failing rule's hint
-    /// is shown. The e-mail test only requires at least 5 characters containing both "@" and ".".
+    /// Checks in order: already sent or being sent, then e-mail, then description; the first
+    /// failing rule's hint is shown. The e-mail test only requires at least 5 characters containing
+    /// both "@" and ".".
     /// </summary>
     private bool CanSend()
     {
-        if (m_reportSent)
+        if (m_reportSent || m_www != null)
         {
             return false;
         }
@@ -498,6 +499,8 @@ public class BugReportMenu : JALTAVELMonoBehaviour
     public void Close()
     {
         m_showMenu = false;
+        if (m_screenshot != null)
+            Destroy(m_screenshot);
         m_screenshot = null;
         m_screenshotTaken = false;
         m_textureToDraw = null;
@@ -624,7 +627,6 @@ public class BugReportMenu : JALTAVELMonoBehaviour
         int resWidth = Screen.width;
         int resHeight = Screen.height;
         m_screenshot = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
-        m_screenshot_edited = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
         m_screenshot.ReadPixels(new Rect(0.0f, 0.0f, resWidth, resHeight), 0, 0);
         m_screenshot.Apply();
 
@@ -637,6 +639,8 @@ public class BugReportMenu : JALTAVELMonoBehaviour
     /// </summary>
     private void CopyOriginalScreenshot()
     {
+        if (m_screenshot_edited != null)
+            Destroy(m_screenshot_edited);
         m_screenshot_edited = new Texture2D(m_screenshot.width, m_screenshot.height, m_screenshot.format, false);
         m_screenshot_edited.SetPixels(0, 0, m_screenshot.width, m_screenshot.height, m_screenshot.GetPixels());
         m_screenshot_edited.Apply();
