@@ -44,7 +44,7 @@ public class CMSideviewCharacterAim : CombatMovement
 				//
 				if(Mathf.Abs(outAimDir.x) < 0.05f)
 				{
-					outAimDir.x = 0.0f;
+					outAimDir.x = Mathf.Sign(m_pawn.faceDirection.x) * 0.05f;
 				}
 			}
 			else if( !m_pawnController.input.aimGun )
@@ -384,7 +384,7 @@ public class CMSideviewCharacterAim : CombatMovement
 			float angle = Mathf.Acos(dot) / Mathf.PI;		// normalized, 0.0f .. 1.0f
 			if( angle < 0.5f )
 			{
-				standAnimSlice.normalizedTime = Mathf.Lerp(0.0f, AIM_MAX_UP, (0.5f - angle) / 0.5f);
+				standAnimSlice.normalizedTime = Mathf.Lerp(0.0f, AIM_MAX_UP, angle / 0.5f);
 			}
 			else
 			{
@@ -733,9 +733,9 @@ public class CMSideviewCharacterAim : CombatMovement
 		{
 			Transform weaponHandleBone = m_pawn.weapon.rightHandHandle;
 			
-			// Treated as 180 degrees when the bone and handle agree, so full correction then,
-			// fading to none as the angle falls to 135.
-			float    origAngleDelta = 180.0f - Quaternion.Angle(m_gunBone.rotation, weaponHandleBone.rotation);
+			// Zero degrees when the bone and handle agree, so full correction then,
+			// fading to none as the angle grows to 45.
+			float    origAngleDelta = Quaternion.Angle(m_gunBone.rotation, weaponHandleBone.rotation);
 			
 			// Once the gun is 45 degrees off of where the animation has it, do no correction.  Our goal is more
 			// subtle than gun in-world-perfect-place.
@@ -760,6 +760,8 @@ public class CMSideviewCharacterAim : CombatMovement
 			m_movementController.DisableCombatMovements();
 			return;
 		}
+
+		UpdateBones();
 	}
 	#endregion
 }
