@@ -86,6 +86,10 @@ public class CameraAreaGroup : JALTAVELMonoBehaviour
 			{
 				m_blockers = GetComponentsInChildren<CameraAreaBlocker>();
 			}
+			if (m_weightedNeighbours == null)
+			{
+				CollectNeighbours();
+			}
 		}
 		
 		// Blending works in the XY plane only, so depth is dropped from the query position.
