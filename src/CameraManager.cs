@@ -66,6 +66,7 @@ public class CameraManager {
 				// full-screen over the others.
 				m_managedCameras[i] = (Camera)GameObject.Instantiate(m_initialCamera);
 				SetSplitScreenMode(i, m_verticalSplitScreen);
+				m_managedCameras[i].enabled = true;
 				m_managedCameras[i].gameObject.SetActiveRecursively(true);
 			} else if (m_managedCameras[i] != null) {
 				UnityEngine.Object.Destroy(m_managedCameras[i].gameObject);
