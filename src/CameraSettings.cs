@@ -53,9 +53,9 @@ public class CameraSettings
 
         CameraSettings settings = new CameraSettings();
 
-        // Lerps the adjusted offsets and stores the result in the raw field, so the nudge is
-        // applied again when read.
-        settings.m_cameraOffset = Vector3.Lerp(from.cameraOffset, to.cameraOffset, t);
+        // Lerps the raw offsets and stores the result in the raw field, so the nudge is
+        // applied once when read.
+        settings.m_cameraOffset = Vector3.Lerp(from.m_cameraOffset, to.m_cameraOffset, t);
         settings.targetOffset = Vector3.Lerp(from.targetOffset, to.targetOffset, t);
         settings.integrationSpeed = Mathf.Lerp(from.integrationSpeed, to.integrationSpeed, t);
 		settings.m_4to3AspectNudge = Mathf.Lerp(from.m_4to3AspectNudge, to.m_4to3AspectNudge, t);
