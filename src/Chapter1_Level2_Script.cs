@@ -99,7 +99,7 @@ public class Chapter1_Level2_Script : LevelScriptBase
             SpawningPoint04.BroadcastMessage("StartSpawning");
         }
 
-		if (msg == "ElevatorStartedToMove" && gameObject == m_ElevatorLarge01)
+		if (msg == "ElevatorStartedToMove" && gameObject == m_ElevatorLarge01.gameObject)
 		{
 			// Locks the elevator door once the large elevator moves so the player cannot step back
 			// out during the ride.

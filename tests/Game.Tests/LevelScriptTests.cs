@@ -13,6 +13,7 @@ public class MessageRecorder : MonoBehaviour
 
 	void Spawn() { s_log.Add("Spawn " + name); }
 	void TurnOn() { s_log.Add("TurnOn " + name); }
+	void ForceLock() { s_log.Add("ForceLock " + name); }
 }
 
 /// <summary>
@@ -112,6 +113,7 @@ public class LevelScriptTests : GameTest
 			GameObject attack = new GameObject("CS_C1L2_THE_ATTACK_010");
 			attack.AddComponent<AudioSource>().clip = new AudioClip("Attack", 2.0f);
 			s.m_CS_C1L2_THE_ATTACK_010 = attack.AddComponent<CutsceneBase>();
+			s.m_ElevatorLarge01 = WorldTests.BuildElevator(30.0f, new float[] { -1.25f, 4.75f });
 			new GameObject("Notifier").AddComponent<LevelScriptNotifier>();
 		};
 		LevelSceneBuilder.Load(LevelSceneBuilder.NextName, null);
@@ -136,6 +138,9 @@ public class LevelScriptTests : GameTest
 		notifier.SendEventToLevelScript("StartPirateShip");
 		Assert.True(script.m_PirateShip.activeSelf);
 		Assert.Contains("TurnOn m_PirateShip", MessageRecorder.s_log);
+		// The large elevator starting to move locks the elevator door behind the player.
+		Assert.True(script.m_ElevatorLarge01.RequestMove(1));
+		Assert.Contains("ForceLock m_ElevatorDoor", MessageRecorder.s_log);
 
 		// Reaching checkpoint 1 starts its Script_CP1: the asteroid shakes and rocks fall.
 		Assert.DoesNotContain("Spawn m_FallingRockParents", MessageRecorder.s_log);
