@@ -238,6 +238,12 @@ public class Chapter4_Level2_Script : LevelScriptBase
         // End the cutscene
         camera.EndCutscene(0.0f);
         
+        // Hide the intro camera area, show the gameplay camera area
+		m_intro.m_cameraAreaDuringIntro.gameObject.SetActiveRecursively(false);
+		gameManager.cameraManager.CollectCameraAreas();
+		m_intro.m_cameraAreaAfterIntro.gameObject.SetActiveRecursively(true);
+		gameManager.cameraManager.CollectCameraAreas();
+        
         gameManager.EnableRoom(m_rooms.roomIntroRocks);
         
 		SideviewCamera sideview;

@@ -149,6 +149,54 @@ public class LevelScriptTests : GameTest
 		Assert.Contains("Spawn m_FallingDebrisParents", MessageRecorder.s_log);
 	}
 
+	static BoxCameraArea NewCameraArea(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.tag = "CameraArea";
+		return go.AddComponent<BoxCameraArea>();
+	}
+
+	[Fact]
+	public void TheIntroOfChapterFourLevelTwoEndsInTheGameplayCameraArea()
+	{
+		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.NextName);
+		level.m_scriptType = typeof(Chapter4_Level2_Script);
+		level.m_extra = () => {
+			PawnPrefabs.BuildFloor(-20, 40, -1);
+			NewMainCamera().AddComponent<SideviewCamera>();
+			Chapter4_Level2_Script s = Find<Chapter4_Level2_Script>();
+			BuildReferencedObjects(s);
+			s.m_rooms = new C4L2_rooms();
+			foreach (FieldInfo field in typeof(C4L2_rooms).GetFields())
+				field.SetValue(s.m_rooms, new GameObject(field.Name).AddComponent<LogicParent>());
+			s.m_intro = new C4L2_Intro();
+			s.m_intro.m_cameraArea = NewCameraArea("Roofed");
+			s.m_intro.m_cameraAreaDuringIntro = NewCameraArea("DuringIntro");
+			s.m_intro.m_cameraAreaAfterIntro = NewCameraArea("AfterIntro");
+			s.m_intro.m_flare = new SpawningPoint[0];
+			s.m_intro.m_cutscenePoliceAnims = new GameObject[0];
+			s.m_intro.m_playerLocation = new GameObject("PlayerLocation");
+			s.m_conveyorSounds = new ObjectSound[0];
+			s.m_Main_Theme = Music("Main_Theme");
+			s.m_collapseRoofSound = Music("CollapseRoof");
+			s.m_SkylerParent02.AddComponent<PlayMultiAnimation>().m_animations = new MultiAnimationData[0];
+			s.m_Skyler.AddComponent<Animation>();
+			s.m_Camera01 = s.m_Camera01Target = s.transform;
+			s.m_cutsceneSkypoliceCollapse = new GameObject("Collapse").AddComponent<CutsceneBase>();
+			s.m_checkpointAfterIntro = LevelSceneBuilder.FindCheckPoint(1);
+		};
+		LevelSceneBuilder.Load(LevelSceneBuilder.NextName, null);
+		Chapter4_Level2_Script script = Find<Chapter4_Level2_Script>();
+
+		script.NotifyEvent(null, "SetupPolice");
+		EngineHost.Frame();
+		script.NotifyEvent(null, "StartActionz");
+		RunUntil(() => gameManager.activeCheckPointId == 1, 20.0f);
+		// At the intro's end its camera area is gone and the gameplay one is back.
+		Assert.False(script.m_intro.m_cameraAreaDuringIntro.gameObject.activeSelf);
+		Assert.True(script.m_intro.m_cameraAreaAfterIntro.gameObject.activeSelf);
+	}
+
 	static AudioSource FindMusic(string clipName)
 	{
 		foreach (AudioSource source in Object.FindObjectsOfType(typeof(AudioSource)))
