@@ -192,7 +192,7 @@ public class CheckPoint : JALTAVELMonoBehaviour {
 		{
 			// Each slot is validated before its m_playerNumber is read.
 			ConfirmValid( m_playerStarts[idx], "No PlayerStart in CheckPoint's Player Starts array for player number " + playerNumber );
-			if( m_playerStarts[idx].m_playerNumber == playerNumber )
+			if( m_playerStarts[idx] != null && m_playerStarts[idx].m_playerNumber == playerNumber )
 			{
 				return m_playerStarts[idx];
 			}
