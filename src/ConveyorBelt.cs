@@ -25,6 +25,7 @@ public class ConveyorBelt : JALTAVELMonoBehaviour
 
     protected Vector3 m_velocityVector;
     protected List<BeltContact> m_contacts = new List<BeltContact>();
+    private int m_fixedStep;
 
 
     public Vector3 velocityVector         { get { return m_velocityVector; } }
@@ -71,7 +72,7 @@ public class ConveyorBelt : JALTAVELMonoBehaviour
             if (contact.m_rigidBody == rigidBody)
             {
                 contact.m_point = point;
-                contact.m_frameStarted = Time.frameCount;
+                contact.m_frameStarted = m_fixedStep;
                 m_contacts[i] = contact;
                 return;
             }
@@ -81,7 +82,7 @@ public class ConveyorBelt : JALTAVELMonoBehaviour
         newContact = new BeltContact();
         newContact.m_point = point;
         newContact.m_rigidBody = rigidBody;
-        newContact.m_frameStarted = Time.frameCount;
+        newContact.m_frameStarted = m_fixedStep;
 
         m_contacts.Add(newContact);
     }
@@ -90,12 +91,13 @@ public class ConveyorBelt : JALTAVELMonoBehaviour
 
     public void FixedUpdate()
     {
+        ++m_fixedStep;
         for (int i = m_contacts.Count-1; i >= 0; --i)
         {
             BeltContact contact = m_contacts[i];
-            // Entries expire after more than 4 rendered frames without a collision-stay callback,
+            // Entries expire after more than 4 physics steps without a collision-stay callback,
             // or once the body is destroyed.
-            if (Time.frameCount - contact.m_frameStarted > 4 || contact.m_rigidBody == null)
+            if (m_fixedStep - contact.m_frameStarted > 4 || contact.m_rigidBody == null)
             {
                 m_contacts.RemoveAt(i);
                 continue;
