@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public class CustomLightConeBounds : JALTAVELMonoBehaviour
 {
-    static Vector3 s_infinityVector = new Vector3( float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity );
-
     // Use this for initialization
     protected void Start()
     {
@@ -25,9 +23,11 @@ public class CustomLightConeBounds : JALTAVELMonoBehaviour
             }
 
             Bounds bb = new Bounds();
-            // Starting from the whole space, Encapsulate cannot shrink the box, so these bounds
-            // stay infinite whatever the vertices are.
-            bb.SetMinMax( -s_infinityVector, s_infinityVector );
+            // Start from the first vertex so Encapsulate grows the box to fit the vertices.
+            if( verts.Length > 0 )
+            {
+                bb = new Bounds( verts[0], Vector3.zero );
+            }
 
             for( int i = 0; i < mesh.vertexCount; ++i )
             {
