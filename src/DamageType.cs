@@ -35,6 +35,6 @@ public class DamageType : ScriptableObject
 	
 	public override int GetHashCode()
 	{
-        return base.GetHashCode();
+        return name.GetHashCode();
     }
 }
