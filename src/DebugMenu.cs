@@ -767,9 +767,11 @@ public class DebugMenu : JALTAVELMonoBehaviour
                     // Confirm sets m_controlSelect, and OnGUI clears it when a row acts on it.
                     // While the flag is set, further confirm presses are ignored. A flag left set
                     // after the selected row did nothing carries over to any row selected later.
-                    if (!m_controlSelect && (inputController.jump || Input.GetKey(KeyCode.Return) || Input.GetKey(KeyCode.Space)))
+                    bool confirmHeld = inputController.jump || Input.GetKey(KeyCode.Return) || Input.GetKey(KeyCode.Space);
+                    if (!m_controlSelect && m_controlReleased && confirmHeld)
                     {
                         m_controlSelect = true;
+                        m_controlReleased = false;
 
                         if (gameManager != null)
                         {
@@ -855,7 +857,7 @@ public class DebugMenu : JALTAVELMonoBehaviour
                         m_controlReleased = false;
                     }
 
-                    else if (!m_controlReleased)
+                    else if (!m_controlReleased && !confirmHeld)
                     {
                         // all buttons have been released at this time.
                         m_controlReleased = true;
