@@ -54,6 +54,9 @@ public class DescendingPlatform : JALTAVELMonoBehaviour {
 		
 		if(m_pendingJointCreation) {
 			m_pendingJointCreation = false;
+			if(m_joint != null) {
+				transform.position = m_currentPos;
+			}
 			// The body is released before the early return, so a re-enable with an existing joint
 			// still frees it.
 			rigidbody.isKinematic = false;
