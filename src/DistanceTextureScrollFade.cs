@@ -207,8 +207,9 @@ public class DistanceTextureScrollFade : JALTAVELMonoBehaviour
 		if( m_type == FadeType.UVScroll )
 		{
 			m_currentScrollSpeed = GetScrollSpeed( m_modifier );
-			// Scrolling is only applied when m_scrollU is set, and then to both u and v.
-			m_currentUV += m_scrollU ? Time.deltaTime * m_currentScrollSpeed : new UVVector2();
+			// Each component scrolls only when its own flag (m_scrollU, m_scrollV) is set.
+			m_currentUV.u += m_scrollU ? Time.deltaTime * m_currentScrollSpeed.u : 0;
+			m_currentUV.v += m_scrollV ? Time.deltaTime * m_currentScrollSpeed.v : 0;
 			
 			// Wraps the offset back into 0 to 1 by one step per frame, enough while the per-frame
 			// change stays below 1.
