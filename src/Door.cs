@@ -90,8 +90,8 @@ public class Door : JALTAVELMonoBehaviour{
 	protected float m_moveDelta;
 	protected Vector3 m_moveStartPosition;
 	/// <summary>
-	/// Last position handed to MovePosition; UpdateState compares it, not the door's real position,
-	/// against the goal.
+	/// Last position handed to MovePosition, or the start position when a move begins; UpdateState
+	/// compares it, not the door's real position, against the goal.
 	/// </summary>
 	protected Vector3 m_targetPosition;
 
@@ -293,6 +293,7 @@ public class Door : JALTAVELMonoBehaviour{
 			// The speed is in units per second, so it is divided by the remaining distance to get
 			// the fraction per second.
 			m_moveDelta = m_doorSpeed / Vector3.Distance( m_moveStartPosition, m_opened.transform.position );
+			m_targetPosition = m_moveStartPosition;
 			
 			// Anything stuck to the door with StickOnCollision is destroyed before the door moves.
 			if (transform.childCount > 0)
@@ -314,6 +315,7 @@ public class Door : JALTAVELMonoBehaviour{
 			m_moveT = 0.0f;
 			
 			m_moveDelta = m_doorSpeed / Vector3.Distance(m_moveStartPosition, m_closed.transform.position);
+			m_targetPosition = m_moveStartPosition;
 			
 			if (transform.childCount > 0)
 			{

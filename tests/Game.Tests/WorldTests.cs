@@ -303,6 +303,12 @@ public class WorldTests : GameTest
 		door.Open();
 		RunUntil(() => door.IsOpen(), 5.0f);
 
+		// Shut at once and opened again, it counts as open only once it is up.
+		door.ForceClose();
+		door.Open();
+		RunUntil(() => door.IsOpen(), 5.0f);
+		Assert.True(Vector3.Distance(door.m_opened.transform.position, door.m_doorObject.transform.position) < 0.1f);
+
 		// Locking an open door closes it first; it counts as locked on the way and refuses to open.
 		door.gameObject.BroadcastMessage("Lock");
 		Assert.True(door.IsLocked());
