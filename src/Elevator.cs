@@ -60,6 +60,11 @@ public class Elevator : JALTAVELMonoBehaviour{
 	/// </summary>
 	protected State m_previousState = (State)(-1);
 
+	/// <summary>
+	/// The previous state held when power was cut, put back once power returns.
+	/// </summary>
+	private State m_previousStateBeforePowerOff = (State)(-1);
+
 	protected float m_moveT;
 
 	/**
@@ -101,6 +106,9 @@ public class Elevator : JALTAVELMonoBehaviour{
 	{
 		m_powerOn = false;
 		
+		if( m_state != State.PowerOff )
+			m_previousStateBeforePowerOff = m_previousState;
+		
 		// Turning off mid-move stops motion; FixedUpdate only drives the platform in Move.
 		SetState( State.PowerOff );
 	}
@@ -113,6 +121,7 @@ public class Elevator : JALTAVELMonoBehaviour{
 		{
 			// Resumes the state that was active before power was cut.
 			SetState( m_previousState );
+			m_previousState = m_previousStateBeforePowerOff;
 		}
 	}
 	/**

@@ -228,6 +228,13 @@ public class WorldTests : GameTest
 		Assert.True(Script.HasReceivedPastEvent(elevator.gameObject, "ElevatorStartedToMove", -1));
 		Assert.True(Script.HasReceivedPastEvent(elevator.gameObject, "ElevatorReachedDestination", -1));
 		Assert.False(elevator.IsBusy());
+
+		// Power cut and restored while a script holds it, it is free again once the script lets go.
+		elevator.SetScriptedBusy(true);
+		elevator.gameObject.BroadcastMessage("TurnOff");
+		elevator.gameObject.BroadcastMessage("TurnOn");
+		elevator.SetScriptedBusy(false);
+		Assert.False(elevator.IsBusy());
 	}
 
 	[Fact]
