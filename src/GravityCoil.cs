@@ -145,17 +145,15 @@ public class GravityCoil : JALTAVELMonoBehaviour
         {
             AffectInstance(ac.m_collider, false);
 
-            if (ac.m_removeInternalCollisions)
+            for (int j = 0; j < m_affectedColliders.Count; ++j)
             {
-                for (int j = 0; j < m_affectedColliders.Count; ++j)
+                AffectedCollider other = (AffectedCollider)m_affectedColliders[j];
+                // Physics.IgnoreCollision is only called when both objects are active.
+                if ((ac.m_removeInternalCollisions || other.m_removeInternalCollisions) &&
+                    other.m_collider != null && other.m_collider != ac.m_collider &&
+                    ac.m_collider.gameObject.active && other.m_collider.gameObject.active)
                 {
-                    AffectedCollider other = (AffectedCollider)m_affectedColliders[j];
-                    // Physics.IgnoreCollision is only called when both objects are active.
-                    if (other.m_collider != null && other.m_collider != ac.m_collider &&
-                        ac.m_collider.gameObject.active && other.m_collider.gameObject.active)
-                    {
-                        Physics.IgnoreCollision(ac.m_collider, other.m_collider, false);
-                    }
+                    Physics.IgnoreCollision(ac.m_collider, other.m_collider, false);
                 }
             }
 
@@ -293,6 +291,15 @@ public class GravityCoil : JALTAVELMonoBehaviour
                             newac.m_removeInternalCollisions = false;
                             newac.m_restoreScale = false;
                             newac.m_originalScale = c.transform.localScale;
+                            for (int j = 0; j < m_affectedColliders.Count; ++j)
+                            {
+                                AffectedCollider other = (AffectedCollider)m_affectedColliders[j];
+                                if (other.m_removeInternalCollisions && other.m_collider != null &&
+                                    other.m_collider != c && other.m_collider.gameObject.active)
+                                {
+                                    Physics.IgnoreCollision(c, other.m_collider, true);
+                                }
+                            }
                             AddUnique(ref m_affectedColliders, newac);
                         }
                     }
@@ -359,17 +366,17 @@ public class GravityCoil : JALTAVELMonoBehaviour
 
                 // Turn off internal collisions between affected objects
                 Vector3 offset = transform.position - ac.m_collider.transform.position;
-                // Once inside the core radius, an entry ignores collisions with every later entry.
-                // Earlier pairs are covered when those entries are processed.
+                // Once inside the core radius, an entry ignores collisions with every other entry.
+                // Entries added later are covered when they are added.
                 if (offset.sqrMagnitude < JALTAVELMath.Square(m_objectEffectRadius))
                 {
                     if (m_turnOffInternalCollisions && !ac.m_removeInternalCollisions)
                     {
                         ac.m_removeInternalCollisions = true;
-                        for (int j = i + 1; j < m_affectedColliders.Count; ++j)
+                        for (int j = 0; j < m_affectedColliders.Count; ++j)
                         {
                             AffectedCollider other = (AffectedCollider)m_affectedColliders[j];
-                            if (other.m_collider != null)
+                            if (j != i && other.m_collider != null)
                             {
                                 Physics.IgnoreCollision(ac.m_collider, other.m_collider, true);
                             }
