@@ -33,12 +33,12 @@ public class IconIndicator : JALTAVELMonoBehaviour
 	protected virtual void LateUpdate()
 	{
 		m_alpha = m_alpha + m_fadeSpeed * Time.deltaTime;
-		// A fade-in stops at the target, but a fade-out runs down to 0 instead of the target.
+		// Both a fade-in and a fade-out stop at the target.
 		if (m_fadeSpeed >= 0.0f) {
 			m_alpha = Mathf.Min(m_alpha, m_targetAlpha);
 		}
 		else {
-			m_alpha = Mathf.Max(m_alpha, 0.0f);
+			m_alpha = Mathf.Max(m_alpha, m_targetAlpha);
 		}
 
 		SetMaterialAlpha(m_icon, m_alpha);
