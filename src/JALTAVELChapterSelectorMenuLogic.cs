@@ -28,7 +28,7 @@ public class JALTAVELChapterSelectorMenuLogic : JALTAVELMenu {
             // m_levelCounts must not exceed the row lengths in maxCollectibles, or the table
             // lookup goes out of range.
             for (int j = 0; j < m_levelCounts[i]; j++) {
-                collectibles += gameManager.playerProfile.NumCollectibles("_C" + (i + 1) + "L" + (j + 1));
+                collectibles += gameManager.playerProfile != null ? gameManager.playerProfile.NumCollectibles("_C" + (i + 1) + "L" + (j + 1)) : 0;
                 maxCollect += maxCollectibles[i][j];
             }
             string additionalText = "    " + collectibles + "/" + maxCollect;
@@ -43,7 +43,7 @@ public class JALTAVELChapterSelectorMenuLogic : JALTAVELMenu {
         // key is held.
         bool showAllLevels     = inputController.toggleFlashlight || Input.GetKey(KeyCode.F) ? Application.isEditor : false;
 
-        int progress = gameManager.playerProfile.m_progress[0];
+        int progress = gameManager.playerProfile != null ? gameManager.playerProfile.m_progress[0] : 0;
 
         if (gameManager.playerProfile != null && !showAllLevels) {
             // The last unlocked chapter index comes from the ten-thousands of the progress value,

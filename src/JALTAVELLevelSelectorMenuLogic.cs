@@ -44,7 +44,7 @@ public class JALTAVELLevelSelectorMenuLogic : JALTAVELMenu
 		{
 			MenuEntry  newEntry	  		=  new MenuEntry () ;
 			newEntry.m_id		  			=  "ID_C" + ( m_chapter + 1 ) + "_L" + ( i + 1 ) ;
-			string  extraText					=  "    " + gameManager.playerProfile.NumCollectibles (  "_C" + ( m_chapter + 1 ) + "L" + ( i + 1 )  ) + "/" + itemCounts [ m_chapter ][ i ] ;
+			string  extraText					=  "    " + ( gameManager.playerProfile != null ? gameManager.playerProfile.NumCollectibles (  "_C" + ( m_chapter + 1 ) + "L" + ( i + 1 )  ) : 0 ) + "/" + itemCounts [ m_chapter ][ i ] ;
 			newEntry.m_additionalText		=  itemCounts [ m_chapter ][ i ] > 0 ? extraText : string.Empty ;
 			newEntry.m_callbackName		=  "MenuAction_SelectLevel" ;
 			newEntry.m_data				=  i ;
