@@ -1228,9 +1228,8 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 	/// <summary>
 	/// Steps currentValue by step, either wrapping or clamping within the range, until IsValidValue
 	/// accepts it. If every value is rejected, the loop stops when it comes back to the start. With
-	/// a clamped range and an invalid end value, the value stays at that end, because clamping then
-	/// equals neither the start nor a valid value. For example, min 0, max 3, looping: 3 stepped by
-	/// +1 gives 0.
+	/// a clamped range and an invalid end value, stepping stops at that end and the start value is
+	/// returned. For example, min 0, max 3, looping: 3 stepped by +1 gives 0.
 	/// </summary>
 	public int AdjustValue(MenuEntry entry, int currentValue, int step)
 	{
@@ -1255,7 +1254,13 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 			}
 			else
 			{
+				int num2 = currentValue - step;
 				currentValue = Mathf.Clamp(currentValue, entry.m_rangeMin, entry.m_rangeMax);
+				if (currentValue == num2)
+				{
+					currentValue = num;
+					break;
+				}
 			}
 			if (IsValidValue(entry, currentValue))
 			{
