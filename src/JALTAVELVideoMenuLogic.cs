@@ -206,6 +206,7 @@ public class JALTAVELVideoMenuLogic : JALTAVELMenu
 		gameManager.playerProfile.settings.m_quality = m_quality;
 		gameManager.saveGameManager.SaveProfile();
 		m_originalGamma = m_gamma;
+		m_originalPixelScale = m_pixelScale;
 		m_originalQuality = m_quality;
 	}
 }

@@ -100,6 +100,14 @@ public class MenuTests : GameTest
 		Assert.True(Shows("Video"));
 		Assert.Equal(pixelScale, settings.m_pixelScale);
 		Assert.Equal(quality, settings.m_quality);
+
+		// A resolution confirmed with OK stays when the menu is opened again and cancelled.
+		Step(KeyCode.Return, KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.Return);
+		Assert.True(Shows("Settings saved"));
+		Step(KeyCode.Return, KeyCode.Return, KeyCode.Escape);
+		Assert.True(Shows("Video"));
+		Assert.NotEqual(pixelScale, settings.m_pixelScale);
+		Assert.Equal(settings.m_pixelScale, gameManager.saveGameManager.LoadProfile().settings.m_pixelScale);
 	}
 
 	[Fact]
