@@ -63,6 +63,7 @@ public class Killer : JALTAVELMonoBehaviour
 				// of 1 starts fading 2 seconds from now. If the fade is longer than the life, the
 				// start lies in the past and the fade begins part-way through.
 				m_fadeStartTime = Time.time + (timeToLive - m_materialFadeTime);
+				m_fadeDone = false;
 				// Puts alpha back to full, so a restarted object does not keep a faded look from
 				// its previous life.
 				SetMaterialAlphaFadeTime(0.0f);
