@@ -125,7 +125,7 @@ public class LaserBeam :  JALTAVELMonoBehaviour
 			}
 
 			// If this was a new object, mark this beam as dead, because we have to be 2 steps removed from che activation point.
-			if(hittable == null || hittable.IsDead()) {
+			if(hittable != m_prevHit) {
 				m_prevHit = hittable;
 			}		
 
