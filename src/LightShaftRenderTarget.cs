@@ -46,12 +46,12 @@ public class LightShaftRenderTarget : JALTAVELMonoBehaviour
                 m_downScaleFactor = 1;
             }
 
-            // Textures are compared with the camera's current target, so a resize is found from
-            // the last target used.
-            if (camera.targetTexture != null && rt != null)
+            // Each texture is compared with the screen size, so a resize is found for every
+            // texture.
+            if (rt != null)
             {
-                if (camera.targetTexture.width != Screen.width / m_downScaleFactor ||
-                    camera.targetTexture.height != Screen.height / m_downScaleFactor)
+                if (rt.width != Screen.width / m_downScaleFactor ||
+                    rt.height != Screen.height / m_downScaleFactor)
                 {
                     // Outside play mode Destroy is not allowed, so DestroyImmediate is used there.
                     if (Application.isEditor && !Application.isPlaying)
@@ -84,6 +84,7 @@ public class LightShaftRenderTarget : JALTAVELMonoBehaviour
                     m_rts[i] = rt;
                 }
             }
+            camera.targetTexture = rt;
             camera.Render();
         }
     }
