@@ -50,7 +50,7 @@ public class LogicParent : JALTAVELMonoBehaviour
 	{
 		// Check if there are elevator objects amongst static objects, and move those
 		// to the dynamic list
-		foreach(Transform t in m_toggleableObjects)
+		foreach(Transform t in new List<Transform>(m_toggleableObjects))
 		{
 			// Entries can be null; they are skipped, and the slots nulled below stay null rather
 			// than being removed.

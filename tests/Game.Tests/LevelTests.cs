@@ -119,12 +119,22 @@ public class LevelTests : GameTest
 			room.m_toggleableObjects.Add(NewFiltered("OffOnly", t, RoomToggleFilter.ReactionType.AllowOnlyDisable, RoomToggleFilter.Scope.AffectAlsoChildren).transform);
 			room.m_toggleableObjects.Add(NewFiltered("Shell", t, RoomToggleFilter.ReactionType.NotAffected, RoomToggleFilter.Scope.AffectOnlyThisObject).transform);
 			room.m_toggleFirstObjects.Add(NewRecorded("Floor", t).transform);
+			// Bodies the gravity beam moves, listed before other entries, go to the dynamic list.
+			foreach (string rock in new[] { "RockA", "RockB" })
+			{
+				GameObject go = new GameObject(rock);
+				go.transform.parent = t;
+				go.AddComponent<Rigidbody>();
+				go.AddComponent<GravityBeamAffector>().m_size = GravityBeamAffector.Size.Medium;
+				room.m_toggleableObjects.Add(go.transform);
+			}
 			FuseSocket socket = NewRecorded("Socket", t).AddComponent<FuseSocket>();
 			socket.m_poweredObjects = new GameObject[] { NewRecorded("Door", null) };
 			room.m_toggleableObjects.Add(socket.transform);
 		};
 		LevelSceneBuilder.Load(LevelSceneBuilder.Name, null);
 		ToggleRecorder.s_log.Clear();
+		Assert.Equal(new[] { "Crate", "RockA", "RockB" }, room.m_dynamicObjects.ConvertAll(d => d.name));
 
 		gameManager.DisableRoom(room);
 		Assert.Equal(new[] { "-Floor", "-Wall", "-OffOnly", "-OffOnlyChild", "-ShellChild", "-Socket", "-Lights", "-Crate" }, ToggleRecorder.s_log);
