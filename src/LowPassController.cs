@@ -34,9 +34,9 @@ public class LowPassController : JALTAVELMonoBehaviour
 		if (m_filter != null && m_listener != null)
 		{
 			float distance = Vector3.Distance(m_listener.transform.position, transform.position);
-			// t is not clamped, and the offset distance is divided by max rather than by max −
-			// min, so t can leave 0..1. With range 2..10 and distance 12 it is 1.0.
-			float t = (distance - m_distanceRange.min) / m_distanceRange.max;
+			// t is not clamped, so it can leave 0..1; Mathf.Lerp clamps it. With range 2..10 and
+			// distance 12 it is 1.25.
+			float t = (distance - m_distanceRange.min) / (m_distanceRange.max - m_distanceRange.min);
 			float cutoff = Mathf.Lerp(m_cutoffRange.min, m_cutoffRange.max, t);
 			
 			m_filter.cutoffFrequency = cutoff;

@@ -386,6 +386,6 @@ public class SoundTests : GameTest
 		AudioLowPassFilter away = far.Play(listener + new Vector3(11.0f, 0.0f, 0.0f)).GetComponent<AudioLowPassFilter>();
 		EngineHost.Frame();
 		Assert.Equal(22000.0f, near.cutoffFrequency);
-		Assert.Equal(11500.0f, away.cutoffFrequency, 0);
+		Assert.Equal(10947.0f, away.cutoffFrequency, 0);
 	}
 }
