@@ -36,7 +36,7 @@ public class MagnetBlock : JALTAVELMonoBehaviour
 			foreach( Collider collider2 in Physics.OverlapSphere(transform.position, m_distance))
 			{
 				MagnetBlock block = collider2.GetComponent<MagnetBlock>();
-				if(block != null)
+				if(block != null && block != this)
 				{
 					BoxCollider myColl = (BoxCollider)collider;
 					// Blocks snap together once their centres are within one box width plus the

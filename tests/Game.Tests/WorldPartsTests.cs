@@ -132,7 +132,7 @@ public class WorldPartsTests : GameTest
 	[Fact]
 	public void ALooseMagnetBlockSnapsBesideAnAnchoredOne()
 	{
-		Rigidbody loose = null;
+		Rigidbody loose = null, lone = null;
 		LoadLevel(() => {
 			GameObject anchor = NewBox("Anchor", new Vector3(-26.0f, 2.0f, 0.0f), Vector3.one, false);
 			anchor.AddComponent<Rigidbody>().isKinematic = true;
@@ -140,10 +140,16 @@ public class WorldPartsTests : GameTest
 			loose = NewBox("Loose", new Vector3(-27.3f, 2.5f, 0.0f), Vector3.one, false).AddComponent<Rigidbody>();
 			loose.useGravity = false;
 			loose.gameObject.AddComponent<MagnetBlock>();
+			// A loose anchor with no other block near does not snap onto itself.
+			lone = NewBox("Lone", new Vector3(-32.0f, 2.0f, 0.0f), Vector3.one, false).AddComponent<Rigidbody>();
+			lone.useGravity = false;
+			lone.gameObject.AddComponent<MagnetBlock>().m_forceAttach = true;
 		});
 
 		RunUntil(() => loose.position == new Vector3(-27.0f, 2.0f, 0.0f), 1.0f);
 		Assert.True(loose.isKinematic);
+		Assert.False(lone.isKinematic);
+		Assert.Equal(new Vector3(-32.0f, 2.0f, 0.0f), lone.position);
 	}
 
 	[Fact]
