@@ -83,6 +83,7 @@ public class MainHUDLogic : JALTAVELMonoBehaviour
     protected Camera m_hudCamera;
     protected bool m_hasGrenades;
     private float m_joystickPollTime = 0.0f;
+    private int m_fadeGeneration = 0;
 
     /// <summary>
     /// Getter for <see cref="m_visible"/>
@@ -200,6 +201,7 @@ public class MainHUDLogic : JALTAVELMonoBehaviour
     public void SetVisible(bool visible, float fadeDuration)
     {
         m_visible = visible;
+        ++m_fadeGeneration;
         // Indices match m_originalPlayerHUDColor, which CachePlayerHUDInfo fills in the same
         // order. Showing the HUD restores each element's cached alpha, not full opacity.
         for (int i = 0; i < m_hudElements.Length; ++i)
@@ -212,9 +214,8 @@ public class MainHUDLogic : JALTAVELMonoBehaviour
             GUITexture elem = SafeCast<GUITexture>(m_hudElements[i]);
             if (elem != null)
             {
-                // Each call starts new fades without stopping the old ones. Toggling quickly
-                // leaves several coroutines writing the same alpha, and the one that finishes last
-                // wins.
+                // Each call starts new fades. Older fades see the changed generation and stop
+                // before writing the alpha again.
                 StartCoroutine(FadePlayerHUDtFunc(elem, fadeDuration, destAlpha));
             }
             else
@@ -237,7 +238,8 @@ public class MainHUDLogic : JALTAVELMonoBehaviour
     {
         float startAlpha = elem.color.a;
         float fadeT = 0.0f;
-        while (fadeT < 1.0f)
+        int generation = m_fadeGeneration;
+        while (fadeT < 1.0f && generation == m_fadeGeneration)
         {
             if (fadeDuration == 0.0f)
             {
@@ -259,7 +261,8 @@ public class MainHUDLogic : JALTAVELMonoBehaviour
     {
         float startAlpha = elem.material.color.a;
         float fadeT = 0.0f;
-        while (fadeT < 1.0f)
+        int generation = m_fadeGeneration;
+        while (fadeT < 1.0f && generation == m_fadeGeneration)
         {
             if (fadeDuration == 0.0f)
             {

@@ -205,6 +205,13 @@ public class HUDTests : GameTest
 		EngineHost.RunSeconds(0.6f);
 		Assert.Equal(alpha, healthBar.color.a);
 		Assert.True(ShowsTexture("GrenadeHighlight1"));
+
+		// Shown at once while a slower fade out still runs, it stays shown.
+		m_hud.SetVisible(false, 1.0f);
+		EngineHost.Frame();
+		m_hud.SetVisible(true);
+		EngineHost.RunSeconds(1.1f);
+		Assert.Equal(alpha, healthBar.color.a);
 	}
 
 	[Fact]
