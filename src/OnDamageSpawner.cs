@@ -108,10 +108,10 @@ public class OnDamageSpawner : Hittable
 						
 						float pct = 0.0f;
 						float dist2 = (hitWorldPos - r.position).sqrMagnitude;
-						// The squared distance is checked against the squared limit, but the
-						// falloff after it divides the squared distance by the plain limit.
+						// The squared distance is checked against the squared limit, and the
+						// falloff after it divides the plain distance by the plain limit.
 						if(m_maxHitForceDistance > 0.0f && dist2 <= m_maxHitForceDistance.Square())
-							pct = 1.0f - Mathf.Clamp(dist2, 0.0f, m_maxHitForceDistance) / m_maxHitForceDistance;
+							pct = 1.0f - Mathf.Clamp(Mathf.Sqrt(dist2), 0.0f, m_maxHitForceDistance) / m_maxHitForceDistance;
 					
 						// The hit speed is clamped to ±m_maxHitVelocity. When pct is 0, or when
 						// m_maxHitForceDistance is 0 or less, the resulting velocity is zero.
