@@ -32,9 +32,8 @@ public class PMSideviewCharacterAnimationPlayback : PhysicMovementAnimation
 		m_pawn.faceDirection = m_faceDirection;
 		m_pawn.aimDirection = m_pawn.faceDirection;
 		
-		if(m_unequipWeapon && m_pawn.inventory != null)
+		if(m_unequipWeapon && m_pawn.inventory != null && m_pawn.weapon != null)
 		{
-			// This reads m_pawn.weapon without a null check. Only the inventory is checked.
 			InventoryItem item = m_pawn.weapon.inventoryItem;
 			if(item != null)
 			{
@@ -75,6 +74,7 @@ public class PMSideviewCharacterAnimationPlayback : PhysicMovementAnimation
 					m_pawn.inventory.DropWeapon(m_equipedWeapon.m_identifier);
 				else
 					m_pawn.inventory.EquipWeapon(m_equipedWeapon.m_identifier);
+				m_equipedWeapon = null;
 			}
 			
 			m_pawn.FadeOutAnimation(m_animationName, FadeOut);
