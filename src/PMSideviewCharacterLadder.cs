@@ -60,6 +60,8 @@ public class PMSideviewCharacterLadder : PhysicMovement
 	protected override void OnActivated()
 	{
 		base.OnActivated();
+		this.m_equipedWeapon = null;
+		this.m_jumpReleased = false;
 		if (this.m_pawn.weapon != null)
 		{
 			WeaponAttachmentGravityBeamBarrel weaponAttachmentGravityBeamBarrel = JALTAVELMonoBehaviour.SafeCast<WeaponAttachmentGravityBeamBarrel>(this.m_pawn.weapon.primaryActiveBarrel);
