@@ -461,7 +461,7 @@ public class PMSideviewCharacterNormal : PhysicMovement
 			m_jumpAnims[(int)AnimIndices.Jump_Backward_DownLoop] != null;
 
 		// Note that this assumes no character has aimed jumps but is missing one variation
-		m_canDoAimedJump = true;
+		m_canDoAimedJump = m_canDoForwardJump || m_canDoOnPlaceJump || m_canDoBackwardJump;
 		if(m_canDoForwardJump)
 		{
 			m_canDoAimedJump = m_jumpAnims[(int)AnimIndices.Jump_Forward_Apex_Aiming] != null &&
