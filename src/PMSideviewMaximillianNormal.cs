@@ -179,13 +179,13 @@ public class PMSideviewMaximillianNormal : PhysicMovement
 				float num6 = 0f - vector6.y;
 				float num7 = 0.2f;
 				// Aim pitch beyond 0.2 is pulled toward horizontal; the blend fraction is
-				// (|y|-0.2)/|y| with y's sign, e.g. y = -0.6 gives (0.6-0.2)/0.6 = 0.67.
+				// (|y|-0.2)/|y|, e.g. y = -0.6 gives (0.6-0.2)/0.6 = 0.67.
 				if (Mathf.Abs(num6) > num7)
 				{
 					Vector3 from = vector6;
 					from.y = 0f;
 					from.Normalize();
-					float t = (num6 - num7) / num6;
+					float t = (Mathf.Abs(num6) - num7) / Mathf.Abs(num6);
 					vector6 = Vector3.Slerp(vector6, from, t);
 				}
 				vector8 = Vector3.Cross(vector7, vector6).normalized;
