@@ -75,7 +75,7 @@ public class PathStride
 		Vector3 diff = end - start;
 		hits = Physics.RaycastAll(start, diff, diff.magnitude, JALTAVELMonoBehaviour.kJALTAVELGameplayPhysicsRaycastLayers);
 		
-		if (hits.Length == 0)
+		if (hits.Length == 0 && !Physics.Raycast(end, -diff, diff.magnitude, JALTAVELMonoBehaviour.kJALTAVELGameplayPhysicsRaycastLayers))
 		{
 			return;
 		}
