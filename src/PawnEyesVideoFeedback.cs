@@ -87,6 +87,8 @@ public class PawnEyesVideoFeedback : JALTAVELMonoBehaviour {
       if (m_cameraStates[i].m_pawnEyes == null ||
           m_cameraStates[i].m_pawnEyes.eyesCamera == null) {
         m_cameraStates[i].m_timeSinceDied += Time.deltaTime;
+      } else {
+        m_cameraStates[i].m_timeSinceDied = 0.0f;
       }
     }
   }
