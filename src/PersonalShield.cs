@@ -147,7 +147,7 @@ public class PersonalShield : JALTAVELMonoBehaviour
     }
 
     /// <summary>
-    /// Hook for subclasses. Update never calls it.
+    /// Hook for subclasses. Update calls it to skip bullets.
     /// </summary>
     protected virtual bool IgnoreInstance(Collider c)
     {
@@ -185,6 +185,10 @@ public class PersonalShield : JALTAVELMonoBehaviour
 
             // Ignore bullets whose instigator is our ignore instigator
             if (m_ignoreInstigator != null && Instigator.FindInstigatorInHierarchyFor(hitCollider.gameObject, typeof(Pawn)) == m_ignoreInstigator)
+                continue;
+
+            // Ignore bullets that a subclass chooses to skip
+            if (IgnoreInstance(hitCollider))
                 continue;
 
             // Kinematic bodies ignore AddForce, so only dynamic rigidbodies are tracked.
