@@ -22,7 +22,7 @@ public class RCLDLCLevelSelectorMenuLogic : JALTAVELMenu
 	protected override void OnEnable ()
 	{
 		// Continue is disabled when no save file exists for this add-on.
-		m_saveGame = gameManager.saveGameManager.LoadSaveGame("GAME_DLC" + m_dlcNum + ".DAT", PlayerProfile.ProgressEntries.DLC1);
+		m_saveGame = gameManager.saveGameManager.LoadSaveGame("GAME_DLC" + m_dlcNum + ".DAT", (PlayerProfile.ProgressEntries)m_dlcNum);
 		
 		m_disableContinue = (m_saveGame == null);
 
