@@ -132,13 +132,13 @@ public class CharacterJointSettings
 		/// Find the parent rigidbody from root with specified path.
 		if (a_settings.connectedRigidbodyPath == "/")
 		{
-			if (bone.rigidbody != null)
+			if (root.rigidbody != null)
 			{
-				joint.connectedBody = bone.rigidbody;
+				joint.connectedBody = root.rigidbody;
 			}
 			else
 			{
-				Debug.LogError("RagdollTool: no rigidbody found on specified bone " + a_settings.bonePath);
+				Debug.LogError("RagdollTool: no rigidbody found on root " + root.name);
 			}
 		}
 		else if (a_settings.connectedRigidbodyPath != string.Empty)
