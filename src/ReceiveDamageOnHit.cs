@@ -29,7 +29,9 @@ public class ReceiveDamageOnHit : JALTAVELMonoBehaviour {
 				TakeDamage(collisionInfo.collider, point, normal, velocity);
 				// The relative velocity is written back onto the other body after damage is
 				// applied.
-				collisionInfo.rigidbody.velocity = velocity;
+				if(collisionInfo.rigidbody) {
+					collisionInfo.rigidbody.velocity = velocity;
+				}
 			}
 		}
 	}
