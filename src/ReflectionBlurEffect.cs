@@ -12,6 +12,7 @@ public class ReflectionBlurEffect : PostProcessBase {
 			m_currentPostProcessSettings = gameMode.currentPostProcessSettings;
 		} else {
 			Graphics.Blit(source, destination);    // pass
+			return;
 		}
 		
 		// Forcing local settings also runs the blur in edit mode, even without enabledInEditor.
@@ -34,6 +35,8 @@ public class ReflectionBlurEffect : PostProcessBase {
 			
 			RenderTexture.ReleaseTemporary(firstBuffer);
 			RenderTexture.ReleaseTemporary(secondBuffer);
+		} else {
+			Graphics.Blit(source, destination);
 		}
 	}
 }
