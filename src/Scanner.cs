@@ -55,6 +55,11 @@ public class Scanner : JALTAVELMonoBehaviour {
                     continue;
                 }
 
+                // Only mesh and skinned mesh renderers get an overlay
+                if( SafeCast<MeshRenderer>( renderers[i] ) == null && SafeCast<SkinnedMeshRenderer>( renderers[i] ) == null ) {
+                    continue;
+                }
+
                 // Create a GameObject to sit on the mesh
                 GameObject meshGo = new GameObject( "ScannerDisplay_" + go.name);
                 MeshRenderer mr = SafeCast<MeshRenderer>( renderers[i] );

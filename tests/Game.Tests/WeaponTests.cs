@@ -312,8 +312,9 @@ public class WeaponTests : GameTest
 		levelScript.SetComlinkOn(true);
 		Assert.True(weapon.GetComponentInChildren<WeaponAttachmentComlink>().transform.GetChild(0).gameObject.activeSelf);
 
-		// A scanner lights up the grabbable objects within its sphere, and goes when the glow
-		// has faded.
+		// A scanner lights up the grabbable objects within its sphere (their meshes, not a trail
+		// on one), and goes when the glow has faded.
+		new GameObject("Trail").AddComponent<TrailRenderer>().transform.parent = crate.transform;
 		Scanner scanner = new GameObject("Scanner").AddComponent<Scanner>();
 		scanner.m_scanningSphere = new GameObject("Sphere").transform;
 		scanner.m_scanningSphere.localScale = Vector3.one * 10;
