@@ -66,6 +66,7 @@ public class SecurityTerminal : UsableObject {
 
     public override void EndUse() {
         base.EndUse();
+        m_activationTime = 0.0f;
         // The event is sent on every EndUse, including the one the base Update calls when the user
         // dies or is lost.
         levelScript.NotifyEvent(gameObject, m_useEvent); 
