@@ -202,6 +202,9 @@ public class SideviewCamera : JALTAVELMonoBehaviour
 
 	protected float m_oldMotionBlurAmount;
 
+	// True while a shake has forced the motion blur and the saved value is still to be restored
+	protected bool m_motionBlurOverridden = false;
+
 	float[] m_timeDelta = new float[60];
 	int m_timeIndex = 0;
 
@@ -262,7 +265,7 @@ public class SideviewCamera : JALTAVELMonoBehaviour
 	// Causes the camera to shake. 
 	public void Shake(float amplitude, float duration)
 	{
-		if (gameMode != null)
+		if (gameMode != null && !m_motionBlurOverridden)
 		{
 			m_oldMotionBlurAmount = gameMode.currentPostProcessSettings.m_motionBlurAmount;
 		}
@@ -506,11 +509,14 @@ public class SideviewCamera : JALTAVELMonoBehaviour
 
 			if (gameMode != null)
 			{
-				m_oldMotionBlurAmount = gameMode.currentPostProcessSettings.m_motionBlurAmount;
+				if (!m_motionBlurOverridden)
+				{
+					m_oldMotionBlurAmount = gameMode.currentPostProcessSettings.m_motionBlurAmount;
+					m_motionBlurOverridden = true;
+				}
 
-				// The value saved here is overwritten every shaking frame. After the first frame
-				// it holds the forced 0.5, so the restore below gets back 0.5 unless Shake saved
-				// the value again just before.
+				// The value is saved only on the first shaking frame, so the restore below gets
+				// back the setting from before the shake.
 				gameMode.currentPostProcessSettings.m_motionBlurAmount = 0.5f;
 			}
 
@@ -539,9 +545,10 @@ public class SideviewCamera : JALTAVELMonoBehaviour
 
 			
 			// restore motion blur
-			if (gameMode != null)
+			if (gameMode != null && m_motionBlurOverridden)
 			{
 				gameMode.currentPostProcessSettings.m_motionBlurAmount = m_oldMotionBlurAmount;
+				m_motionBlurOverridden = false;
 			}
 		}
 

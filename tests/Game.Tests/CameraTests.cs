@@ -104,13 +104,19 @@ public class CameraTests : GameTest
 		Assert.Equal("Box", camera.currentArea.name);
 		AssertNear(new Vector3(2.0f, 0.0f, 0.0f) + kOffset, camera.transform.position);
 
-		// An explosion's shake moves the camera off its place, then settles.
+		// An explosion's shake moves the camera off its place, then settles. Meanwhile it forces
+		// the motion blur, and gives the level's own back after.
+		GameMode.GetInstance().m_defaultPostProcessSettings.m_motionBlurAmount = 0.25f;
+		EngineHost.Frame();
+		Assert.Equal(0.25f, GameMode.GetInstance().currentPostProcessSettings.m_motionBlurAmount);
 		ShakeCamera shake = new GameObject("Explosion").AddComponent<ShakeCamera>();
 		shake.m_shakeDuration = 0.5f;
 		EngineHost.RunFrames(2);
 		Assert.InRange(Vector3.Distance(camera.transform.position, camera.screenPos), 0.001f, 1.0f);
+		Assert.Equal(0.5f, GameMode.GetInstance().currentPostProcessSettings.m_motionBlurAmount);
 		EngineHost.RunSeconds(0.6f);
 		AssertNear(new Vector3(2.0f, 0.0f, 0.0f) + kOffset, camera.transform.position);
+		Assert.Equal(0.25f, GameMode.GetInstance().currentPostProcessSettings.m_motionBlurAmount);
 	}
 
 	/// <summary>
