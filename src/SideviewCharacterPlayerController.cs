@@ -368,8 +368,8 @@ public class SideviewCharacterPlayerController : SideviewPlayerController
 
 		yield return new WaitForSeconds(1.5f);
 
-		// A comment plays on roughly one death in three, and only while a cutscene is current.
-		if (Random.value > 0.66f && CutsceneBase.current != null)
+		// A comment plays on roughly one death in three, and only while no cutscene is current.
+		if (Random.value > 0.66f && CutsceneBase.current == null && GetComponent<CharacterPawn>().m_voiceOverSounds != null)
 		{
 			AudioSource deathComment = GetComponent<CharacterPawn>().m_voiceOverSounds.m_deathCommentSound.Play(gameObject);
 			yield return new WaitForSeconds(deathComment.clip.length + 0.5f);
