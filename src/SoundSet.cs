@@ -115,6 +115,7 @@ public class SoundSet
 			lowpass.cutoffRange = m_lowPassCutoff;
 		}
 
+		source.loop = loop;
 		Play(source, volume);
 
 		obj.name = obj.name + ": " + (loop ? ", Looping clip[" : "Clip[") + (m_currentClip != null ? m_currentClip.name + "]" : "null]");
