@@ -315,7 +315,7 @@ public class SpawningPoint : JALTAVELMonoBehaviour
         while(!SpawnLimitReached() && m_spawningStarted != SpawningState.Stopped)
         {   
             // Polls every 0.1 s, not every frame, while spawning is blocked.
-            while(!SpawningAllowed())
+            while(m_spawningStarted == SpawningState.Paused || !SpawningAllowed())
             {
                 yield return new WaitForSeconds(0.1f);
             }

@@ -381,7 +381,7 @@ public class AITests : GameTest
 
 	/// <summary>
 	/// A spawning point at x = 20 that carries the bot's AI for a bot body without one, one alive
-	/// at a time, two in all.
+	/// at a time, three in all.
 	/// </summary>
 	[Fact]
 	public void ASpawningPointGivesItsAIToWhatItSpawnsAndSpawnsAgainWhenItDies()
@@ -396,7 +396,7 @@ public class AITests : GameTest
 			go.GetComponent<AIStateBot_Idle_Patrol>().m_patrol2 = route[1].gameObject;
 			spawner = go.AddComponent<SpawningPoint>();
 			spawner.m_prefabToSpawn = BuildBotPrefab(false, null).transform;
-			spawner.m_maxSpawns = 2;
+			spawner.m_maxSpawns = 3;
 			spawner.m_parentToContainingObject = false;
 		});
 		BotController template = spawner.GetComponent<BotController>();
@@ -411,6 +411,18 @@ public class AITests : GameTest
 		RunUntil(() => spawner.lastSpawn != first, 2.0f);
 		EngineHost.Frame();
 		Assert.Equal(AIController.State.Idle, spawner.lastSpawn.GetComponent<BotController>().state);
+
+		// Turned off while it waits to be off screen, it spawns nothing until turned on again.
+		GameObject second = spawner.lastSpawn;
+		spawner.m_onlySpawnWhenOffscreen = true;
+		second.GetComponent<HittableObject>().Kill(null, null);
+		EngineHost.RunSeconds(1.5f);
+		spawner.TurnOff();
+		spawner.transform.position = new Vector3(200, 2, 0);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Same(second, spawner.lastSpawn);
+		spawner.TurnOn();
+		RunUntil(() => spawner.lastSpawn != second, 0.5f);
 	}
 
 	/// <summary>
