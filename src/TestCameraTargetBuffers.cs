@@ -65,7 +65,7 @@ public class TestCameraTargetBuffers : MonoBehaviour {
         GL.Clear(true, true, new Color(0f, 1.0f, 0f, 1.0f));
         targetCameraSphere.SetTargetBuffers(rtSphereColor.colorBuffer, rtSphereDepth.depthBuffer);//@see https://docs.unity3d.com/ScriptReference/Camera.SetTargetBuffers.html
         DrawCamera(targetCameraSphere, sphere);
-        targetCameraCube.SetTargetBuffers(rtCubeColor.colorBuffer, rtSphereDepth.depthBuffer); //@see https://docs.unity3d.com/ScriptReference/Camera.SetTargetBuffers.html
+        targetCameraCube.SetTargetBuffers(rtCubeColor.colorBuffer, rtCubeDepth.depthBuffer); //@see https://docs.unity3d.com/ScriptReference/Camera.SetTargetBuffers.html
         DrawCamera(targetCameraCube, cube);
         RenderTexture.active = asd;
 
