@@ -167,13 +167,14 @@ public abstract class WeaponAttachmentBarrel : WeaponAttachment
         {
             // With two or fewer pixel lights allowed, the flash light is kept off while the
             // particle flash still plays.
+            bool lightOn = turnOn;
             if (QualitySettings.pixelLightCount <= 2)
             {
-                turnOn = false;
+                lightOn = false;
             }
             
             m_muzzleFlashLight.intensity = 1.0f;
-            m_muzzleFlashLight.gameObject.SetActiveRecursively(turnOn);
+            m_muzzleFlashLight.gameObject.SetActiveRecursively(lightOn);
         }
 
         if (m_muzzleFlash)
