@@ -512,13 +512,11 @@ public class WeaponAttachmentGravityBeamBarrel : WeaponAttachmentBeamBarrelBase 
 		if (m_grabbedObject.m_size == GravityBeamAffector.Size.Character)
 		{
 			Pawn pawn = m_grabbedObject.GetComponent<Pawn>();
-			// A grabbed character that is gone or dead is released without DropGrabbedObject. No
-			// drop sounds or events run, and turning and the other barrels' triggers are not
-			// restored here.
+			// A grabbed character that is gone or dead is released through DropGrabbedObject, so
+			// turning and the other barrels' triggers are restored.
 			if (!pawn || pawn.IsDead())
 			{
-				m_grabbedObject = null;
-				m_objectGrabbed = false;
+				DropGrabbedObject(false);
 				return;
 			}
 
@@ -844,6 +842,8 @@ public class WeaponAttachmentGravityBeamBarrel : WeaponAttachmentBeamBarrelBase 
 		// state refer to it.
 		StopGSwing();
 		UnRagdollTargetPawn();
+		CancelInvoke("RagdollObjectOfInterestCharacter");
+		CancelInvoke("DismountObjectOfInterestTurret");
 		if (m_grabbedObject != null)
 		{
 			MagnetBlock block = m_grabbedObject.GetComponent<MagnetBlock>();

@@ -189,6 +189,27 @@ public class WeaponTests : GameTest
 		Assert.True(turret == null);
 		Assert.Equal("TurretDebris(Clone)", beam.grabbedObject.name);
 		Assert.Equal(1, gameManager.playerProfile.statistics.m_numEnemiesKilledInTotal);
+
+		// A held character that dies before its grab time is let go as every drop is: the rock
+		// cutter's trigger works again.
+		Vector3 debris = beam.grabbedObject.transform.position;
+		Mouse(debris, false, false, false, 5);
+		Mouse(debris, false, true, false, 5);
+		Mouse(debris, false, false, false, 5);
+		GameObject character = NewBox("Character", 4, -0.5f, Vector3.one);
+		character.AddComponent<Rigidbody>();
+		character.AddComponent<GravityBeamAffector>().m_size = GravityBeamAffector.Size.Character;
+		character.AddComponent<HittableObject>();
+		character.AddComponent<Pawn>().enabled = false;
+		beam.m_allowGrabbingCharacters = true;
+		Mouse(character.transform.position, false, true, false, 10);
+		Assert.Same(character, beam.grabbedObject.gameObject);
+		WeaponAttachmentProjectileBarrel cutter = (WeaponAttachmentProjectileBarrel)weapon.GetAttachment("RockCutterBarrel", weapon.transform);
+		Assert.True(cutter.isTriggerDisabled);
+		character.GetComponent<HittableObject>().HandleKilling(null, null, Vector3.zero);
+		EngineHost.RunFrames(5);
+		Assert.Null(beam.grabbedObject);
+		Assert.False(cutter.isTriggerDisabled);
 	}
 
 	[Fact]
