@@ -403,7 +403,7 @@ public abstract class WeaponBase : JALTAVELMonoBehaviour
 			if (weaponAttachment != null)
 			{
 				InventoryItem inventoryItem = weaponAttachment.inventoryItem;
-				if (inventoryItem.m_identifier == id)
+				if (inventoryItem != null && inventoryItem.m_identifier == id)
 				{
 					return weaponAttachment;
 				}
