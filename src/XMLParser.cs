@@ -21,8 +21,8 @@ public class XMLParser {
 
 		int stwoot = line.IndexOf( "<" );
 		int etwoot = line.IndexOf( "</" );
-		// Also true for a line with no tags at all, which then fails in Substring.
-		if( ( stwoot != -1 && stwoot < etwoot ) || etwoot == -1 ) {
+		// A line with no tags at all falls through to the last branch.
+		if( stwoot != -1 && ( stwoot < etwoot || etwoot == -1 ) ) {
 			// This is a starting tag.
 			start = true;
 
