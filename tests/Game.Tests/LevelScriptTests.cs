@@ -13,6 +13,7 @@ public class MessageRecorder : MonoBehaviour
 
 	void Spawn() { s_log.Add("Spawn " + name); }
 	void TurnOn() { s_log.Add("TurnOn " + name); }
+	void ForceLock() { s_log.Add("ForceLock " + name); }
 }
 
 /// <summary>
@@ -112,6 +113,7 @@ public class LevelScriptTests : GameTest
 			GameObject attack = new GameObject("CS_C1L2_THE_ATTACK_010");
 			attack.AddComponent<AudioSource>().clip = new AudioClip("Attack", 2.0f);
 			s.m_CS_C1L2_THE_ATTACK_010 = attack.AddComponent<CutsceneBase>();
+			s.m_ElevatorLarge01 = WorldTests.BuildElevator(30.0f, new float[] { -1.25f, 4.75f });
 			new GameObject("Notifier").AddComponent<LevelScriptNotifier>();
 		};
 		LevelSceneBuilder.Load(LevelSceneBuilder.NextName, null);
@@ -136,12 +138,63 @@ public class LevelScriptTests : GameTest
 		notifier.SendEventToLevelScript("StartPirateShip");
 		Assert.True(script.m_PirateShip.activeSelf);
 		Assert.Contains("TurnOn m_PirateShip", MessageRecorder.s_log);
+		// The large elevator starting to move locks the elevator door behind the player.
+		Assert.True(script.m_ElevatorLarge01.RequestMove(1));
+		Assert.Contains("ForceLock m_ElevatorDoor", MessageRecorder.s_log);
 
 		// Reaching checkpoint 1 starts its Script_CP1: the asteroid shakes and rocks fall.
 		Assert.DoesNotContain("Spawn m_FallingRockParents", MessageRecorder.s_log);
 		Player.transform.position = LevelSceneBuilder.FindCheckPoint(1).transform.position;
 		RunUntil(() => MessageRecorder.s_log.Contains("Spawn m_FallingRockParents"), 1.0f);
 		Assert.Contains("Spawn m_FallingDebrisParents", MessageRecorder.s_log);
+	}
+
+	static BoxCameraArea NewCameraArea(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.tag = "CameraArea";
+		return go.AddComponent<BoxCameraArea>();
+	}
+
+	[Fact]
+	public void TheIntroOfChapterFourLevelTwoEndsInTheGameplayCameraArea()
+	{
+		LevelSceneBuilder level = LevelSceneBuilder.Register(LevelSceneBuilder.NextName);
+		level.m_scriptType = typeof(Chapter4_Level2_Script);
+		level.m_extra = () => {
+			PawnPrefabs.BuildFloor(-20, 40, -1);
+			NewMainCamera().AddComponent<SideviewCamera>();
+			Chapter4_Level2_Script s = Find<Chapter4_Level2_Script>();
+			BuildReferencedObjects(s);
+			s.m_rooms = new C4L2_rooms();
+			foreach (FieldInfo field in typeof(C4L2_rooms).GetFields())
+				field.SetValue(s.m_rooms, new GameObject(field.Name).AddComponent<LogicParent>());
+			s.m_intro = new C4L2_Intro();
+			s.m_intro.m_cameraArea = NewCameraArea("Roofed");
+			s.m_intro.m_cameraAreaDuringIntro = NewCameraArea("DuringIntro");
+			s.m_intro.m_cameraAreaAfterIntro = NewCameraArea("AfterIntro");
+			s.m_intro.m_flare = new SpawningPoint[0];
+			s.m_intro.m_cutscenePoliceAnims = new GameObject[0];
+			s.m_intro.m_playerLocation = new GameObject("PlayerLocation");
+			s.m_conveyorSounds = new ObjectSound[0];
+			s.m_Main_Theme = Music("Main_Theme");
+			s.m_collapseRoofSound = Music("CollapseRoof");
+			s.m_SkylerParent02.AddComponent<PlayMultiAnimation>().m_animations = new MultiAnimationData[0];
+			s.m_Skyler.AddComponent<Animation>();
+			s.m_Camera01 = s.m_Camera01Target = s.transform;
+			s.m_cutsceneSkypoliceCollapse = new GameObject("Collapse").AddComponent<CutsceneBase>();
+			s.m_checkpointAfterIntro = LevelSceneBuilder.FindCheckPoint(1);
+		};
+		LevelSceneBuilder.Load(LevelSceneBuilder.NextName, null);
+		Chapter4_Level2_Script script = Find<Chapter4_Level2_Script>();
+
+		script.NotifyEvent(null, "SetupPolice");
+		EngineHost.Frame();
+		script.NotifyEvent(null, "StartActionz");
+		RunUntil(() => gameManager.activeCheckPointId == 1, 20.0f);
+		// At the intro's end its camera area is gone and the gameplay one is back.
+		Assert.False(script.m_intro.m_cameraAreaDuringIntro.gameObject.activeSelf);
+		Assert.True(script.m_intro.m_cameraAreaAfterIntro.gameObject.activeSelf);
 	}
 
 	static AudioSource FindMusic(string clipName)

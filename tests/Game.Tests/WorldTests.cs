@@ -228,6 +228,13 @@ public class WorldTests : GameTest
 		Assert.True(Script.HasReceivedPastEvent(elevator.gameObject, "ElevatorStartedToMove", -1));
 		Assert.True(Script.HasReceivedPastEvent(elevator.gameObject, "ElevatorReachedDestination", -1));
 		Assert.False(elevator.IsBusy());
+
+		// Power cut and restored while a script holds it, it is free again once the script lets go.
+		elevator.SetScriptedBusy(true);
+		elevator.gameObject.BroadcastMessage("TurnOff");
+		elevator.gameObject.BroadcastMessage("TurnOn");
+		elevator.SetScriptedBusy(false);
+		Assert.False(elevator.IsBusy());
 	}
 
 	[Fact]
@@ -302,6 +309,12 @@ public class WorldTests : GameTest
 		door.gameObject.BroadcastMessage("Unlock");
 		door.Open();
 		RunUntil(() => door.IsOpen(), 5.0f);
+
+		// Shut at once and opened again, it counts as open only once it is up.
+		door.ForceClose();
+		door.Open();
+		RunUntil(() => door.IsOpen(), 5.0f);
+		Assert.True(Vector3.Distance(door.m_opened.transform.position, door.m_doorObject.transform.position) < 0.1f);
 
 		// Locking an open door closes it first; it counts as locked on the way and refuses to open.
 		door.gameObject.BroadcastMessage("Lock");
