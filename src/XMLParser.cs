@@ -19,27 +19,27 @@ public class XMLParser {
 	public bool ReadNext( out string element, out string content, out bool start ) {
 		string line = m_reader.ReadLine();
 
-		int stwoot = line.IndexOf( "<" );
-		int etwoot = line.IndexOf( "</" );
+		int startTagIndex = line.IndexOf( "<" );
+		int endTagIndex = line.IndexOf( "</" );
 		// A line with no tags at all falls through to the last branch.
-		if( stwoot != -1 && ( stwoot < etwoot || etwoot == -1 ) ) {
+		if( startTagIndex != -1 && ( startTagIndex < endTagIndex || endTagIndex == -1 ) ) {
 			// This is a starting tag.
 			start = true;
 
-			element = line.Substring( stwoot + 1, line.IndexOf( ">", stwoot ) - stwoot - 1 );
+			element = line.Substring( startTagIndex + 1, line.IndexOf( ">", startTagIndex ) - startTagIndex - 1 );
 
 			// "<a>text</a>" on one line yields element "a", content "text".
-			if( etwoot != -1 ) {
-				int stwootEnd = line.IndexOf( ">", stwoot ) + 1;
-				content = line.Substring( stwootEnd, etwoot - stwootEnd );
+			if( endTagIndex != -1 ) {
+				int startTagEnd = line.IndexOf( ">", startTagIndex ) + 1;
+				content = line.Substring( startTagEnd, endTagIndex - startTagEnd );
 			} else {
 				content = string.Empty;
 			}
-		} else if( etwoot != -1 ) {
+		} else if( endTagIndex != -1 ) {
 			// This is an ending tag.
 			start = false;
 
-			element = line.Substring( etwoot + 2, line.IndexOf( ">", etwoot ) - etwoot - 2 );
+			element = line.Substring( endTagIndex + 2, line.IndexOf( ">", endTagIndex ) - endTagIndex - 2 );
 			content = string.Empty;
 		} else {
 			start = false;
