@@ -47,11 +47,11 @@ public class PMSideviewMaximillianNormal : PhysicMovement
 		m_wallDirections = new Vector3[m_wallDistances.Length];
 		for (int i = 0; i < m_wallDistances.Length; i++)
 		{
-			float a = (float)i / (float)m_wallDistances.Length * Mathf.PI * 2f;
-			m_wallDirections[i] = new Vector3(Mathf.Sin(a), Mathf.Cos(a));
+			float angle = (float)i / (float)m_wallDistances.Length * Mathf.PI * 2f;
+			m_wallDirections[i] = new Vector3(Mathf.Sin(angle), Mathf.Cos(angle));
 		}
-		Transform transform = base.transform.FindChild("Maximillian_Anims");
-		transform.animation.Play("Stand_Idle");
+		Transform animsTransform = base.transform.FindChild("Maximillian_Anims");
+		animsTransform.animation.Play("Stand_Idle");
 	}
 
 	protected override void OnPhysicMovementUpdate()
@@ -97,7 +97,7 @@ public class PMSideviewMaximillianNormal : PhysicMovement
 			// Pins the body to the z = 0 plane of the side view.
 			position.z = 0f;
 			base.transform.position = position;
-			Vector3 vector = base.transform.position + m_pawnController.input.moveDirection * 2f;
+			Vector3 moveTarget = base.transform.position + m_pawnController.input.moveDirection * 2f;
 			if (m_pawnController.input.moveDirection.x > 0.5)
 			{
 				m_lookingRight = true;
@@ -106,101 +106,100 @@ public class PMSideviewMaximillianNormal : PhysicMovement
 			{
 				m_lookingRight = false;
 			}
-			vector.z = 0f;
-			float num = 10f;
+			moveTarget.z = 0f;
+			float counterPeriod = 10f;
 			m_counter += Time.deltaTime;
-			if (m_counter >= num)
+			if (m_counter >= counterPeriod)
 			{
-				m_counter -= num;
+				m_counter -= counterPeriod;
 			}
-			Vector3 vector2 = vector - base.transform.position;
-			vector2.z = 0f;
-			float num2 = vector2.magnitude;
-			vector2.Normalize();
-			if (num2 > m_maxLookAhead)
+			Vector3 toTarget = moveTarget - base.transform.position;
+			toTarget.z = 0f;
+			float lookAhead = toTarget.magnitude;
+			toTarget.Normalize();
+			if (lookAhead > m_maxLookAhead)
 			{
-				num2 = m_maxLookAhead;
+				lookAhead = m_maxLookAhead;
 			}
 			// Target velocity grows with stick deflection: a full input gives a lookahead of 2 and
 			// a speed of 2 * 4 = 8.
-			Vector3 lhs = vector2 * num2 * m_targetVelocity;
-			Vector3 rhs = lhs - base.rigidbody.velocity;
-			float num3 = rhs.magnitude;
-			float num4 = num3 * m_forceToTargetVelocity;
-			Vector3 vector3 = rhs.normalized;
+			Vector3 desiredVelocity = toTarget * lookAhead * m_targetVelocity;
+			Vector3 velocityError = desiredVelocity - base.rigidbody.velocity;
+			float velocityErrorSize = velocityError.magnitude;
+			float forceSize = velocityErrorSize * m_forceToTargetVelocity;
+			Vector3 forceDirection = velocityError.normalized;
 			// The corrective force is proportional to the velocity error, capped at m_maxForce.
-			if (num4 > m_maxForce)
+			if (forceSize > m_maxForce)
 			{
-				num4 = m_maxForce;
+				forceSize = m_maxForce;
 			}
-			Vector3 vector4 = base.transform.InverseTransformDirection(vector3);
+			Vector3 localForceDirection = base.transform.InverseTransformDirection(forceDirection);
 			// Local x and z are halved so steering favours the local y axis.
-			vector4.x *= 0.5f;
-			vector4.z *= 0.5f;
-			vector3 = base.transform.TransformDirection(vector4);
-			Vector3 vector5 = Vector3.zero;
+			localForceDirection.x *= 0.5f;
+			localForceDirection.z *= 0.5f;
+			forceDirection = base.transform.TransformDirection(localForceDirection);
+			Vector3 wallPush = Vector3.zero;
 			for (int i = 0; i < m_wallDistances.Length; i++)
 			{
 				// Walls closer than 4 units push back, up to full strength at 2 units or closer.
 				// At a distance of 3 the weight is (4-3)/2 = 0.5.
-				float num5 = (4f - m_wallDistances[i]) / 2f;
-				if (!(num5 <= 0f))
+				float wallWeight = (4f - m_wallDistances[i]) / 2f;
+				if (!(wallWeight <= 0f))
 				{
-					if (num5 >= 1f)
+					if (wallWeight >= 1f)
 					{
-						num5 = 1f;
+						wallWeight = 1f;
 					}
-					vector5 += -m_wallDirections[i] * num5;
+					wallPush += -m_wallDirections[i] * wallWeight;
 				}
 			}
 			// Normalized by the ray count, so a wall close in every direction totals up to 100/16
 			// per ray.
-			vector5 *= 100f / (float)m_wallDistances.Length;
-			Debug.DrawRay(base.transform.position, vector5, Color.magenta);
+			wallPush *= 100f / (float)m_wallDistances.Length;
+			Debug.DrawRay(base.transform.position, wallPush, Color.magenta);
 			// Subtracting gravity makes the body hover.
-			Vector3 force = num4 * vector3 + m_integratedDisplacement * 5f - Physics.gravity + vector5;
+			Vector3 force = forceSize * forceDirection + m_integratedDisplacement * 5f - Physics.gravity + wallPush;
 			// Smoothing the force avoids jerky motion; z is taken unsmoothed so it is not averaged
 			// with older values.
 			m_integratedForce = JALTAVELMath.IntegrateAccurate(m_integratedForce, force, 0.99f, Time.deltaTime);
 			m_integratedForce.z = force.z;
-			Vector3 force2 = m_integratedForce;
 			// No force is added while a gravity beam holds the body.
 			if (!m_affector || !m_affector.isGrabbed)
 			{
-				base.rigidbody.AddForce(force2, ForceMode.Force);
+				base.rigidbody.AddForce(m_integratedForce, ForceMode.Force);
 			}
-			Vector3 vector6 = Vector3.right;
-			Vector3 vector7 = Vector3.up;
-			Vector3 vector8 = Vector3.forward;
+			Vector3 lookForward = Vector3.right;
+			Vector3 lookUp = Vector3.up;
+			Vector3 lookSide = Vector3.forward;
 			if (m_pawnController.input.aimGun)
 			{
-				vector7 = Vector3.up;
-				vector6 = m_pawn.aimDirection;
-				float num6 = 0f - vector6.y;
-				float num7 = 0.2f;
+				lookUp = Vector3.up;
+				lookForward = m_pawn.aimDirection;
+				float aimPitch = 0f - lookForward.y;
+				float pitchThreshold = 0.2f;
 				// Aim pitch beyond 0.2 is pulled toward horizontal; the blend fraction is
 				// (|y|-0.2)/|y|, e.g. y = -0.6 gives (0.6-0.2)/0.6 = 0.67.
-				if (Mathf.Abs(num6) > num7)
+				if (Mathf.Abs(aimPitch) > pitchThreshold)
 				{
-					Vector3 from = vector6;
-					from.y = 0f;
-					from.Normalize();
-					float t = (Mathf.Abs(num6) - num7) / Mathf.Abs(num6);
-					vector6 = Vector3.Slerp(vector6, from, t);
+					Vector3 flatAim = lookForward;
+					flatAim.y = 0f;
+					flatAim.Normalize();
+					float t = (Mathf.Abs(aimPitch) - pitchThreshold) / Mathf.Abs(aimPitch);
+					lookForward = Vector3.Slerp(lookForward, flatAim, t);
 				}
-				vector8 = Vector3.Cross(vector7, vector6).normalized;
-				vector7 = Vector3.Cross(vector6, vector8).normalized;
+				lookSide = Vector3.Cross(lookUp, lookForward).normalized;
+				lookUp = Vector3.Cross(lookForward, lookSide).normalized;
 			}
 			else
 			{
-				vector7 = (vector + 3f * Vector3.up - base.transform.position).normalized;
-				Vector3 lhs2 = ((!m_lookingRight) ? (-Vector3.right) : Vector3.right);
-				vector8 = Vector3.Cross(vector7, lhs2);
-				vector6 = Vector3.Cross(vector8, vector7);
+				lookUp = (moveTarget + 3f * Vector3.up - base.transform.position).normalized;
+				Vector3 facing = ((!m_lookingRight) ? (-Vector3.right) : Vector3.right);
+				lookSide = Vector3.Cross(lookUp, facing);
+				lookForward = Vector3.Cross(lookSide, lookUp);
 			}
 			// The joint target rotation is relative to the joint's start pose, hence the inverse.
-			Quaternion quaternion = Quaternion.Inverse(Quaternion.LookRotation(vector6, vector7));
-			m_joint.targetRotation = quaternion;
+			Quaternion jointRotation = Quaternion.Inverse(Quaternion.LookRotation(lookForward, lookUp));
+			m_joint.targetRotation = jointRotation;
 		}
 	}
 
