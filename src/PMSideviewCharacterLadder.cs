@@ -52,9 +52,9 @@ public class PMSideviewCharacterLadder : PhysicMovement
 		// Climb animation rate follows vertical speed, so it plays backwards going down and
 		// freezes when still.
 		float speed = velocity.y / this.m_climbSpeed;
-		string text = "Climbing_Ladder";
-		this.m_pawn.model.animation[text].speed = speed;
-		this.m_pawn.model.animation.CrossFade(text);
+		string animName = "Climbing_Ladder";
+		this.m_pawn.model.animation[animName].speed = speed;
+		this.m_pawn.model.animation.CrossFade(animName);
 	}
 
 	protected override void OnActivated()
@@ -64,11 +64,11 @@ public class PMSideviewCharacterLadder : PhysicMovement
 		this.m_jumpReleased = false;
 		if (this.m_pawn.weapon != null)
 		{
-			WeaponAttachmentGravityBeamBarrel weaponAttachmentGravityBeamBarrel = JALTAVELMonoBehaviour.SafeCast<WeaponAttachmentGravityBeamBarrel>(this.m_pawn.weapon.primaryActiveBarrel);
-			if (weaponAttachmentGravityBeamBarrel != null)
+			WeaponAttachmentGravityBeamBarrel gravityBeamBarrel = JALTAVELMonoBehaviour.SafeCast<WeaponAttachmentGravityBeamBarrel>(this.m_pawn.weapon.primaryActiveBarrel);
+			if (gravityBeamBarrel != null)
 			{
 				// Any held object is released before the weapon is unequipped.
-				weaponAttachmentGravityBeamBarrel.ForceDropObject();
+				gravityBeamBarrel.ForceDropObject();
 			}
 			if (this.m_pawn.inventory != null)
 			{
@@ -125,10 +125,10 @@ public class PMSideviewCharacterLadder : PhysicMovement
 				else
 				{
 					this.m_pawn.inventory.EquipWeapon(this.m_equipedWeapon.m_identifier);
-					WeaponAttachmentComlink componentInChildren = this.m_equipedWeapon.GetComponentInChildren<WeaponAttachmentComlink>();
-					if (componentInChildren != null && this.levelScript.isComlinkActive)
+					WeaponAttachmentComlink comlink = this.m_equipedWeapon.GetComponentInChildren<WeaponAttachmentComlink>();
+					if (comlink != null && this.levelScript.isComlinkActive)
 					{
-						componentInChildren.SetComlinkOn(true);
+						comlink.SetComlinkOn(true);
 					}
 				}
 			}
@@ -147,8 +147,8 @@ public class PMSideviewCharacterLadder : PhysicMovement
 		{
 			return 0f;
 		}
-		bool flag = GameManager.GetInstance().IsNormalGravity();
-		if (flag)
+		bool isNormalGravity = GameManager.GetInstance().IsNormalGravity();
+		if (isNormalGravity)
 		{
 			// v = sqrt(2·h·g). With h 2.5 and g 9.81 that is about 7.0.
 			return Mathf.Sqrt(2f * this.m_jumpHeight * Mathf.Abs(Physics.gravity.y));
@@ -177,17 +177,17 @@ public class PMSideviewCharacterLadder : PhysicMovement
 
 	public int IntersectLadder()
 	{
-		Bounds bounds = this.m_movementController.ladderVolume.collider.bounds;
-		Bounds bounds2 = base.collider.bounds;
-		if (bounds2.Intersects(bounds))
+		Bounds ladderBounds = this.m_movementController.ladderVolume.collider.bounds;
+		Bounds pawnBounds = base.collider.bounds;
+		if (pawnBounds.Intersects(ladderBounds))
 		{
-			if (bounds.center.x < bounds2.center.x)
+			if (ladderBounds.center.x < pawnBounds.center.x)
 			{
 				// -1 when the ladder center is left of the pawn, 1 when it is right, 0 when
 				// centers match or the bounds do not touch.
 				return -1;
 			}
-			if (bounds.center.x > bounds2.center.x)
+			if (ladderBounds.center.x > pawnBounds.center.x)
 			{
 				return 1;
 			}
@@ -197,13 +197,13 @@ public class PMSideviewCharacterLadder : PhysicMovement
 
 	public bool IsInsideLadder()
 	{
-		Bounds bounds = this.m_movementController.ladderVolume.collider.bounds;
-		Bounds me = base.collider.bounds;
-		bool flag;
-		bool flag2;
-		bool flag3;
-		PMSideviewCharacterLadder.IsInside(me, bounds, out flag, out flag2, out flag3);
-		return flag && flag2 && flag3;
+		Bounds ladderBounds = this.m_movementController.ladderVolume.collider.bounds;
+		Bounds pawnBounds = base.collider.bounds;
+		bool leftInside;
+		bool rightInside;
+		bool topInside;
+		PMSideviewCharacterLadder.IsInside(pawnBounds, ladderBounds, out leftInside, out rightInside, out topInside);
+		return leftInside && rightInside && topInside;
 	}
 
 	protected static void IsInside(Bounds me, Bounds other, out bool leftInside, out bool rightInside, out bool topInside)
@@ -220,93 +220,93 @@ public class PMSideviewCharacterLadder : PhysicMovement
 	protected void UpdateMovement(ref Vector3 velocity)
 	{
 		Vector3 moveDirection = this.m_pawnController.input.moveDirection;
-		Vector3 zero = moveDirection;
+		Vector3 targetVelocity = moveDirection;
 		// Sideways input is dropped. x is set below only to pull the pawn to the ladder's center
 		// line.
-		zero.x = 0f;
-		zero.z *= this.m_strafeSpeed;
-		zero.y *= this.m_climbSpeed;
+		targetVelocity.x = 0f;
+		targetVelocity.z *= this.m_strafeSpeed;
+		targetVelocity.y *= this.m_climbSpeed;
 		if (this.m_movementController.ladderVolume != null)
 		{
-			Bounds bounds = this.m_movementController.ladderVolume.collider.bounds;
-			Bounds bounds2 = base.collider.bounds;
-			bool flag;
-			bool flag2;
-			bool flag3;
-			PMSideviewCharacterLadder.IsInside(bounds2, bounds, out flag, out flag2, out flag3);
-			if (!flag && zero.x < 0f)
+			Bounds ladderBounds = this.m_movementController.ladderVolume.collider.bounds;
+			Bounds pawnBounds = base.collider.bounds;
+			bool leftInside;
+			bool rightInside;
+			bool topInside;
+			PMSideviewCharacterLadder.IsInside(pawnBounds, ladderBounds, out leftInside, out rightInside, out topInside);
+			if (!leftInside && targetVelocity.x < 0f)
 			{
-				zero.x = 0f;
+				targetVelocity.x = 0f;
 			}
-			if (!flag2 && zero.x > 0f)
+			if (!rightInside && targetVelocity.x > 0f)
 			{
-				zero.x = 0f;
+				targetVelocity.x = 0f;
 			}
 			// Upward climbing stops once the top is above the ladder volume.
-			if (!flag3 && zero.y > 0f)
+			if (!topInside && targetVelocity.y > 0f)
 			{
-				zero.y = 0f;
+				targetVelocity.y = 0f;
 			}
 			// Within 0.01 of center the pawn is snapped into place. Otherwise it strafes toward
 			// the center at m_strafeSpeed.
-			if (Mathf.Abs(this.m_pawn.transform.position.x - bounds.center.x) < 0.01f)
+			if (Mathf.Abs(this.m_pawn.transform.position.x - ladderBounds.center.x) < 0.01f)
 			{
 				Vector3 position = this.collider.transform.position;
-				position.x = bounds.center.x;
+				position.x = ladderBounds.center.x;
 				this.collider.transform.position = position;
 			}
-			else if (this.m_pawn.transform.position.x > bounds.center.x)
+			else if (this.m_pawn.transform.position.x > ladderBounds.center.x)
 			{
-				zero.x = -this.m_strafeSpeed;
+				targetVelocity.x = -this.m_strafeSpeed;
 			}
-			else if (this.m_pawn.transform.position.x < bounds.center.x)
+			else if (this.m_pawn.transform.position.x < ladderBounds.center.x)
 			{
-				zero.x = this.m_strafeSpeed;
+				targetVelocity.x = this.m_strafeSpeed;
 			}
 		}
-		bool flag4 = zero.sqrMagnitude > JALTAVELMath.Square(0.1f);
-		if (!flag4)
+		bool isMoving = targetVelocity.sqrMagnitude > JALTAVELMath.Square(0.1f);
+		if (!isMoving)
 		{
-			zero = Vector3.zero;
+			targetVelocity = Vector3.zero;
 		}
-		float num = this.m_climbAcceleration * Time.deltaTime;
-		float num2 = this.m_strafeAcceleration * Time.deltaTime;
-		Vector3 vector = new Vector3(velocity.x, 0f, velocity.z);
-		if (Vector3.Dot(zero, vector) < 0f)
+		float climbStep = this.m_climbAcceleration * Time.deltaTime;
+		float strafeStep = this.m_strafeAcceleration * Time.deltaTime;
+		Vector3 horizontalVelocity = new Vector3(velocity.x, 0f, velocity.z);
+		if (Vector3.Dot(targetVelocity, horizontalVelocity) < 0f)
 		{
 			// Reversing direction brakes at twice the normal acceleration.
-			num *= 2f;
-			num2 *= 2f;
+			climbStep *= 2f;
+			strafeStep *= 2f;
 		}
-		if (zero.x > velocity.x)
+		if (targetVelocity.x > velocity.x)
 		{
-			velocity.x += num2;
-			velocity.x = Mathf.Min(velocity.x, zero.x);
-		}
-		else
-		{
-			velocity.x -= num2;
-			velocity.x = Mathf.Max(velocity.x, zero.x);
-		}
-		if (zero.z > velocity.z)
-		{
-			velocity.z += num2;
-			velocity.z = Mathf.Min(velocity.z, zero.z);
+			velocity.x += strafeStep;
+			velocity.x = Mathf.Min(velocity.x, targetVelocity.x);
 		}
 		else
 		{
-			velocity.z -= num2;
-			velocity.z = Mathf.Max(velocity.z, zero.z);
+			velocity.x -= strafeStep;
+			velocity.x = Mathf.Max(velocity.x, targetVelocity.x);
 		}
-		if (zero.y > velocity.y)
+		if (targetVelocity.z > velocity.z)
 		{
-			velocity.y += num;
-			velocity.y = Mathf.Min(velocity.y, zero.y);
+			velocity.z += strafeStep;
+			velocity.z = Mathf.Min(velocity.z, targetVelocity.z);
 		}
 		else
 		{
-			velocity.y -= num;
-			velocity.y = Mathf.Max(velocity.y, zero.y);
+			velocity.z -= strafeStep;
+			velocity.z = Mathf.Max(velocity.z, targetVelocity.z);
+		}
+		if (targetVelocity.y > velocity.y)
+		{
+			velocity.y += climbStep;
+			velocity.y = Mathf.Min(velocity.y, targetVelocity.y);
+		}
+		else
+		{
+			velocity.y -= climbStep;
+			velocity.y = Mathf.Max(velocity.y, targetVelocity.y);
 		}
 		// Stepping off at the bottom: grounded, no hatch volume overlapping and holding down.
 		if (this.m_pawn.IsGrounded() && this.m_movementController.ladderHatchVolumes.Count == 0 && LessThan(moveDirection.y, 0f))
@@ -322,21 +322,21 @@ public class PMSideviewCharacterLadder : PhysicMovement
 		{
 			return;
 		}
-		LadderExitVolume component = other.GetComponent<LadderExitVolume>();
-		if (component == null)
+		LadderExitVolume exitVolume = other.GetComponent<LadderExitVolume>();
+		if (exitVolume == null)
 		{
 			return;
 		}
 		Vector3 moveDirection = this.m_pawnController.input.moveDirection;
-		Vector3 vector = moveDirection;
-		vector.y = 0f;
-		vector.z = 0f;
-		bool flag = vector.sqrMagnitude > JALTAVELMath.Square(0.1f);
-		if (flag && this.m_movementController.ladderVolume != null)
+		Vector3 sideInput = moveDirection;
+		sideInput.y = 0f;
+		sideInput.z = 0f;
+		bool hasSideInput = sideInput.sqrMagnitude > JALTAVELMath.Square(0.1f);
+		if (hasSideInput && this.m_movementController.ladderVolume != null)
 		{
 			// An exit needs a stick tilt past 0.6 toward a side the volume allows. The 0.1 dead
 			// zone alone is not enough.
-			if (component.m_canExitRight && vector.x > 0.6f)
+			if (exitVolume.m_canExitRight && sideInput.x > 0.6f)
 			{
 				this.m_pawnController.releasedUpSinceSet = false;
 				this.m_pawnController.releasedDownSinceSet = false;
@@ -344,7 +344,7 @@ public class PMSideviewCharacterLadder : PhysicMovement
 				this.m_pawn.faceDirection = Vector3.right;
 				this.m_movementController.SetDefaultMovements();
 			}
-			else if (component.m_canExitLeft && vector.x < -0.6f)
+			else if (exitVolume.m_canExitLeft && sideInput.x < -0.6f)
 			{
 				this.m_pawnController.releasedUpSinceSet = false;
 				this.m_pawnController.releasedDownSinceSet = false;
@@ -357,10 +357,10 @@ public class PMSideviewCharacterLadder : PhysicMovement
 
 	protected override void OnPhysicMovementUpdate()
 	{
-		Vector3 vector = this.m_pawn.velocity;
-		this.UpdateMovement(ref vector);
-		this.UpdateJump(ref vector);
-		this.m_pawn.velocity = vector;
+		Vector3 velocity = this.m_pawn.velocity;
+		this.UpdateMovement(ref velocity);
+		this.UpdateJump(ref velocity);
+		this.m_pawn.velocity = velocity;
 	}
 
 	public void OnAnimationEvent(string parameters)
