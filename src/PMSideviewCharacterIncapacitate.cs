@@ -76,25 +76,25 @@ public class PMSideviewCharacterIncapacitate : PhysicMovementAnimation
 
 	protected override void OnPhysicMovementFixedUpdate()
 	{
-		Vector3 vector = base.rigidbody.velocity;
-		Vector3 zero = Vector3.zero;
-		this.UpdateMovement(ref vector, ref zero);
-		base.rigidbody.velocity = vector;
-		this.m_pawn.relativeVelocity = vector - zero;
+		Vector3 velocity = base.rigidbody.velocity;
+		Vector3 groundVelocity = Vector3.zero;
+		this.UpdateMovement(ref velocity, ref groundVelocity);
+		base.rigidbody.velocity = velocity;
+		this.m_pawn.relativeVelocity = velocity - groundVelocity;
 		this.m_incapacitatedTime += Time.deltaTime;
 		if (this.m_incapacitatedTime > this.m_heightFadeStart)
 		{
 			// Fraction of regrowth done, clamped to 0..1, so after the fade ends the capsule holds
 			// its original size.
-			float num = Mathf.Clamp((this.m_incapacitatedTime - this.m_heightFadeStart) / this.m_heightFadeLength, 0f, 1f);
-			float num2 = this.m_originalHeight - this.m_incapacitatedHeight;
+			float regrowFraction = Mathf.Clamp((this.m_incapacitatedTime - this.m_heightFadeStart) / this.m_heightFadeLength, 0f, 1f);
+			float missingHeight = this.m_originalHeight - this.m_incapacitatedHeight;
 			CapsuleCollider capsuleCollider = base.collider as CapsuleCollider;
 			if (capsuleCollider != null)
 			{
-				capsuleCollider.height = this.m_originalHeight - num2 * (1f - num);
+				capsuleCollider.height = this.m_originalHeight - missingHeight * (1f - regrowFraction);
 				// Center offset shrinks along with the missing height, keeping the capsule's base
 				// on the ground while it grows.
-				capsuleCollider.center = this.m_originalCenter - Vector3.up * (num2 * 0.5f * (1f - num));
+				capsuleCollider.center = this.m_originalCenter - Vector3.up * (missingHeight * 0.5f * (1f - regrowFraction));
 			}
 			// Wakes the body so a sleeping rigidbody notices the collider change and does not stay
 			// sunk into the floor.
@@ -119,8 +119,8 @@ public class PMSideviewCharacterIncapacitate : PhysicMovementAnimation
 		bool releasedUpSinceSet = this.m_pawnController.releasedUpSinceSet;
 		// Speed-up counts only after every direction has been released since the last count.
 		// Holding a direction gives one step, so recovery needs repeated presses.
-		bool flag = releasedRightSinceSet && releasedLeftSinceSet && releasedDownSinceSet && releasedUpSinceSet;
-		if (Mathf.Abs(moveDirection.magnitude) > 0.4f && flag)
+		bool allReleased = releasedRightSinceSet && releasedLeftSinceSet && releasedDownSinceSet && releasedUpSinceSet;
+		if (Mathf.Abs(moveDirection.magnitude) > 0.4f && allReleased)
 		{
 			this.m_pawnController.releasedUpSinceSet = false;
 			this.m_pawnController.releasedDownSinceSet = false;
@@ -131,43 +131,43 @@ public class PMSideviewCharacterIncapacitate : PhysicMovementAnimation
 			// presses.
 			this.m_animationSpeed = Mathf.Min(this.m_animationSpeed, this.m_maxRecoveryAcceleration);
 		}
-		Vector3 vector = Vector3.zero;
+		Vector3 moveSpeed = Vector3.zero;
 		if (this.m_pawn.physicsDummy == null)
 		{
 			return;
 		}
-		float d = 1f;
-		float num = d * Time.deltaTime;
+		float acceleration = 1f;
+		float accelerationStep = acceleration * Time.deltaTime;
 		Vector3 groundRight = this.m_pawn.physicsDummy.groundRight;
-		Vector3 a = vector;
-		this.ApplyCommonMovement(ref velocity, ref vector, ref a, ref groundVelocity);
-		if (vector.x > velocity.x)
+		Vector3 moveSpeedWorld = moveSpeed;
+		this.ApplyCommonMovement(ref velocity, ref moveSpeed, ref moveSpeedWorld, ref groundVelocity);
+		if (moveSpeed.x > velocity.x)
 		{
 			if (this.m_pawn.IsGrounded())
 			{
 				// On the ground the push follows the slope and adds a small lift along the normal,
 				// so the pawn does not catch on the surface.
-				velocity += groundRight * num + this.m_pawn.physicsDummy.groundNormal * 0.1f;
+				velocity += groundRight * accelerationStep + this.m_pawn.physicsDummy.groundNormal * 0.1f;
 			}
 			else
 			{
-				velocity.x += num;
+				velocity.x += accelerationStep;
 			}
-			// Target velocity comes from ApplyCommonMovement through a. Acceleration stops at that
+			// Target velocity comes from ApplyCommonMovement through moveSpeedWorld. Acceleration stops at that
 			// target, so it is never overshot.
-			velocity.x = Mathf.Min(velocity.x, a.x);
+			velocity.x = Mathf.Min(velocity.x, moveSpeedWorld.x);
 		}
-		else if (vector.x < velocity.x)
+		else if (moveSpeed.x < velocity.x)
 		{
 			if (this.m_pawn.IsGrounded())
 			{
-				velocity -= groundRight * num + this.m_pawn.physicsDummy.groundNormal * 0.1f;
+				velocity -= groundRight * accelerationStep + this.m_pawn.physicsDummy.groundNormal * 0.1f;
 			}
 			else
 			{
-				velocity.x -= num;
+				velocity.x -= accelerationStep;
 			}
-			velocity.x = Mathf.Max(velocity.x, a.x);
+			velocity.x = Mathf.Max(velocity.x, moveSpeedWorld.x);
 		}
 		if (this.m_forceZ0)
 		{
