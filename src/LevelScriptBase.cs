@@ -144,37 +144,37 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 		}
 		else if (collectibleID.IndexOf("UPGRADE_HEALTH") == 0)
 		{
-			HittableObject component = player.GetComponent<HittableObject>();
+			HittableObject hittable = player.GetComponent<HittableObject>();
 			// Adds 10 to the maximum only, matching the 10-per-upgrade rule in SetupHealth.
 			// Current hit points are not reset here.
-			component.defaultHitPoints += 10;
+			hittable.defaultHitPoints += 10;
 		}
 		else if (collectibleID.IndexOf("UPGRADE_DAMAGE") == 0 || collectibleID.IndexOf("UPGRADE_COOLDOWN") == 0)
 		{
-			Pawn component2 = player.GetComponent<Pawn>();
-			WeaponAttachmentProjectileBarrel weaponAttachmentProjectileBarrel = (WeaponAttachmentProjectileBarrel)component2.weapon.GetAttachment("RockCutterBarrel", component2.weapon.transform);
+			Pawn playerPawn = player.GetComponent<Pawn>();
+			WeaponAttachmentProjectileBarrel rockCutterBarrel = (WeaponAttachmentProjectileBarrel)playerPawn.weapon.GetAttachment("RockCutterBarrel", playerPawn.weapon.transform);
 			// The barrel is destroyed and rebuilt from the profile's upgrade counts. Whether it
 			// was the active barrel is read first, so the player's selection can be restored by
 			// cycling to it after the rebuild.
-			bool isActive = weaponAttachmentProjectileBarrel.isActive;
+			bool isActive = rockCutterBarrel.isActive;
 			// The barrel is detached first so the rebuild does not find the old one still under
 			// the weapon.
-			weaponAttachmentProjectileBarrel.transform.parent = null;
-			JALTAVELDestroy(weaponAttachmentProjectileBarrel.gameObject);
+			rockCutterBarrel.transform.parent = null;
+			JALTAVELDestroy(rockCutterBarrel.gameObject);
 			SetupRockCutter(player, GetProgress(gameManager.currentMainLevel, gameManager.activeCheckPointId));
 			if (isActive)
 			{
-				component2.weapon.CyclePrimaryBarrels(1);
+				playerPawn.weapon.CyclePrimaryBarrels(1);
 			}
 		}
 		else if (collectibleID.IndexOf("UPGRADE_EXPLOSIUM") == 0)
 		{
-			Inventory component3 = player.GetComponent<Inventory>();
-			NumerableInventoryItem numerableInventoryItem = (NumerableInventoryItem)component3.FindItem("Explosium");
-			numerableInventoryItem.maxCount += 2;
+			Inventory inventory = player.GetComponent<Inventory>();
+			NumerableInventoryItem explosium = (NumerableInventoryItem)inventory.FindItem("Explosium");
+			explosium.maxCount += 2;
 			// Picking up the upgrade raises the cap by 2 and also refills the stock to the new
 			// cap.
-			numerableInventoryItem.count = numerableInventoryItem.maxCount;
+			explosium.count = explosium.maxCount;
 		}
 		gameManager.saveGameManager.SaveProfile();
 	}
@@ -305,8 +305,8 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 	{
 		if (go != null)
 		{
-			Pawn component = go.GetComponent<Pawn>();
-			if (component != null)
+			Pawn pawn = go.GetComponent<Pawn>();
+			if (pawn != null)
 			{
 				if (go == player)
 				{
@@ -315,37 +315,36 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 				}
 				if (!gameManager.m_godMode)
 				{
-					component.m_godMode = !visible;
+					pawn.m_godMode = !visible;
 				}
-				if (component.weapon != null)
+				if (pawn.weapon != null)
 				{
-					component.weapon.Show(visible);
+					pawn.weapon.Show(visible);
 				}
-				if (component.inventory != null)
+				if (pawn.inventory != null)
 				{
-					component.inventory.Show(visible);
+					pawn.inventory.Show(visible);
 				}
-				component.Show(visible);
+				pawn.Show(visible);
 			}
 			else
 			{
-				Renderer[] componentsInChildren = go.GetComponentsInChildren<Renderer>();
-				Renderer[] array = componentsInChildren;
-				foreach (Renderer renderer in array)
+				Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
+				foreach (Renderer renderer in renderers)
 				{
 					renderer.enabled = visible;
 				}
 			}
-			MovementController component2 = go.GetComponent<MovementController>();
-			if (component2 != null)
+			MovementController movementController = go.GetComponent<MovementController>();
+			if (movementController != null)
 			{
 				if (!visible)
 				{
-					component2.StartCinematic(string.Empty, Vector3.right);
+					movementController.StartCinematic(string.Empty, Vector3.right);
 				}
 				if (visible)
 				{
-					component2.StopCinematic();
+					movementController.StopCinematic();
 				}
 			}
 		}
@@ -358,15 +357,15 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 		{
 			return;
 		}
-		Pawn component = this.player.GetComponent<Pawn>();
-		if (!(component != null) || !(component.weapon != null))
+		Pawn playerPawn = this.player.GetComponent<Pawn>();
+		if (!(playerPawn != null) || !(playerPawn.weapon != null))
 		{
 			return;
 		}
-		WeaponAttachmentComlink componentInChildren = component.weapon.GetComponentInChildren<WeaponAttachmentComlink>();
-		if (componentInChildren != null)
+		WeaponAttachmentComlink comlink = playerPawn.weapon.GetComponentInChildren<WeaponAttachmentComlink>();
+		if (comlink != null)
 		{
-			componentInChildren.SetComlinkOn(enable);
+			comlink.SetComlinkOn(enable);
 		}
 	}
 
@@ -377,10 +376,10 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 
 	public void EnableRunning(bool enable)
 	{
-		PMSideviewCharacterNormal component = player.GetComponent<PMSideviewCharacterNormal>();
-		if (component != null)
+		PMSideviewCharacterNormal normalMovement = player.GetComponent<PMSideviewCharacterNormal>();
+		if (normalMovement != null)
 		{
-			component.EnableRunning(enable);
+			normalMovement.EnableRunning(enable);
 		}
 	}
 
@@ -401,10 +400,10 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 
 	protected void StartAnimation(GameObject character, string animName, Vector3 direction, float blendTime)
 	{
-		MovementController component = character.GetComponent<MovementController>();
-		if (component != null)
+		MovementController movementController = character.GetComponent<MovementController>();
+		if (movementController != null)
 		{
-			component.StartCinematic(animName, direction);
+			movementController.StartCinematic(animName, direction);
 		}
 		else
 		{
@@ -414,10 +413,10 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 
 	protected void StopAnimation(GameObject character)
 	{
-		MovementController component = character.GetComponent<MovementController>();
-		if (component != null)
+		MovementController movementController = character.GetComponent<MovementController>();
+		if (movementController != null)
 		{
-			component.StopCinematic();
+			movementController.StopCinematic();
 		}
 		else
 		{
@@ -546,8 +545,7 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 	{
 		// The first non-null override with a matching name wins. If no name matches, nothing
 		// changes.
-		PostProcessingOverride[] postProcessingOverrides = m_postProcessingOverrides;
-		foreach (PostProcessingOverride postProcessingOverride in postProcessingOverrides)
+		foreach (PostProcessingOverride postProcessingOverride in m_postProcessingOverrides)
 		{
 			if (postProcessingOverride != null && postProcessingOverride.m_name == name)
 			{
@@ -560,18 +558,18 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 	public DepthOfField EnableDepthOfField(bool enable)
 	{
 		enable = false;
-		RTCamera componentInChildren = Camera.main.GetComponentInChildren<RTCamera>();
-		if (!componentInChildren)
+		RTCamera rtCamera = Camera.main.GetComponentInChildren<RTCamera>();
+		if (!rtCamera)
 		{
 			return null;
 		}
-		DepthOfField component = componentInChildren.GetComponent<DepthOfField>();
-		if (component != null)
+		DepthOfField depthOfField = rtCamera.GetComponent<DepthOfField>();
+		if (depthOfField != null)
 		{
-			component.enabled = enable;
+			depthOfField.enabled = enable;
 			if (enable)
 			{
-				return component;
+				return depthOfField;
 			}
 			return null;
 		}
@@ -631,22 +629,22 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 
 	public void SetPostProcessingSettings(PostProcessSettings settings)
 	{
-		PostProcessingSettingsOverride component = Camera.main.GetComponent<PostProcessingSettingsOverride>();
-		if (component != null)
+		PostProcessingSettingsOverride settingsOverride = Camera.main.GetComponent<PostProcessingSettingsOverride>();
+		if (settingsOverride != null)
 		{
-			component.enabled = true;
-			component.m_postProcessingSettings = settings;
+			settingsOverride.enabled = true;
+			settingsOverride.m_postProcessingSettings = settings;
 		}
 	}
 
 	public void ResetPostProcessingSettings(bool smooth)
 	{
-		PostProcessingSettingsOverride component = Camera.main.GetComponent<PostProcessingSettingsOverride>();
-		if (component != null)
+		PostProcessingSettingsOverride settingsOverride = Camera.main.GetComponent<PostProcessingSettingsOverride>();
+		if (settingsOverride != null)
 		{
 			// A non-smooth reset skips the blend back to the default settings.
-			component.m_skipBlendOut = !smooth;
-			component.enabled = false;
+			settingsOverride.m_skipBlendOut = !smooth;
+			settingsOverride.enabled = false;
 		}
 	}
 
@@ -761,16 +759,16 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 
 	protected void EquipInventoryItem(GameObject go, string templateName, bool autoUse)
 	{
-		Inventory component = go.GetComponent<Inventory>();
-		if (component != null)
+		Inventory inventory = go.GetComponent<Inventory>();
+		if (inventory != null)
 		{
 			InventoryItem inventoryItem = gameManager.GetInventoryItem(templateName);
 			if (inventoryItem != null)
 			{
-				component.GiveItem(inventoryItem);
+				inventory.GiveItem(inventoryItem);
 				if (autoUse)
 				{
-					component.UseItem(inventoryItem.m_identifier);
+					inventory.UseItem(inventoryItem.m_identifier);
 				}
 			}
 		}
@@ -778,15 +776,15 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 
 	public WeaponBase GetWeapon(GameObject go)
 	{
-		Pawn component = go.GetComponent<Pawn>();
-		return component.weapon;
+		Pawn pawn = go.GetComponent<Pawn>();
+		return pawn.weapon;
 	}
 
 	public WeaponAttachmentGravityBeamBarrel GetGravityBeamBarrel(GameObject go)
 	{
-		Pawn component = go.GetComponent<Pawn>();
-		WeaponAttachmentGravityBeamBarrel weaponAttachmentGravityBeamBarrel = (WeaponAttachmentGravityBeamBarrel)component.weapon.GetAttachment("GravityBeamBarrel", component.weapon.transform);
-		return weaponAttachmentGravityBeamBarrel;
+		Pawn pawn = go.GetComponent<Pawn>();
+		WeaponAttachmentGravityBeamBarrel gravityBeamBarrel = (WeaponAttachmentGravityBeamBarrel)pawn.weapon.GetAttachment("GravityBeamBarrel", pawn.weapon.transform);
+		return gravityBeamBarrel;
 	}
 
 	public virtual void SetupPlayer(GameObject go)
@@ -835,13 +833,13 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 	{
 		if (gameManager.playerProfile != null)
 		{
-			HittableObject component = go.GetComponent<HittableObject>();
-			if (component != null)
+			HittableObject hittable = go.GetComponent<HittableObject>();
+			if (hittable != null)
 			{
 				// Adds 10 hit points per collected health upgrade on top of the current default,
 				// then refills. Calling this twice on the same object stacks the bonus.
-				component.defaultHitPoints += gameManager.playerProfile.NumCollectibles("UPGRADE_HEALTH") * 10;
-				component.ResetHitPoints();
+				hittable.defaultHitPoints += gameManager.playerProfile.NumCollectibles("UPGRADE_HEALTH") * 10;
+				hittable.ResetHitPoints();
 			}
 		}
 	}
@@ -880,19 +878,19 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 		{
 			// Damage upgrades pick the barrel tier: none gives RockCutterBarrel_1, and four or
 			// more give RockCutterBarrel_5.
-			int num = Mathf.Clamp(1 + gameManager.playerProfile.NumCollectibles("UPGRADE_DAMAGE"), 1, 5);
-			EquipInventoryItem(go, "RockCutterBarrel_" + num);
+			int barrelTier = Mathf.Clamp(1 + gameManager.playerProfile.NumCollectibles("UPGRADE_DAMAGE"), 1, 5);
+			EquipInventoryItem(go, "RockCutterBarrel_" + barrelTier);
 			EquipInventoryItem(go, "AimingLaserRockCutter");
 		}
-		Pawn component = go.GetComponent<Pawn>();
-		WeaponAttachmentProjectileBarrel weaponAttachmentProjectileBarrel = (WeaponAttachmentProjectileBarrel)component.weapon.GetAttachment("RockCutterBarrel", component.weapon.transform);
-		if (weaponAttachmentProjectileBarrel != null)
+		Pawn pawn = go.GetComponent<Pawn>();
+		WeaponAttachmentProjectileBarrel rockCutterBarrel = (WeaponAttachmentProjectileBarrel)pawn.weapon.GetAttachment("RockCutterBarrel", pawn.weapon.transform);
+		if (rockCutterBarrel != null)
 		{
 			// The cooldown upgrade count is capped at 4, so it always indexes inside the
 			// five-entry heat table. For example, 2 upgrades give a max heat of 117. When the
 			// profile is null this line still dereferences it.
-			int num2 = Mathf.Min(gameManager.playerProfile.NumCollectibles("UPGRADE_COOLDOWN"), 4);
-			weaponAttachmentProjectileBarrel.maxHeat = m_maxHeatLevels[num2];
+			int cooldownUpgrades = Mathf.Min(gameManager.playerProfile.NumCollectibles("UPGRADE_COOLDOWN"), 4);
+			rockCutterBarrel.maxHeat = m_maxHeatLevels[cooldownUpgrades];
 		}
 	}
 
@@ -919,24 +917,24 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 		}
 		if (gameManager.playerProfile != null)
 		{
-			Inventory component = go.GetComponent<Inventory>();
-			NumerableInventoryItem numerableInventoryItem = (NumerableInventoryItem)component.FindItem("Explosium");
-			if (numerableInventoryItem != null)
+			Inventory inventory = go.GetComponent<Inventory>();
+			NumerableInventoryItem explosium = (NumerableInventoryItem)inventory.FindItem("Explosium");
+			if (explosium != null)
 			{
 				// Each explosium upgrade adds 2 to the cap. A stored amount of -1 means a full
 				// stock. Otherwise the saved amount is clamped to the cap and written back, so the
 				// profile always holds the count actually given.
-				numerableInventoryItem.maxCount += gameManager.playerProfile.NumCollectibles("UPGRADE_EXPLOSIUM") * 2;
+				explosium.maxCount += gameManager.playerProfile.NumCollectibles("UPGRADE_EXPLOSIUM") * 2;
 				int explosiumAmount = gameManager.playerProfile.explosiumAmount;
 				if (explosiumAmount == -1)
 				{
-					numerableInventoryItem.count = numerableInventoryItem.maxCount;
+					explosium.count = explosium.maxCount;
 				}
 				else
 				{
-					numerableInventoryItem.count = Mathf.Min(explosiumAmount, numerableInventoryItem.maxCount);
+					explosium.count = Mathf.Min(explosiumAmount, explosium.maxCount);
 				}
-				gameManager.playerProfile.explosiumAmount = numerableInventoryItem.count;
+				gameManager.playerProfile.explosiumAmount = explosium.count;
 			}
 		}
 	}
@@ -967,11 +965,11 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 
 	protected void SetupHealthDLC(GameObject go)
 	{
-		HittableObject component = go.GetComponent<HittableObject>();
-		if (component != null && gameManager.playerProfile != null)
+		HittableObject hittable = go.GetComponent<HittableObject>();
+		if (hittable != null && gameManager.playerProfile != null)
 		{
-			component.defaultHitPoints += gameManager.playerProfile.NumCollectibles("UPGRADE_HEALTH") * 10;
-			component.ResetHitPoints();
+			hittable.defaultHitPoints += gameManager.playerProfile.NumCollectibles("UPGRADE_HEALTH") * 10;
+			hittable.ResetHitPoints();
 		}
 	}
 
@@ -991,15 +989,15 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 
 	protected void SetupRockCutterDLC(GameObject go, int progress)
 	{
-		int num = 1;
-		EquipInventoryItem(go, "RockCutterBarrel_" + num);
+		int barrelTier = 1;
+		EquipInventoryItem(go, "RockCutterBarrel_" + barrelTier);
 		EquipInventoryItem(go, "AimingLaserRockCutter");
-		Pawn component = go.GetComponent<Pawn>();
-		WeaponAttachmentProjectileBarrel weaponAttachmentProjectileBarrel = (WeaponAttachmentProjectileBarrel)component.weapon.GetAttachment("RockCutterBarrel", component.weapon.transform);
-		if (weaponAttachmentProjectileBarrel != null)
+		Pawn pawn = go.GetComponent<Pawn>();
+		WeaponAttachmentProjectileBarrel rockCutterBarrel = (WeaponAttachmentProjectileBarrel)pawn.weapon.GetAttachment("RockCutterBarrel", pawn.weapon.transform);
+		if (rockCutterBarrel != null)
 		{
-			int num2 = 0;
-			weaponAttachmentProjectileBarrel.maxHeat = m_maxHeatLevels[num2];
+			int cooldownUpgrades = 0;
+			rockCutterBarrel.maxHeat = m_maxHeatLevels[cooldownUpgrades];
 		}
 	}
 
@@ -1016,21 +1014,21 @@ public class LevelScriptBase : JALTAVELMonoBehaviour
 		EquipInventoryItem(go, "AimingLaserAntiGravity");
 		if (gameManager.playerProfile != null)
 		{
-			Inventory component = go.GetComponent<Inventory>();
-			NumerableInventoryItem numerableInventoryItem = (NumerableInventoryItem)component.FindItem("Explosium");
-			if (numerableInventoryItem != null)
+			Inventory inventory = go.GetComponent<Inventory>();
+			NumerableInventoryItem explosium = (NumerableInventoryItem)inventory.FindItem("Explosium");
+			if (explosium != null)
 			{
-				numerableInventoryItem.maxCount += 0;
+				explosium.maxCount += 0;
 				int explosiumAmount = gameManager.playerProfile.explosiumAmount;
 				if (explosiumAmount == -1)
 				{
-					numerableInventoryItem.count = numerableInventoryItem.maxCount;
+					explosium.count = explosium.maxCount;
 				}
 				else
 				{
-					numerableInventoryItem.count = Mathf.Min(explosiumAmount, numerableInventoryItem.maxCount);
+					explosium.count = Mathf.Min(explosiumAmount, explosium.maxCount);
 				}
-				gameManager.playerProfile.explosiumAmount = numerableInventoryItem.count;
+				gameManager.playerProfile.explosiumAmount = explosium.count;
 			}
 		}
 	}
