@@ -124,9 +124,9 @@ public class Chapter5_Level2_Script : LevelScriptBase
 		{
 			// Forcing hit points to zero lets the stage 2 monitor and the HUD read the boss as
 			// dead.
-			HittableObject hittableObject = m_maximillianSpawner.lastSpawn.GetComponent<HittableObject>();
-			hittableObject.m_defaultHitPoints = 10;
-			hittableObject.hitPoints = 0;
+			HittableObject maximillianHittable = m_maximillianSpawner.lastSpawn.GetComponent<HittableObject>();
+			maximillianHittable.m_defaultHitPoints = 10;
+			maximillianHittable.hitPoints = 0;
 			hud.m_maximillianPawn = m_maximillianSpawner.lastSpawn.GetComponent<Pawn>();
 			// Counter set above four so no statue cutscene case matches afterwards.
 			m_statueDestroyedCounter = 5;
@@ -142,18 +142,18 @@ public class Chapter5_Level2_Script : LevelScriptBase
 			JALTAVELMonoBehaviour.JALTAVELDestroy(m_theDisc);
 			m_statuePowerTubeEffect[4].GetComponent<Killer>().enabled = true;
 			m_maximillianSpawner.lastSpawn.transform.FindChild("Maximillian_Shield").GetComponent<Killer>().enabled = true;
-			HittableObject hittableObject2 = m_maximillianSpawner.lastSpawn.GetComponent<HittableObject>();
+			HittableObject maximillianHittable = m_maximillianSpawner.lastSpawn.GetComponent<HittableObject>();
 			// The boss becomes hittable with the disc; 600 is both the maximum and the starting
 			// value that the stage 2 percentage uses.
-			hittableObject2.m_defaultHitPoints = 600;
-			hittableObject2.hitPoints = 600;
+			maximillianHittable.m_defaultHitPoints = 600;
+			maximillianHittable.hitPoints = 600;
 			hud.m_maximillianPawn = m_maximillianSpawner.lastSpawn.GetComponent<Pawn>();
-			Pawn component = player.GetComponent<Pawn>();
-			WeaponAttachmentProjectileBarrel weaponAttachmentProjectileBarrel = (WeaponAttachmentProjectileBarrel)component.weapon.GetAttachment("RockCutterBarrel", component.weapon.transform);
-			weaponAttachmentProjectileBarrel.m_projectile = m_projectileKatsina;
-			weaponAttachmentProjectileBarrel.m_weaponSounds = m_katsinaWeaponSounds;
+			Pawn playerPawn = player.GetComponent<Pawn>();
+			WeaponAttachmentProjectileBarrel rockCutterBarrel = (WeaponAttachmentProjectileBarrel)playerPawn.weapon.GetAttachment("RockCutterBarrel", playerPawn.weapon.transform);
+			rockCutterBarrel.m_projectile = m_projectileKatsina;
+			rockCutterBarrel.m_weaponSounds = m_katsinaWeaponSounds;
 			// Turned off because the projectile is replaced by a different prefab.
-			weaponAttachmentProjectileBarrel.m_usePooling = false;
+			rockCutterBarrel.m_usePooling = false;
 
 			SetObjective_03();
 
@@ -229,15 +229,15 @@ public class Chapter5_Level2_Script : LevelScriptBase
 
 		for (int i = 0; i < gWellSpawnPointsOfCurrentStage.Length; i++)
 		{
-			GWellTarget g = gWellSpawnPointsOfCurrentStage[i];
-			if (g == null)
+			GWellTarget spawnPoint = gWellSpawnPointsOfCurrentStage[i];
+			if (spawnPoint == null)
 			{
 				continue;
 			}
 
 			// A point still holding a well, or used less than m_delayBetweenGWellSpawning seconds
 			// ago, counts as busy and is skipped.
-			if (g.m_spawnedGWell != null || Time.time - g.timeLastUsed < m_delayBetweenGWellSpawning)
+			if (spawnPoint.m_spawnedGWell != null || Time.time - spawnPoint.timeLastUsed < m_delayBetweenGWellSpawning)
 			{
 				spawnedGWellsInStage++;
 				continue;
@@ -251,7 +251,7 @@ public class Chapter5_Level2_Script : LevelScriptBase
 				break;
 			}
 
-			float distance = Vector3.Distance(g.transform.position, player.transform.position);
+			float distance = Vector3.Distance(spawnPoint.transform.position, player.transform.position);
 			if (distance < minDistance || distance > maxDistance)
 			{
 				continue;
@@ -271,7 +271,7 @@ public class Chapter5_Level2_Script : LevelScriptBase
 			// candidates exist.
 			if (UnityEngine.Random.value < currProbability && UnityEngine.Random.value < m_randomizingOdd)
 			{
-				result = g;
+				result = spawnPoint;
 			}
 		}
 
@@ -285,13 +285,13 @@ public class Chapter5_Level2_Script : LevelScriptBase
 	{
 		while (m_currentStage == 1 || m_currentStage ==2)
 		{
-			GWellTarget gwt = GetRandomGWell();
-			if (gwt != null)
+			GWellTarget spawnPoint = GetRandomGWell();
+			if (spawnPoint != null)
 			{
-				Transform effect = (Transform)Instantiate(m_gWellPrefab, gwt.transform.position, Quaternion.identity);
+				Transform gWell = (Transform)Instantiate(m_gWellPrefab, spawnPoint.transform.position, Quaternion.identity);
 				// Storing the spawned well marks the point busy until that reference is cleared.
-				gwt.m_spawnedGWell = effect;
-				gwt.timeLastUsed = Time.time;
+				spawnPoint.m_spawnedGWell = gWell;
+				spawnPoint.timeLastUsed = Time.time;
 			}
 			yield return new WaitForSeconds(m_gWellSpawnFrequenzy);
 		}
@@ -428,21 +428,21 @@ public class Chapter5_Level2_Script : LevelScriptBase
 	{
 		while (m_currentStage == 2)
 		{
-			int maxCurrentHealthEvent;
+			int previousHealthEvent;
 			float hitpointpercentage;
 			if (m_maximillianSpawner.lastSpawn != null)
 			{
-				HittableObject ho = m_maximillianSpawner.lastSpawn.GetComponent<HittableObject>();
+				HittableObject maximillianHittable = m_maximillianSpawner.lastSpawn.GetComponent<HittableObject>();
 				// Health as a percentage of default; with 600 default and 300 left this gives 50,
 				// which is not below 50, so the event is 1.
-				hitpointpercentage = 100f / ho.m_defaultHitPoints * ho.hitPoints; // in percent to his maxHealth
+				hitpointpercentage = 100f / maximillianHittable.m_defaultHitPoints * maximillianHittable.hitPoints; // in percent to his maxHealth
 			}
 			else
 			{
 				hitpointpercentage = 0;
 			}
 			// Only a change of event level triggers anything, so the ending starts once.
-			maxCurrentHealthEvent = m_maximillianHealthEvents; // saved here to detect a change
+			previousHealthEvent = m_maximillianHealthEvents; // saved here to detect a change
 			if (hitpointpercentage > 75)
 				m_maximillianHealthEvents = 0;
 			// A value of exactly 75 matches neither test and keeps the previous level.
@@ -455,7 +455,7 @@ public class Chapter5_Level2_Script : LevelScriptBase
 			// A missing boss counts as zero health.
 			if (hitpointpercentage == 0)
 				m_maximillianHealthEvents = 4;
-			if (m_maximillianHealthEvents != maxCurrentHealthEvent) // something was changed
+			if (m_maximillianHealthEvents != previousHealthEvent) // something was changed
 			{
 				switch (m_maximillianHealthEvents)
 				{
@@ -615,44 +615,44 @@ public class Chapter5_Level2_Script : LevelScriptBase
 
 	protected void KillAllEvil()
 	{
-		List<GameObject> list = m_evilBotSpawner01.aliveSpawns;
-		for (int i = 0; i < list.Count; i++)
+		List<GameObject> aliveSpawns1 = m_evilBotSpawner01.aliveSpawns;
+		for (int i = 0; i < aliveSpawns1.Count; i++)
 		{
-			if (list[i] != null)
+			if (aliveSpawns1[i] != null)
 			{
-				JALTAVELMonoBehaviour.JALTAVELDestroy(list[i]);
+				JALTAVELMonoBehaviour.JALTAVELDestroy(aliveSpawns1[i]);
 			}
 		}
-		List<GameObject> list2 = m_evilBotSpawner02.aliveSpawns;
-		for (int j = 0; j < list2.Count; j++)
+		List<GameObject> aliveSpawns2 = m_evilBotSpawner02.aliveSpawns;
+		for (int j = 0; j < aliveSpawns2.Count; j++)
 		{
-			if (list2[j] != null)
+			if (aliveSpawns2[j] != null)
 			{
-				JALTAVELMonoBehaviour.JALTAVELDestroy(list2[j]);
+				JALTAVELMonoBehaviour.JALTAVELDestroy(aliveSpawns2[j]);
 			}
 		}
 		// Repeats Find until no well objects of either name remain.
-		GameObject gameObject = null;
+		GameObject gWell = null;
 		while (true)
 		{
-			gameObject = GameObject.Find("G-Well_MaximillianWeapon(Clone)");
-			if (gameObject == null)
+			gWell = GameObject.Find("G-Well_MaximillianWeapon(Clone)");
+			if (gWell == null)
 			{
-				gameObject = GameObject.Find("G-Well_MaximillianPreDetonation(Clone)");
+				gWell = GameObject.Find("G-Well_MaximillianPreDetonation(Clone)");
 			}
-			if (gameObject == null)
+			if (gWell == null)
 			{
 				break;
 			}
-			if (gameObject != null)
+			if (gWell != null)
 			{
-				Debug.Log("Destroying weapon: " + gameObject.name);
-				gameObject.SetActiveRecursively(false);
+				Debug.Log("Destroying weapon: " + gWell.name);
+				gWell.SetActiveRecursively(false);
 				// Renamed before destruction so the next Find cannot return the same object if
 				// destruction is deferred.
-				gameObject.name = "Well_MaximillianWeaponNULL(Clone)";
-				JALTAVELMonoBehaviour.JALTAVELDestroy(gameObject);
-				gameObject = null;
+				gWell.name = "Well_MaximillianWeaponNULL(Clone)";
+				JALTAVELMonoBehaviour.JALTAVELDestroy(gWell);
+				gWell = null;
 			}
 		}
 	}
