@@ -49,18 +49,16 @@ public class Dlc1_Level3_Script : LevelScriptBase
 			// whole group off.
 			if (!m_Fuse01Attached || !m_Fuse02Attached)
 			{
-				GameObject[] forceFields = m_ForceFields01;
-				foreach (GameObject gameObject in forceFields)
+				foreach (GameObject forceField in m_ForceFields01)
 				{
-					gameObject.BroadcastMessage("TurnOff");
+					forceField.BroadcastMessage("TurnOff");
 				}
 			}
 			else
 			{
-				GameObject[] forceFields = m_ForceFields01;
-				foreach (GameObject gameObject2 in forceFields)
+				foreach (GameObject forceField in m_ForceFields01)
 				{
-					gameObject2.BroadcastMessage("TurnOn");
+					forceField.BroadcastMessage("TurnOn");
 				}
 			}
 		}
