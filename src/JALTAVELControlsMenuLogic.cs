@@ -67,13 +67,13 @@ public class JALTAVELControlsMenuLogic : JALTAVELMenu
 
 			if (entry.m_controlType == ControlType.Scripted)
 			{
-				string str = entry.m_id;
+				string entryId = entry.m_id;
 				// Scripted entries resolve their menu component by name. For example
 				// "ID_OPTIONS_CONTROLS_KEYBINDINGS" becomes "JALTAVELKeybindingsMenuLogic".
-				string menuName = str.Substring(str.LastIndexOf("_") + 1);
-				string o1 = menuName.Substring(0, 1);
-				string o2 = "JALTAVEL" + o1.ToUpper() + menuName.Substring(1).ToLower() + "MenuLogic";
-				entry.m_data = GetComponent(o2);
+				string menuName = entryId.Substring(entryId.LastIndexOf("_") + 1);
+				string firstLetter = menuName.Substring(0, 1);
+				string componentName = "JALTAVEL" + firstLetter.ToUpper() + menuName.Substring(1).ToLower() + "MenuLogic";
+				entry.m_data = GetComponent(componentName);
 			}
 			
 			if (entry.m_id == "ID_OPTIONS_CONTROLS_INPUTDEVICE")
@@ -208,10 +208,10 @@ public class JALTAVELControlsMenuLogic : JALTAVELMenu
 			// The legend is scaled relative to a 1024-pixel-wide image by the screen aspect. For
 			// example, at 1920x1080 it is drawn 1024*0.5625*2.1 ≈ 1210 pixels wide whatever the
 			// texture width.
-			float f = (m_screenHeight / m_screenWidth * 2.1f) * controlLegendScale;
-			float f2 = (1024f / controlLegend.width);
-			size.x = controlLegend.width * f * f2;
-			size.y = controlLegend.height * f * f2;
+			float screenScale = (m_screenHeight / m_screenWidth * 2.1f) * controlLegendScale;
+			float widthScale = (1024f / controlLegend.width);
+			size.x = controlLegend.width * screenScale * widthScale;
+			size.y = controlLegend.height * screenScale * widthScale;
 
 			GUI.DrawTexture(new Rect((m_screenWidth-size.x) * 0.5f, controlLegendY, size.x, size.y), controlLegend);
 		}
