@@ -282,7 +282,7 @@ public class JALTAVELControlsMenuLogic : JALTAVELMenu
 		Debug.Log("Input device selected: " + m_selectedInputDevice + " index: " + index + " name: " + chosenGamepadString);
 
 		// handle shield controllers
-		((Component)gameManager).GetComponent<Locale>().InitReplaceStrings();
+		gameManager.GetComponent<Locale>().InitReplaceStrings();
 		
 		// The saved values become the new baseline, so UpdateDirtyState reports clean.
 		m_originalInputDevice = m_selectedInputDevice;
