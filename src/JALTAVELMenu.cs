@@ -296,12 +296,12 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 
 	protected T GetMenu<T>() where T : JALTAVELMenu
 	{
-		T val = null;
+		T menu = null;
 		if ((bool)m_menuManager)
 		{
-			val = m_menuManager.GetMenu<T>();
+			menu = m_menuManager.GetMenu<T>();
 		}
-		return (!val) ? GetComponent<T>() : val;
+		return (!menu) ? GetComponent<T>() : menu;
 	}
 
 	protected virtual bool OnRenderEntry(ref MenuEntry entry)
@@ -347,8 +347,8 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 	{
 		if (Event.current.type == EventType.MouseMove)
 		{
-			float num = Vector2.Distance(s_lastMousePos, Event.current.mousePosition);
-			s_hasMouseMoved = num > 0.5f;
+			float moveDistance = Vector2.Distance(s_lastMousePos, Event.current.mousePosition);
+			s_hasMouseMoved = moveDistance > 0.5f;
 			s_lastMousePos = Event.current.mousePosition;
 			if (s_hasMouseMoved)
 			{
@@ -366,34 +366,34 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		UpdateMouseMoved();
 		// The cursor hides after 5 seconds without real mouse movement.
 		Screen.showCursor = Time.time - s_lastTimeMouseMoved < 5f;
-		Vector2 vector = default(Vector2);
-		vector.x = m_contentWidth;
-		vector.y = (float)m_entries.Length * (m_itemHeight + 4f);
+		Vector2 contentSize = default(Vector2);
+		contentSize.x = m_contentWidth;
+		contentSize.y = (float)m_entries.Length * (m_itemHeight + 4f);
 		// Reserves space for the logo, which is 20% of the height plus 100. Entries are centred in
 		// what remains. For a 720-high virtual screen that is 244.
-		float num = 0.19999999f * m_screenHeight + 100f;
+		float logoSpace = 0.19999999f * m_screenHeight + 100f;
 		if (m_hideLogo)
 		{
-			num = 0f;
+			logoSpace = 0f;
 		}
-		float y = vector.y;
-		float num2 = (num + m_screenHeight - y) * 0.5f;
+		float contentHeight = contentSize.y;
+		float areaTop = (logoSpace + m_screenHeight - contentHeight) * 0.5f;
 		if (m_alignEntriesToBottom)
 		{
-			num2 = m_screenHeight - 100f - vector.y;
+			areaTop = m_screenHeight - 100f - contentSize.y;
 		}
-		m_rect = new Rect(m_screenWidth * 0.5f - vector.x * 0.5f, num2, vector.x, y);
+		m_rect = new Rect(m_screenWidth * 0.5f - contentSize.x * 0.5f, areaTop, contentSize.x, contentHeight);
 		// The upper bound is Length, not Length minus one.
 		m_selectionIndex = Mathf.Clamp(m_selectionIndex, 0, m_entries.Length);
 		SetupGUI();
 		if (gameManager.isIngame())
 		{
 			Rect position = new Rect(0f, 0f, m_screenWidth, m_screenHeight);
-			Color color = GUI.color;
+			Color previousColor = GUI.color;
 			GUI.color = new Color(0f, 0f, 0f, 0.5f);
 			GUI.depth = 5;
 			GUI.Box(position, string.Empty);
-			GUI.color = color;
+			GUI.color = previousColor;
 		}
 		OnPreGUI();
 		if (!base.enabled)
@@ -408,7 +408,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		{
 			CreateMenuAudioSource();
 		}
-		GUILayoutOption gUILayoutOption = GUILayout.Height(m_itemHeight);
+		GUILayoutOption itemHeightOption = GUILayout.Height(m_itemHeight);
 		GUILayout.BeginArea(m_rect);
 		for (int i = 0; i < m_entries.Length; i++)
 		{
@@ -433,14 +433,14 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 						GUI.SetNextControlName(entry.m_id);
 						// A keyboard or gamepad select triggers the callback only on an unlocked
 						// entry, matching what a mouse click allows.
-						if (GUILayout.Button(entry.text + entry.additionalText, (i != m_selectionIndex) ? m_normalButtonStyle : m_selectedButtonStyle, gUILayoutOption) || (IsPressed(i) && !entry.m_locked))
+						if (GUILayout.Button(entry.text + entry.additionalText, (i != m_selectionIndex) ? m_normalButtonStyle : m_selectedButtonStyle, itemHeightOption) || (IsPressed(i) && !entry.m_locked))
 						{
 							SendMessage(entry.m_callbackName, entry.m_data);
 						}
 					}
 					else
 					{
-						GUILayout.Label(entry.text + entry.additionalText, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, gUILayoutOption);
+						GUILayout.Label(entry.text + entry.additionalText, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, itemHeightOption);
 					}
 					SyncMouseSelection(i);
 					break;
@@ -448,45 +448,45 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 				case ControlType.YesNo:
 				{
 					GUILayout.BeginHorizontal();
-					GUILayoutOption[] options3 = new GUILayoutOption[2]
+					GUILayoutOption[] choiceOptions = new GUILayoutOption[2]
 					{
 						GUILayout.Width(m_screenWidth * 0.1f),
-						gUILayoutOption
+						itemHeightOption
 					};
-					GUILayout.Label(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, gUILayoutOption);
+					GUILayout.Label(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, itemHeightOption);
 					GUILayout.FlexibleSpace();
-					int num9 = IsHKeyPressed(i);
-					string text = locale.GetMenuText("ID_MENU_SELECTION_YES");
+					int horizontalPress = IsHKeyPressed(i);
+					string yesText = locale.GetMenuText("ID_MENU_SELECTION_YES");
 					if (entry.intData == 1)
 					{
-						text = "[" + text + "]";
+						yesText = "[" + yesText + "]";
 					}
-					if (GUILayout.Button(text, (entry.intData != 1) ? m_normalChoiceButtonStyle : m_selectedChoiceButtonStyle, options3) || num9 < 0)
+					if (GUILayout.Button(yesText, (entry.intData != 1) ? m_normalChoiceButtonStyle : m_selectedChoiceButtonStyle, choiceOptions) || horizontalPress < 0)
 					{
 						PlaySelectionChangedSound();
-						int intData = entry.intData;
-						int num3 = 1;
-						if (num3 != intData)
+						int previousValue = entry.intData;
+						int newValue = 1;
+						if (newValue != previousValue)
 						{
 							m_dirty = true;
 						}
-						SendMessage(entry.m_callbackName, num3);
+						SendMessage(entry.m_callbackName, newValue);
 					}
-					string text2 = locale.GetMenuText("ID_MENU_SELECTION_NO");
+					string noText = locale.GetMenuText("ID_MENU_SELECTION_NO");
 					if (entry.intData == 0)
 					{
-						text2 = "[" + text2 + "]";
+						noText = "[" + noText + "]";
 					}
-					if (GUILayout.Button(text2, (entry.intData != 0) ? m_normalChoiceButtonStyle : m_selectedChoiceButtonStyle, options3) || num9 > 0)
+					if (GUILayout.Button(noText, (entry.intData != 0) ? m_normalChoiceButtonStyle : m_selectedChoiceButtonStyle, choiceOptions) || horizontalPress > 0)
 					{
 						PlaySelectionChangedSound();
-						int intData2 = entry.intData;
-						int num4 = 0;
-						if (num4 != intData2)
+						int previousValue = entry.intData;
+						int newValue = 0;
+						if (newValue != previousValue)
 						{
 							m_dirty = true;
 						}
-						SendMessage(entry.m_callbackName, num4);
+						SendMessage(entry.m_callbackName, newValue);
 					}
 					GUILayout.EndHorizontal();
 					SyncMouseSelection(i);
@@ -494,23 +494,23 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 				}
 				case ControlType.Range:
 				{
-					GUILayoutOption[] options = new GUILayoutOption[2]
+					GUILayoutOption[] numberOptions = new GUILayoutOption[2]
 					{
 						GUILayout.Width(m_screenWidth * 0.05f),
-						gUILayoutOption
+						itemHeightOption
 					};
-					GUILayoutOption[] options2 = new GUILayoutOption[2]
+					GUILayoutOption[] stringOptions = new GUILayoutOption[2]
 					{
 						GUILayout.Width(m_contentWidth * entry.m_widthMultiplier * 0.5f),
-						gUILayoutOption
+						itemHeightOption
 					};
 					GUILayout.BeginHorizontal();
 					// Range labels are enabled even on locked entries, and the arrows are then
 					// enabled or disabled only by the range boundaries.
 					GUI.enabled = true;
-					GUILayout.Label(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, gUILayoutOption);
+					GUILayout.Label(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, itemHeightOption);
 					GUILayout.FlexibleSpace();
-					string text4 = entry.intData.ToString();
+					string valueText = entry.intData.ToString();
 					if (entry.stringData != null && entry.stringData.Length > 0)
 					{
 						// An index past stringData is logged, and the raw number is shown instead.
@@ -520,39 +520,39 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 						}
 						else
 						{
-							text4 = entry.stringData[entry.intData];
+							valueText = entry.stringData[entry.intData];
 						}
 					}
-					int num5 = IsHKeyPressed(i);
+					int horizontalPress = IsHKeyPressed(i);
 					GetRangeBoundaries(entry, out var canGoLeft, out var canGoRight);
 					GUI.enabled = canGoLeft;
-					if (GUILayout.Button("<", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, new GUILayoutOption[0]) || num5 < 0)
+					if (GUILayout.Button("<", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, new GUILayoutOption[0]) || horizontalPress < 0)
                     {
-						int intData3 = entry.intData;
-						int num6 = AdjustValue(entry, entry.intData, -1);
-						if (num6 != intData3)
+						int previousValue = entry.intData;
+						int newValue = AdjustValue(entry, entry.intData, -1);
+						if (newValue != previousValue)
 						{
 							m_dirty = true;
 						}
-						SendMessage(entry.m_callbackName, num6);
+						SendMessage(entry.m_callbackName, newValue);
 					}
-					GUILayoutOption[] options4 = options;
+					GUILayoutOption[] valueOptions = numberOptions;
 					if (entry.stringData != null && entry.stringData.Length > 0)
 					{
-						options4 = options2;
+						valueOptions = stringOptions;
 					}
 					GUI.enabled = true;
-					GUILayout.Label(text4, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, options4);
+					GUILayout.Label(valueText, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, valueOptions);
 					GUI.enabled = canGoRight;
-					if (GUILayout.Button(">", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, new GUILayoutOption[0]) || num5 > 0)
+					if (GUILayout.Button(">", (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, new GUILayoutOption[0]) || horizontalPress > 0)
 					{
-						int intData4 = entry.intData;
-						int num7 = AdjustValue(entry, entry.intData, 1);
-						if (num7 != intData4)
+						int previousValue = entry.intData;
+						int newValue = AdjustValue(entry, entry.intData, 1);
+						if (newValue != previousValue)
 						{
 							m_dirty = true;
 						}
-						SendMessage(entry.m_callbackName, num7);
+						SendMessage(entry.m_callbackName, newValue);
 					}
 					GUILayout.EndHorizontal();
 					SyncMouseSelectionHorizontal(i);
@@ -561,50 +561,50 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 				case ControlType.Keybinding:
 				{
 					GUILayout.BeginHorizontal();
-					GUILayoutOption[] options5 = new GUILayoutOption[2]
+					GUILayoutOption[] labelOptions = new GUILayoutOption[2]
 					{
 						GUILayout.ExpandWidth(true),
-						gUILayoutOption
+						itemHeightOption
 					};
-					bool flag = GUILayout.Button(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelLeftStyle : m_selectedLabelLeftStyle, options5);
-					string text5 = "None";
+					bool labelClicked = GUILayout.Button(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelLeftStyle : m_selectedLabelLeftStyle, labelOptions);
+					string bindingText = "None";
 					// -1000 marks a binding row waiting for a key. Positive values are KeyCodes,
 					// and other negative values encode mouse buttons as -(button+1), so -1 is the
 					// left button.
 					if (entry.intData == -1000)
 					{
-						text5 = locale.GetMenuText("ID_CONTROLS_CUST_PRESSAKEY");
+						bindingText = locale.GetMenuText("ID_CONTROLS_CUST_PRESSAKEY");
 					}
 					else if (entry.intData > 0)
 					{
 						KeyCode key = (KeyCode)entry.intData;
-						text5 = locale.GetLocalizedKeyCodeString(key);
+						bindingText = locale.GetLocalizedKeyCodeString(key);
 					}
 					else if (entry.intData < 0)
 					{
-						int num8 = -entry.intData - 1;
-						switch (num8)
+						int mouseButton = -entry.intData - 1;
+						switch (mouseButton)
 						{
 						case 0:
-							text5 = locale.m_cachedLMB;
+							bindingText = locale.m_cachedLMB;
 							break;
 						case 1:
-							text5 = locale.m_cachedRMB;
+							bindingText = locale.m_cachedRMB;
 							break;
 						case 2:
-							text5 = locale.m_cachedMMB;
+							bindingText = locale.m_cachedMMB;
 							break;
 						default:
-							text5 = locale.m_cachedMouseButtonGeneric.Replace("$NUMBER", (num8 + 1).ToString());
+							bindingText = locale.m_cachedMouseButtonGeneric.Replace("$NUMBER", (mouseButton + 1).ToString());
 							break;
 						}
 					}
-					GUILayoutOption[] options6 = new GUILayoutOption[2]
+					GUILayoutOption[] bindingOptions = new GUILayoutOption[2]
 					{
 						GUILayout.ExpandWidth(false),
-						gUILayoutOption
+						itemHeightOption
 					};
-					if (GUILayout.Button(text5, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, options6) || IsPressed(i) || flag)
+					if (GUILayout.Button(bindingText, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, bindingOptions) || IsPressed(i) || labelClicked)
 					{
 						SendMessage("MenuAction_Keybinding", entry);
 					}
@@ -615,35 +615,35 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 				case ControlType.GamepadBinding:
 				{
 					GUILayout.BeginHorizontal();
-					GUILayoutOption[] options7 = new GUILayoutOption[2]
+					GUILayoutOption[] labelOptions = new GUILayoutOption[2]
 					{
 						GUILayout.ExpandWidth(true),
-						gUILayoutOption
+						itemHeightOption
 					};
-					bool flag2 = GUILayout.Button(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelLeftStyle : m_selectedLabelLeftStyle, options7);
-					string text6 = "None";
-					string empty = string.Empty;
+					bool labelClicked = GUILayout.Button(entry.text + entry.additionalText + ":", (i != m_selectionIndex) ? m_normalLabelLeftStyle : m_selectedLabelLeftStyle, labelOptions);
+					string bindingText = "None";
+					string liveValueText = string.Empty;
 					if (entry.intData == -1000)
 					{
-						text6 = locale.GetMenuText("ID_CONTROLS_CUST_PRESSAKEY");
+						bindingText = locale.GetMenuText("ID_CONTROLS_CUST_PRESSAKEY");
 					}
 					else
 					{
 						JALTAVELGamepadbindingsMenuLogic.DecodeGamepadBinding(entry.intData, out var button, out var axis, out var inverted);
 						if (button >= 0)
 						{
-							text6 = locale.GetMenuText("ID_CONTROLS_BUTTON").Replace("$NUMBER", button.ToString());
+							bindingText = locale.GetMenuText("ID_CONTROLS_BUTTON").Replace("$NUMBER", button.ToString());
 						}
 						else if (axis > 0)
 						{
-							text6 = locale.GetMenuText("ID_CONTROLS_AXIS").Replace("$NUMBER", axis.ToString());
+							bindingText = locale.GetMenuText("ID_CONTROLS_AXIS").Replace("$NUMBER", axis.ToString());
 							if (inverted)
 							{
-								text6 += " -";
+								bindingText += " -";
 							}
 							else
 							{
-								text6 += " +";
+								bindingText += " +";
 							}
 						}
 						// The first four binding rows show a three-way axis state, "-", "0" or
@@ -651,32 +651,32 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 						// threshold of 0.5.
 						if (i < 4)
 						{
-							float gamepadValueGeneric = PlayerSettings.GetGamepadValueGeneric(button, axis, inverted);
-							empty = "0";
-							if (gamepadValueGeneric < -0.5f)
+							float liveValue = PlayerSettings.GetGamepadValueGeneric(button, axis, inverted);
+							liveValueText = "0";
+							if (liveValue < -0.5f)
 							{
-								empty = "-";
+								liveValueText = "-";
 							}
-							else if (gamepadValueGeneric > 0.5f)
+							else if (liveValue > 0.5f)
 							{
-								empty = "+";
+								liveValueText = "+";
 							}
 						}
 						else
 						{
-							empty = ((!(PlayerSettings.GetGamepadValueGeneric(button, axis, inverted) > 0.5f)) ? "0" : "1");
+							liveValueText = ((!(PlayerSettings.GetGamepadValueGeneric(button, axis, inverted) > 0.5f)) ? "0" : "1");
 						}
 					}
-					GUILayoutOption[] options8 = new GUILayoutOption[2]
+					GUILayoutOption[] bindingOptions = new GUILayoutOption[2]
 					{
 						GUILayout.ExpandWidth(false),
-						gUILayoutOption
+						itemHeightOption
 					};
-					if (GUILayout.Button(text6, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, options8) || IsPressed(i) || flag2)
+					if (GUILayout.Button(bindingText, (i != m_selectionIndex) ? m_normalLabelStyle : m_selectedLabelStyle, bindingOptions) || IsPressed(i) || labelClicked)
 					{
 						SendMessage("MenuAction_GamepadBinding", entry);
 					}
-					GUILayout.Label(empty, GUILayout.Width(50f), gUILayoutOption);
+					GUILayout.Label(liveValueText, GUILayout.Width(50f), itemHeightOption);
 					GUILayout.EndHorizontal();
 					SyncMouseSelection(i);
 					break;
@@ -690,10 +690,10 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 
 	protected void CreateMenuAudioSource()
 	{
-		GameObject gameObject = new GameObject("AudioSource for " + this);
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		m_menuAudioSource = gameObject.AddComponent<AudioSource>();
+		GameObject audioObject = new GameObject("AudioSource for " + this);
+		audioObject.transform.parent = base.transform;
+		audioObject.transform.localPosition = Vector3.zero;
+		m_menuAudioSource = audioObject.AddComponent<AudioSource>();
 		// The audio source keeps playing while the listener is paused, so menu sounds still work
 		// in a paused game.
 		m_menuAudioSource.ignoreListenerPause = true;
@@ -702,27 +702,27 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 	protected void DoInput()
 	{
 		UpdateDirtyState();
-		bool flag = true;
+		bool promptsClickable = true;
 		bool guiSelect = false;
 		bool guiCancel = false;
-		string text = ((!s_reverseEnter) ? string.Empty : "_J");
+		string promptSuffix = ((!s_reverseEnter) ? string.Empty : "_J");
 		bool flag2 = gameManager.playerProfile.settings.m_inputDevice != PlayerSettings.InputDevice.KeyboardMouse;
 		bool usinggamepad = flag2;
 		if (m_inputMode == InputMode.Select)
 		{
-			string text2 = string.Empty;
+			string selectText = string.Empty;
 			if (Input.GetJoystickNames().Length > 0)
 			{
-				text2 = locale.GetMenuText("ID_MENU_SELECT" + text);
+				selectText = locale.GetMenuText("ID_MENU_SELECT" + promptSuffix);
 			}
 			else if (((int)(Time.realtimeSinceStartup * 2f) & 1) == 0)
 			{
-				text2 = locale.GetMenuText("ID_CONTROLLER_REQUIRED");
+				selectText = locale.GetMenuText("ID_CONTROLLER_REQUIRED");
 			}
-			Vector2 vector = default(Vector2);
-			vector.x = m_screenWidth;
-			vector.y = m_itemHeight + 4f;
-			GUILayoutOption[] options = new GUILayoutOption[2]
+			Vector2 promptSize = default(Vector2);
+			promptSize.x = m_screenWidth;
+			promptSize.y = m_itemHeight + 4f;
+			GUILayoutOption[] promptOptions = new GUILayoutOption[2]
 			{
 				GUILayout.Height(m_itemHeight + 4f),
 				GUILayout.Width(m_screenWidth * 0.35f)
@@ -730,19 +730,19 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 			if (flag2)
 			{
 				GUI.enabled = true;
-				GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - vector.x * 0.5f, m_screenHeight - vector.y - 45f, vector.x, vector.y));
+				GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - promptSize.x * 0.5f, m_screenHeight - promptSize.y - 45f, promptSize.x, promptSize.y));
 				GUILayout.BeginHorizontal();
 				GUILayout.FlexibleSpace();
-				if (flag)
+				if (promptsClickable)
 				{
-					if (GUILayout.Button(text2, options))
+					if (GUILayout.Button(selectText, promptOptions))
 					{
 						guiSelect = true;
 					}
 				}
 				else
 				{
-					GUILayout.Label(text2, options);
+					GUILayout.Label(selectText, promptOptions);
 				}
 				GUILayout.FlexibleSpace();
 				GUILayout.EndHorizontal();
@@ -751,29 +751,29 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		}
 		else if (m_inputMode == InputMode.Back)
 		{
-			string text3 = locale.GetMenuText("ID_MENU_BACK" + text, usinggamepad);
-			Vector2 vector2 = default(Vector2);
-			vector2.x = m_screenWidth;
-			vector2.y = m_itemHeight + 4f;
-			GUILayoutOption[] options2 = new GUILayoutOption[2]
+			string backText = locale.GetMenuText("ID_MENU_BACK" + promptSuffix, usinggamepad);
+			Vector2 promptSize = default(Vector2);
+			promptSize.x = m_screenWidth;
+			promptSize.y = m_itemHeight + 4f;
+			GUILayoutOption[] promptOptions = new GUILayoutOption[2]
 			{
 				GUILayout.Height(m_itemHeight + 4f),
 				GUILayout.Width(m_screenWidth * 0.25f)
 			};
 			GUI.enabled = true;
-			GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - vector2.x * 0.5f, m_screenHeight - vector2.y - 45f, vector2.x, vector2.y));
+			GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - promptSize.x * 0.5f, m_screenHeight - promptSize.y - 45f, promptSize.x, promptSize.y));
 			GUILayout.BeginHorizontal();
 			GUILayout.FlexibleSpace();
-			if (flag)
+			if (promptsClickable)
 			{
-				if (GUILayout.Button(text3, options2))
+				if (GUILayout.Button(backText, promptOptions))
 				{
 					guiCancel = true;
 				}
 			}
 			else
 			{
-				GUILayout.Label(text3, options2);
+				GUILayout.Label(backText, promptOptions);
 			}
 			GUILayout.FlexibleSpace();
 			GUILayout.EndHorizontal();
@@ -781,45 +781,45 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		}
 		else if (m_inputMode == InputMode.SelectAndBack)
 		{
-			string text4 = locale.GetMenuText("ID_MENU_SELECT" + text);
-			string text5 = locale.GetMenuText("ID_MENU_BACK" + text, usinggamepad);
-			Vector2 vector3 = default(Vector2);
-			vector3.x = m_screenWidth;
-			vector3.y = m_itemHeight + 4f;
-			GUILayoutOption[] options3 = new GUILayoutOption[2]
+			string selectText = locale.GetMenuText("ID_MENU_SELECT" + promptSuffix);
+			string backText = locale.GetMenuText("ID_MENU_BACK" + promptSuffix, usinggamepad);
+			Vector2 promptSize = default(Vector2);
+			promptSize.x = m_screenWidth;
+			promptSize.y = m_itemHeight + 4f;
+			GUILayoutOption[] promptOptions = new GUILayoutOption[2]
 			{
 				GUILayout.Height(m_itemHeight + 4f),
 				GUILayout.Width(m_screenWidth * 0.25f)
 			};
 			GUI.enabled = true;
-			GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - vector3.x * 0.5f, m_screenHeight - vector3.y - 45f, vector3.x, vector3.y));
+			GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - promptSize.x * 0.5f, m_screenHeight - promptSize.y - 45f, promptSize.x, promptSize.y));
 			GUILayout.BeginHorizontal();
 			GUILayout.FlexibleSpace();
 			if (flag2)
 			{
-				if (flag)
+				if (promptsClickable)
 				{
-					if (GUILayout.Button(text4, options3))
+					if (GUILayout.Button(selectText, promptOptions))
 					{
 						guiSelect = true;
 					}
 				}
 				else
 				{
-					GUILayout.Label(text4, options3);
+					GUILayout.Label(selectText, promptOptions);
 				}
 				GUILayout.Space(100f);
 			}
-			if (flag)
+			if (promptsClickable)
 			{
-				if (GUILayout.Button(text5, options3))
+				if (GUILayout.Button(backText, promptOptions))
 				{
 					guiCancel = true;
 				}
 			}
 			else
 			{
-				GUILayout.Label(text5, options3);
+				GUILayout.Label(backText, promptOptions);
 			}
 			GUILayout.FlexibleSpace();
 			GUILayout.EndHorizontal();
@@ -827,42 +827,42 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		}
 		else if (m_inputMode == InputMode.OKAndCancel)
 		{
-			string text6 = locale.GetMenuText("ID_MENU_OK" + text, usinggamepad);
-			string text7 = locale.GetMenuText("ID_MENU_CANCEL" + text, usinggamepad);
-			Vector2 vector4 = default(Vector2);
-			vector4.x = m_screenWidth;
-			vector4.y = m_itemHeight + 4f;
-			GUILayoutOption[] options4 = new GUILayoutOption[2]
+			string okText = locale.GetMenuText("ID_MENU_OK" + promptSuffix, usinggamepad);
+			string cancelText = locale.GetMenuText("ID_MENU_CANCEL" + promptSuffix, usinggamepad);
+			Vector2 promptSize = default(Vector2);
+			promptSize.x = m_screenWidth;
+			promptSize.y = m_itemHeight + 4f;
+			GUILayoutOption[] promptOptions = new GUILayoutOption[2]
 			{
 				GUILayout.Height(m_itemHeight + 4f),
 				GUILayout.Width(m_screenWidth * 0.25f)
 			};
 			GUI.enabled = true;
-			GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - vector4.x * 0.5f, m_screenHeight - vector4.y - 45f, vector4.x, vector4.y));
+			GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - promptSize.x * 0.5f, m_screenHeight - promptSize.y - 45f, promptSize.x, promptSize.y));
 			GUILayout.BeginHorizontal();
 			GUILayout.FlexibleSpace();
-			if (flag)
+			if (promptsClickable)
 			{
-				if (GUILayout.Button(text6, options4))
+				if (GUILayout.Button(okText, promptOptions))
 				{
 					guiSelect = true;
 				}
 			}
 			else
 			{
-				GUILayout.Label(text6, options4);
+				GUILayout.Label(okText, promptOptions);
 			}
 			GUILayout.Space(100f);
-			if (flag)
+			if (promptsClickable)
 			{
-				if (GUILayout.Button(text7, options4))
+				if (GUILayout.Button(cancelText, promptOptions))
 				{
 					guiCancel = true;
 				}
 			}
 			else
 			{
-				GUILayout.Label(text7, options4);
+				GUILayout.Label(cancelText, promptOptions);
 			}
 			GUILayout.FlexibleSpace();
 			GUILayout.EndHorizontal();
@@ -873,13 +873,13 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 
 	protected virtual void HandleControls(bool guiSelect, bool guiCancel)
 	{
-		bool flag = false;
+		bool inputHandled = false;
 		gameManager.EnsureCorrectInputController();
 		bool jump = inputController.jump;
-		bool key = Input.GetKey("escape");
+		bool escapePressed = Input.GetKey("escape");
 		// Escape counts as select only in Select mode. There it is turned below into a back step
 		// instead of an activation.
-		if (guiSelect || jump || Input.GetKey("return") || Input.GetKey("space") || inputController.start || (key && m_inputMode == InputMode.Select))
+		if (guiSelect || jump || Input.GetKey("return") || Input.GetKey("space") || inputController.start || (escapePressed && m_inputMode == InputMode.Select))
 		{
 			// guiSelect comes from a clicked on-screen button, so it bypasses the release
 			// requirement that keyboard and gamepad presses need.
@@ -896,10 +896,10 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 					{
 						gameManager.isMenuControlActive = true;
 					}
-					if (key && m_inputMode == InputMode.Select)
+					if (escapePressed && m_inputMode == InputMode.Select)
 					{
 						m_pressedSelect = false;
-						flag = true;
+						inputHandled = true;
 						if (!m_topMenu)
 						{
 							GoToPreviousMenu();
@@ -907,15 +907,15 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 					}
 					else
 					{
-						bool flag2 = m_selectionIndex >= 0 && m_selectionIndex < m_entries.Length && (m_entries[m_selectionIndex].m_controlType == ControlType.Button || m_entries[m_selectionIndex].m_controlType == ControlType.Scripted || m_entries[m_selectionIndex].m_controlType == ControlType.Keybinding || m_entries[m_selectionIndex].m_controlType == ControlType.GamepadBinding);
+						bool selectionActivatable = m_selectionIndex >= 0 && m_selectionIndex < m_entries.Length && (m_entries[m_selectionIndex].m_controlType == ControlType.Button || m_entries[m_selectionIndex].m_controlType == ControlType.Scripted || m_entries[m_selectionIndex].m_controlType == ControlType.Keybinding || m_entries[m_selectionIndex].m_controlType == ControlType.GamepadBinding);
 						// In OKAndCancel mode, select confirms the whole menu unless the
 						// highlighted row is itself activatable. On a Button or binding row, the
 						// press goes to that row instead. A click on the on-screen OK button
 						// always confirms.
-						if (m_inputMode == InputMode.OKAndCancel && (!flag2 || guiSelect))
+						if (m_inputMode == InputMode.OKAndCancel && (!selectionActivatable || guiSelect))
 						{
 							m_pressedSelect = false;
-							flag = true;
+							inputHandled = true;
 							ConfirmOK(locale.GetMenuText("ID_SETTINGS_SAVED_TITLE"), locale.GetMenuText("ID_SETTINGS_SAVED_DESCRIPTION"));
 						}
 					}
@@ -926,8 +926,8 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 				}
 			}
 		}
-		// flag stops the same frame's press from acting as both select and cancel.
-		if (!flag && (guiCancel || inputController.melee || key) && (m_releasedTriggerKey || guiCancel))
+		// inputHandled stops the same frame's press from acting as both select and cancel.
+		if (!inputHandled && (guiCancel || inputController.melee || escapePressed) && (m_releasedTriggerKey || guiCancel))
 		{
 			// InputMode values are plain sequential numbers, not bit flags. This bit test is true
 			// for Back (2), SelectAndBack (3) and OKAndCancel (4? no: 4 & 2 == 0), which is why
@@ -943,7 +943,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 					// Escape in OKAndCancel discards straight away with no prompt. The on-screen
 					// Cancel and gamepad cancel go through ConfirmClose, which asks only when
 					// m_dirty is set.
-					if (key)
+					if (escapePressed)
 					{
 						OnDiscardAccept();
 					}
@@ -951,17 +951,17 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 					{
 						ConfirmClose();
 					}
-					flag = true;
+					inputHandled = true;
 				}
 				else if (!m_topMenu && m_previousMenu != null && m_previousMenu != this)
 				{
 					GoToPreviousMenu();
-					flag = true;
+					inputHandled = true;
 				}
 				else
 				{
 					CloseMenu();
-					flag = true;
+					inputHandled = true;
 				}
 			}
 			if (!guiCancel)
@@ -975,7 +975,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		{
 			m_releasedTriggerKey = true;
 		}
-		int selectionIndex = m_selectionIndex;
+		int previousSelectionIndex = m_selectionIndex;
 		if (inputController.dpadLeft || inputController.movement.x < 0f || Input.GetKey("left"))
 		{
 			if (m_releasedHScrollerKey)
@@ -1081,7 +1081,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		}
 		// Any selection change clears the pending presses so they cannot fire on the newly
 		// highlighted entry.
-		if (m_selectionIndex != selectionIndex)
+		if (m_selectionIndex != previousSelectionIndex)
 		{
 			PlaySelectionChangedSound();
 			m_pressedLeft = false;
@@ -1103,35 +1103,35 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 	/// </summary>
 	protected virtual void AdvanceSelection(int dir)
 	{
-		int num = m_selectionIndex;
+		int index = m_selectionIndex;
 		while (true)
 		{
-			num += dir;
-			if (num >= m_entries.Length)
+			index += dir;
+			if (index >= m_entries.Length)
 			{
 				break;
 			}
-			if (num < 0)
+			if (index < 0)
 			{
 				break;
 			}
-			MenuEntry entry = m_entries[num];
-			bool flag = false;
+			MenuEntry entry = m_entries[index];
+			bool skip = false;
 			if (entry.m_onlyInMainMenu && gameManager.isIngame())
 			{
-				flag = true;
+				skip = true;
 			}
 			if (!OnRenderEntry(ref entry))
 			{
-				flag = true;
+				skip = true;
 			}
 			if (entry.m_locked)
 			{
-				flag = true;
+				skip = true;
 			}
-			if (!flag)
+			if (!skip)
 			{
-				m_selectionIndex = num;
+				m_selectionIndex = index;
 				break;
 			}
 		}
@@ -1237,7 +1237,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		{
 			CreateMenuAudioSource();
 		}
-		int num = currentValue;
+		int startValue = currentValue;
 		while (true)
 		{
 			currentValue += step;
@@ -1254,11 +1254,11 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 			}
 			else
 			{
-				int num2 = currentValue - step;
+				int previousValue = currentValue - step;
 				currentValue = Mathf.Clamp(currentValue, entry.m_rangeMin, entry.m_rangeMax);
-				if (currentValue == num2)
+				if (currentValue == previousValue)
 				{
-					currentValue = num;
+					currentValue = startValue;
 					break;
 				}
 			}
@@ -1268,13 +1268,13 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 			}
 			// Stopping once the value returns to the start keeps a range with no valid value from
 			// spinning forever.
-			if (currentValue != num)
+			if (currentValue != startValue)
 			{
 				continue;
 			}
 			break;
 		}
-		if (currentValue != num && (bool)m_sounds)
+		if (currentValue != startValue && (bool)m_sounds)
 		{
 			m_sounds.m_moveSound.PlayOneShot(m_menuAudioSource, 1.0f);
 		}
@@ -1437,12 +1437,12 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		m_screenWidth = 1280f;
 		m_contentWidth = m_screenWidth * m_contentWidthMultiplier;
 		m_itemHeight = 38f;
-		float num = (float)Screen.width / (float)Screen.height;
-		m_screenHeight = m_screenWidth / num;
+		float aspectRatio = (float)Screen.width / (float)Screen.height;
+		m_screenHeight = m_screenWidth / aspectRatio;
 		Matrix4x4 matrix = new Matrix4x4();
-		float num2 = (float)Screen.width / m_screenWidth;
-		Vector3 s = new Vector3(num2, num2, 1f);
-		matrix.SetTRS(Vector3.zero, Quaternion.identity, s);
+		float guiScale = (float)Screen.width / m_screenWidth;
+		Vector3 scale = new Vector3(guiScale, guiScale, 1f);
+		matrix.SetTRS(Vector3.zero, Quaternion.identity, scale);
 		GUI.matrix = matrix;
 		// When the skin's font differs from the locale's menu font, the shared skin switches to
 		// the locale's skin, and the styles are rebuilt from it.
@@ -1478,13 +1478,13 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 			// while the coroutine is suspended.
 			while ((Object)our_currentMenu != (Object)null && our_currentMenu.fadeT > 0f)
 			{
-				float num = Time.realtimeSinceStartup - startTime;
-				if (num >= 0f)
+				float elapsed = Time.realtimeSinceStartup - startTime;
+				if (elapsed >= 0f)
 				{
 					// The step is elapsed time since the fade started, not since the last frame,
 					// so the fade speeds up. At 60 fps it reaches zero after about 0.1 seconds
 					// rather than 0.3. Changing this changes the felt timing of every menu switch.
-					our_currentMenu.fadeT = Mathf.Max(our_currentMenu.fadeT - num / fadeDuration, 0f);
+					our_currentMenu.fadeT = Mathf.Max(our_currentMenu.fadeT - elapsed / fadeDuration, 0f);
 				}
 				else
 				{
@@ -1509,10 +1509,10 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 			next.enabled = true;
 			while ((Object)next != (Object)null && next.fadeT < 1f)
 			{
-				float num2 = Time.realtimeSinceStartup - tStart;
-				if (num2 >= 0f)
+				float elapsed = Time.realtimeSinceStartup - tStart;
+				if (elapsed >= 0f)
 				{
-					next.fadeT = Mathf.Min(next.fadeT + num2 / fadeDuration, 1f);
+					next.fadeT = Mathf.Min(next.fadeT + elapsed / fadeDuration, 1f);
 				}
 				else
 				{
