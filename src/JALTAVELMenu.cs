@@ -706,8 +706,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 		bool guiSelect = false;
 		bool guiCancel = false;
 		string promptSuffix = ((!s_reverseEnter) ? string.Empty : "_J");
-		bool flag2 = gameManager.playerProfile.settings.m_inputDevice != PlayerSettings.InputDevice.KeyboardMouse;
-		bool usinggamepad = flag2;
+		bool usinggamepad = gameManager.playerProfile.settings.m_inputDevice != PlayerSettings.InputDevice.KeyboardMouse;
 		if (m_inputMode == InputMode.Select)
 		{
 			string selectText = string.Empty;
@@ -727,7 +726,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 				GUILayout.Height(m_itemHeight + 4f),
 				GUILayout.Width(m_screenWidth * 0.35f)
 			};
-			if (flag2)
+			if (usinggamepad)
 			{
 				GUI.enabled = true;
 				GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - promptSize.x * 0.5f, m_screenHeight - promptSize.y - 45f, promptSize.x, promptSize.y));
@@ -795,7 +794,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 			GUILayout.BeginArea(new Rect(m_screenWidth * 0.5f - promptSize.x * 0.5f, m_screenHeight - promptSize.y - 45f, promptSize.x, promptSize.y));
 			GUILayout.BeginHorizontal();
 			GUILayout.FlexibleSpace();
-			if (flag2)
+			if (usinggamepad)
 			{
 				if (promptsClickable)
 				{
@@ -1386,8 +1385,7 @@ public abstract class JALTAVELMenu : JALTAVELMonoBehaviour
 
 	protected void RecacheLocale()
 	{
-		MenuEntry[] entries = m_entries;
-		foreach (MenuEntry menuEntry in entries)
+		foreach (MenuEntry menuEntry in m_entries)
 		{
 			if (menuEntry.m_id != string.Empty)
 			{
