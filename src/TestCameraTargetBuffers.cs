@@ -56,7 +56,7 @@ public class TestCameraTargetBuffers : MonoBehaviour {
         Debug.Log("OnPostRender");
         // The active target is saved here and restored before drawing, so the on-screen draws go
         // back to the buffer that was active on entry.
-        RenderTexture asd = RenderTexture.active;
+        RenderTexture previousActive = RenderTexture.active;
         sphere.SetActive(false);
         cube.SetActive(false);
         RenderTexture.active = rtCubeColor; //@see https://docs.unity3d.com/540/Documentation/ScriptReference/GL.html
@@ -67,7 +67,7 @@ public class TestCameraTargetBuffers : MonoBehaviour {
         DrawCamera(targetCameraSphere, sphere);
         targetCameraCube.SetTargetBuffers(rtCubeColor.colorBuffer, rtCubeDepth.depthBuffer); //@see https://docs.unity3d.com/ScriptReference/Camera.SetTargetBuffers.html
         DrawCamera(targetCameraCube, cube);
-        RenderTexture.active = asd;
+        RenderTexture.active = previousActive;
 
         // LoadPixelMatrix makes the rects below screen pixels with y going up, so Screen.height -
         // 256 puts a 256x256 tile at the top edge.
