@@ -955,10 +955,10 @@ public class Chapter1_Level1_Script : LevelScriptBase {
 
             // Random.Range with ints excludes the upper bound, so this picks 1, 2 or 3 with equal
             // chance, one value per cutscene.
-            int fee = UnityEngine.Random.Range(1, 4);
-            if(fee == 1) { m_CS_C1L1_GRAVITY_GENERATOR_020.StartCutscene(); }
-            if(fee == 2) { m_CS_C1L1_GRAVITY_GENERATOR_025.StartCutscene(); }
-            if(fee == 3) { m_CS_C1L1_GRAVITY_GENERATOR_030.StartCutscene(); }
+            int cutsceneChoice = UnityEngine.Random.Range(1, 4);
+            if(cutsceneChoice == 1) { m_CS_C1L1_GRAVITY_GENERATOR_020.StartCutscene(); }
+            if(cutsceneChoice == 2) { m_CS_C1L1_GRAVITY_GENERATOR_025.StartCutscene(); }
+            if(cutsceneChoice == 3) { m_CS_C1L1_GRAVITY_GENERATOR_030.StartCutscene(); }
 
             yield return WaitForEvent("CutsceneEnded");
 
@@ -1044,10 +1044,10 @@ public class Chapter1_Level1_Script : LevelScriptBase {
         yield return WaitForEvent("ElectricityReached");
 
         // This picks one of the three electricity cutscenes with equal chance, as in Script_CP6.
-        int fee = UnityEngine.Random.Range(1, 4);
-        if(fee == 1) { m_CS_C1L1_ELECTRICITY_010.StartCutscene(); }
-        if(fee == 2) { m_CS_C1L1_ELECTRICITY_020.StartCutscene(); }
-        if(fee == 3) { m_CS_C1L1_ELECTRICITY_030.StartCutscene(); }
+        int cutsceneChoice = UnityEngine.Random.Range(1, 4);
+        if(cutsceneChoice == 1) { m_CS_C1L1_ELECTRICITY_010.StartCutscene(); }
+        if(cutsceneChoice == 2) { m_CS_C1L1_ELECTRICITY_020.StartCutscene(); }
+        if(cutsceneChoice == 3) { m_CS_C1L1_ELECTRICITY_030.StartCutscene(); }
 
         yield return WaitForEvent("PitReached");
 
