@@ -143,8 +143,8 @@ public class Chapter1_Level4_Script : LevelScriptBase
 		if (!m_StartedFromBossCheckpoint)
 		{
 			m_Segway01.SetActiveRecursively( true );
-			PlayMultiAnimation Fokker = m_Segway01.GetComponent<PlayMultiAnimation>();
-			Fokker.Animate("C1L4_Segway_Approaching");
+			PlayMultiAnimation segwayAnimation = m_Segway01.GetComponent<PlayMultiAnimation>();
+			segwayAnimation.Animate("C1L4_Segway_Approaching");
 	
 			// The fade-out waits a second so the segway approach animation is seen first.
 			yield return new WaitForSeconds(1.0f);
@@ -160,8 +160,8 @@ public class Chapter1_Level4_Script : LevelScriptBase
 			m_CS_C1L3_RENDEZVOUS_010.gameObject.SetActiveRecursively( true );
 			m_FirstDoor.BroadcastMessage( "Unlock" );
 			
-			PlayMultiAnimation Fokker2 = m_Segway01.GetComponent<PlayMultiAnimation>();
-			Fokker2.Animate("Segway_Idling001");
+			PlayMultiAnimation currentSegwayAnimation = m_Segway01.GetComponent<PlayMultiAnimation>();
+			currentSegwayAnimation.Animate("Segway_Idling001");
 			
 			m_CS_C1L3_RENDEZVOUS_010.StartCutscene();
 			
@@ -169,7 +169,7 @@ public class Chapter1_Level4_Script : LevelScriptBase
 		
 			// The teleport and door lock happen while the screen is still dark after the cutscene.
 			player.transform.position = m_PlayerTeleportTarget01.position;
-			Fokker.Animate("C1L4_Segway_Escaping001");
+			segwayAnimation.Animate("C1L4_Segway_Escaping001");
 			
 			m_FirstDoor.BroadcastMessage("Lock");
 			m_CameraAreaFirst01.SetActiveRecursively( false );
