@@ -396,8 +396,8 @@ public class Chapter1_Level5_Script : LevelScriptBase
 		yield return WaitForEvent("SkylerAndMax");
 		
 		// Segway comes in
-		PlayMultiAnimation foa01 = m_Segway01.GetComponent<PlayMultiAnimation>();
-		foa01.Animate("C1L5_SegwayFlyingAround");
+		PlayMultiAnimation segwayAnimation = m_Segway01.GetComponent<PlayMultiAnimation>();
+		segwayAnimation.Animate("C1L5_SegwayFlyingAround");
 		// Finding skyler CS
 		CS_C1L5_FINDING_SKYLER_010.StartCutscene();
 		yield return WaitForEvent("StopAlienBladeMusic");
@@ -417,14 +417,14 @@ public class Chapter1_Level5_Script : LevelScriptBase
 		// Wait 0.6 seconds
 		yield return new WaitForSeconds(0.6f);
 		// Segway moves into frame and lands in the backround.
-		foa01.Animate("C1L5_SegwayApproach");
+		segwayAnimation.Animate("C1L5_SegwayApproach");
 		// Activate Brightvortex-thing
 		CS_C1L5_THE_TEMPLE_010.gameObject.SetActiveRecursively(true);
 		// Show A_B close up thingy.
 		CS_C1L5_THE_TEMPLE_010.StartCutscene();
 		yield return WaitForEventTarget(CS_C1L5_THE_TEMPLE_010.gameObject, "CutsceneEnded");
 		// Hide after cutscene
-		foa01.Animate("C1L5_SegwayLeaving");
+		segwayAnimation.Animate("C1L5_SegwayLeaving");
 		CS_C1L5_THE_TEMPLE_010.gameObject.SetActiveRecursively(false);
 		// Forces the temple checkpoint active after the cutscene, so a death at the bomb restarts
 		// at CP10.
@@ -446,8 +446,8 @@ public class Chapter1_Level5_Script : LevelScriptBase
 		// Attach the fuse
 		m_TempleFuse001.ForceAttach(m_TempleFuseSocket01);
 		// Make segway go away
-		PlayMultiAnimation foa02 = m_Segway01.GetComponent<PlayMultiAnimation>();
-		foa02.Animate("C1L5_SegwayLeaving");
+		PlayMultiAnimation segwayAnimation = m_Segway01.GetComponent<PlayMultiAnimation>();
+		segwayAnimation.Animate("C1L5_SegwayLeaving");
 		// Disable temple cs
 		CS_C1L5_THE_TEMPLE_010.gameObject.SetActiveRecursively(false);
 		// Marks that the level started at the temple checkpoint. Script_CP10 then skips its
@@ -479,9 +479,9 @@ public class Chapter1_Level5_Script : LevelScriptBase
 		// Run cutscene: Segway gets orders and is zoomed in.
 		CS_C1L5_DEFUSE_THE_BOMB_010.StartCutscene();
 		//Play animation of bomb: Comes out of shaft and falls down.
-		PlayMultiAnimation foa01 = m_Bomb01.GetComponent<PlayMultiAnimation>();
+		PlayMultiAnimation bombAnimation = m_Bomb01.GetComponent<PlayMultiAnimation>();
 		// The bomb animation starts while cutscene 010 is already running.
-		foa01.Animate("Bomb");
+		bombAnimation.Animate("Bomb");
 		// Wait one second, then start close up cutscene
 		yield return new WaitForSeconds(1.0f);
 		CS_C1L5_DEFUSE_THE_BOMB_017.StartCutscene();
@@ -587,8 +587,8 @@ public class Chapter1_Level5_Script : LevelScriptBase
 		CS_C1L5_DEFUSE_THE_BOMB_023.StartCutscene();
 		// Path found fanfares
 		m_John_Fanfares_Long_SVC.audioSource.Play();
-		PlayMultiAnimation foa02 = m_TempleDoor01.GetComponent<PlayMultiAnimation>();
-		foa02.Animate("C1L5_TempleDoorOpen");
+		PlayMultiAnimation templeDoorAnimation = m_TempleDoor01.GetComponent<PlayMultiAnimation>();
+		templeDoorAnimation.Animate("C1L5_TempleDoorOpen");
 		yield return WaitForEventTarget(CS_C1L5_DEFUSE_THE_BOMB_023.gameObject, "CutsceneEnded");
 		StartCoroutine(StopMusic(m_John_Fanfares_Long_SVC));
 		SetVisible(player, true);
@@ -640,8 +640,8 @@ public class Chapter1_Level5_Script : LevelScriptBase
 			yield return WaitForEvent("ScannerEnteredTrigger");
 			// Once delivered, the scanner is set to StaticInactive, presumably so the gravity beam
 			// no longer moves it before it is placed.
-			GravityBeamAffector foo2 = m_Scanner01.GetComponent<GravityBeamAffector>();
-			foo2.m_size = GravityBeamAffector.Size.StaticInactive;
+			GravityBeamAffector scannerAffector = m_Scanner01.GetComponent<GravityBeamAffector>();
+			scannerAffector.m_size = GravityBeamAffector.Size.StaticInactive;
 			gameManager.SetObjectiveText(string.Empty);
 			hud.SetVisible(false, 0.5f);
 			StartFade(0.0f, 0.5f);
@@ -656,8 +656,8 @@ public class Chapter1_Level5_Script : LevelScriptBase
 		m_Scanner01.transform.rotation = m_ScannerTarget01.transform.rotation;
 		// Then enable the scanner-effect-animation thingy
 		m_ScannerEffect01.SetActiveRecursively(true);
-		PlayMultiAnimation foa03 = m_ScannerEffect01.GetComponent<PlayMultiAnimation>();
-		foa03.Animate("ScanEffectAnimation");
+		PlayMultiAnimation scanEffectAnimation = m_ScannerEffect01.GetComponent<PlayMultiAnimation>();
+		scanEffectAnimation.Animate("ScanEffectAnimation");
 		CS_C1L5_DEFUSE_THE_BOMB_030.StartCutscene();
 		yield return WaitForEventTarget(CS_C1L5_DEFUSE_THE_BOMB_030.gameObject, "CutsceneEnded");
 		yield return new WaitForSeconds(1.0f);
