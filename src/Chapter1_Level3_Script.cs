@@ -389,8 +389,8 @@ public class Chapter1_Level3_Script : LevelScriptBase {
 		// Tells Script_CP3 to skip the rock blaster cutscene and hint already seen, and the
 		// workbench is disabled so the cutter cannot be granted twice.
 		m_StartedFromRockCutterCheckpoint = true;
-		Workbench foo = m_Workbench001.GetComponent<Workbench>();
-		foo.m_disabled = true;
+		Workbench workbench = m_Workbench001.GetComponent<Workbench>();
+		workbench.m_disabled = true;
 		
 		yield return 0;
 	}
