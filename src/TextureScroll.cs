@@ -45,8 +45,8 @@ public class TextureScroll : MonoBehaviour
 		// scrolls, so a fixed axis keeps offset 0.
 		m_current = new Vector2(u * (m_scrollU ? 1.0f : 0.0f), v * (m_scrollV ? 1.0f : 0.0f));
 
-		Dictionary<int, Vector2> dict = new Dictionary<int, Vector2>();
-		Dictionary<int, Vector2> dict2 = new Dictionary<int, Vector2>();
+		Dictionary<int, Vector2> scrollTilings = new Dictionary<int, Vector2>();
+		Dictionary<int, Vector2> scaledTilings = new Dictionary<int, Vector2>();
 		m_rend = GetComponent<Renderer>();
 		if(m_rend == null)
 		{
@@ -61,10 +61,10 @@ public class TextureScroll : MonoBehaviour
 				// Scrolling writes the "_ST" vector (x,y tiling, z,w offset); the tiling read here
 				// is kept so it can be written back unchanged beside the moving offset.
 				int key = Shader.PropertyToID(m_texturesToScale[i] + "_ST");
-				if(!dict2.ContainsKey(key) && mat.HasProperty(key))
+				if(!scaledTilings.ContainsKey(key) && mat.HasProperty(key))
 				{
 					Vector4 v1 = mat.GetVector(key);
-					dict2.Add(key, new Vector2(v1.x, v1.y));
+					scaledTilings.Add(key, new Vector2(v1.x, v1.y));
 				}
 			}
 		}
@@ -73,22 +73,22 @@ public class TextureScroll : MonoBehaviour
 			int key = Shader.PropertyToID(m_parameters[i] + "_ST");
 			// A property already collected as scaled is skipped here, so each key appears once and
 			// the scaled group wins.
-			if(!dict2.ContainsKey(key) && !dict.ContainsKey(key) && mat.HasProperty(key))
+			if(!scaledTilings.ContainsKey(key) && !scrollTilings.ContainsKey(key) && mat.HasProperty(key))
 			{
 				Vector4 v1 = mat.GetVector(key);
-				dict.Add(key, new Vector2(v1.x, v1.y));
+				scrollTilings.Add(key, new Vector2(v1.x, v1.y));
 			}
 		}
 		
 		// Scaled entries come first and m_nScaledValues marks where they end; Update relies on
 		// this order.
-		m_values = new KeyValue[dict2.Count + dict.Count];
-		m_nScaledValues = dict2.Count;
+		m_values = new KeyValue[scaledTilings.Count + scrollTilings.Count];
+		m_nScaledValues = scaledTilings.Count;
 		
 		int n = 0;
-		foreach(KeyValuePair<int, Vector2> kv in dict2)
+		foreach(KeyValuePair<int, Vector2> kv in scaledTilings)
 			m_values[n++] = new KeyValue(kv.Key, kv.Value);
-		foreach(KeyValuePair<int, Vector2> kv in dict)
+		foreach(KeyValuePair<int, Vector2> kv in scrollTilings)
 			m_values[n++] = new KeyValue(kv.Key, kv.Value);
 
 		// Disables itself when no listed property exists on the shared material.
