@@ -266,12 +266,12 @@ public class CheckPoint : JALTAVELMonoBehaviour {
 		{
 			// Each frame activates up to m_numObjectsActivatedPerFrame groups. For example, 5
 			// groups at 2 per frame activate 2, 2 and then 1 group over three frames.
-			for( int iter2 = 0; iter2 < m_numObjectsActivatedPerFrame; ++iter2 )
+			for( int groupThisFrame = 0; groupThisFrame < m_numObjectsActivatedPerFrame; ++groupThisFrame )
 			{
 				DelayedGameObject dgo = m_delayedActivateThese[m_activationIndex];
-				for( int idx2 = 0; idx2 < dgo.m_objects.Count; ++idx2 )
+				for( int objectIndex = 0; objectIndex < dgo.m_objects.Count; ++objectIndex )
 				{
-					dgo.m_objects[idx2].active = true;
+					dgo.m_objects[objectIndex].active = true;
 				}
 				++m_activationIndex;
 				
@@ -346,12 +346,12 @@ public class CheckPoint : JALTAVELMonoBehaviour {
 		}
 		
 		// Destroy all objects that have this checkpoint to destroy.
-		for( int iter3 = 0; iter3 < m_delayedDestroyObjects.Length; ++iter3 )
+		for( int destroyIndex = 0; destroyIndex < m_delayedDestroyObjects.Length; ++destroyIndex )
 		{
-			if( m_delayedDestroyObjects[iter3] != null )
+			if( m_delayedDestroyObjects[destroyIndex] != null )
 			{
-				Destroy( m_delayedDestroyObjects[iter3] );
-				m_delayedDestroyObjects[iter3] = null;
+				Destroy( m_delayedDestroyObjects[destroyIndex] );
+				m_delayedDestroyObjects[destroyIndex] = null;
 			}
 		}
 		
