@@ -33,9 +33,9 @@ public class MagnetBlock : JALTAVELMonoBehaviour
 	{
 		if(m_attachBlock == null && !rigidbody.isKinematic && !collider.isTrigger)
 		{
-			foreach( Collider collider2 in Physics.OverlapSphere(transform.position, m_distance))
+			foreach( Collider nearby in Physics.OverlapSphere(transform.position, m_distance))
 			{
-				MagnetBlock block = collider2.GetComponent<MagnetBlock>();
+				MagnetBlock block = nearby.GetComponent<MagnetBlock>();
 				if(block != null && block != this)
 				{
 					BoxCollider myColl = (BoxCollider)collider;
@@ -182,9 +182,9 @@ public class MagnetBlock : JALTAVELMonoBehaviour
 	{
 		bool free = true;
 		
-		foreach( Collider collider2 in Physics.OverlapSphere(position, size))
+		foreach( Collider nearby in Physics.OverlapSphere(position, size))
 		{
-			MagnetBlock block = collider2.GetComponent<MagnetBlock>();
+			MagnetBlock block = nearby.GetComponent<MagnetBlock>();
 			if(block != null && block != this)
 			{
 				free = false;
