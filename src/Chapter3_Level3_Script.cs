@@ -137,21 +137,21 @@ public class Chapter3_Level3_Script : LevelScriptBase
 		}
 	}
 	
-	protected IEnumerator CS_PrintToScreen(string[] m_text)
+	protected IEnumerator CS_PrintToScreen(string[] lines)
     {
-		float m_textDuration = 0;
-		float m_readSpeed = 20;
-		float m_minimumSpeed = 0.5f;
-		float m_pauseBetween = 0.5f;
+		float textDuration = 0;
+		float readSpeed = 20;
+		float minimumSpeed = 0.5f;
+		float pauseBetween = 0.5f;
 		
-		for (int i=0; i < m_text.Length; i++)
+		for (int i=0; i < lines.Length; i++)
 		{
 			// On-screen time grows with text length at 20 characters per second plus a 0.5 s
 			// floor. A 40 character line shows for 40/20 + 0.5 = 2.5 s, and the next line follows
 			// 0.5 s later.
-			m_textDuration = (m_text[i].Length/m_readSpeed)+m_minimumSpeed;
-			gameManager.PlayVoiceOverDebug(null, null, m_text[i], "vo01", m_textDuration);
-			yield return new WaitForSeconds(m_textDuration+m_pauseBetween);
+			textDuration = (lines[i].Length/readSpeed)+minimumSpeed;
+			gameManager.PlayVoiceOverDebug(null, null, lines[i], "vo01", textDuration);
+			yield return new WaitForSeconds(textDuration+pauseBetween);
 		}
 		
 		yield return 0;
