@@ -27,14 +27,14 @@ public class Dlc1_Level4_Script : LevelScriptBase
 		yield return new WaitForSeconds(1f);
 		// The gap between spawns shrinks by 6% each box: 10s, then 9.4s, then about 8.84s, and
 		// about 6.3s by the 8th box.
-		float m_timeForNextBox = 10f;
+		float timeForNextBox = 10f;
 		// Spawning stops once either the fail count or 8 deliveries is reached. A check happens
 		// only after each wait, so one box can spawn after the end condition.
 		while (m_boxesDestroyed < m_numberOfDestroyedBoxToFail && m_boxesDelivered < 8)
 		{
 			m_boxSpawnPoint.BroadcastMessage("SpawnSingle");
-			yield return new WaitForSeconds(m_timeForNextBox);
-			m_timeForNextBox *= 0.94f;
+			yield return new WaitForSeconds(timeForNextBox);
+			timeForNextBox *= 0.94f;
 		}
 	}
 
