@@ -11,9 +11,9 @@ public class LocaleData : ScriptableObject {
 	/// null when none does.
 	/// </summary>
 	public LocaleLanguage GetLanguageByLanguageCode(string languageCode) {
-		foreach (LocaleLanguage m_language in m_languages) {
-			if (m_language.m_languageCode == languageCode) {
-				return m_language;
+		foreach (LocaleLanguage language in m_languages) {
+			if (language.m_languageCode == languageCode) {
+				return language;
 			}
 		}
 
