@@ -115,7 +115,7 @@ public class LaserBeam :  JALTAVELMonoBehaviour
 		int layersToHit = passThroughPawns ? kJALTAVELGameplayPhysicsRaycastLayers : kJALTAVELProjectileRaycastLayers;
         if(Physics.Raycast(transform.position, transform.forward, out hit, m_beamLength, layersToHit)) {
 			
-			HittableObject hittable = (HittableObject)hit.transform.GetComponentInChildren<HittableObject>();
+			HittableObject hittable = hit.transform.GetComponentInChildren<HittableObject>();
 			if(hittable != null && hittable.IsDead() == false) {
 				
 				// Gotta be hit or die for this to happen. Otherwise, we'll get a bunch of impact strikes per frame.
