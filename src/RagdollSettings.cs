@@ -127,7 +127,7 @@ public class CharacterJointSettings
 			return null;
 		}
 		
-		CharacterJoint joint = bone.gameObject.AddComponent<CharacterJoint>() as CharacterJoint;
+		CharacterJoint joint = bone.gameObject.AddComponent<CharacterJoint>();
 		
 		/// Find the parent rigidbody from root with specified path.
 		if (a_settings.connectedRigidbodyPath == "/")
