@@ -411,7 +411,7 @@ public class SpawningPoint : JALTAVELMonoBehaviour
             }
             System.Type type = a.GetType();
 
-            if((o.GetComponent(type) as Component) != null)
+            if(o.GetComponent(type) != null)
             {
                 continue;
             }
