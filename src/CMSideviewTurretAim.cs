@@ -162,7 +162,7 @@ public class CMSideviewTurretAim : CombatMovement
         float diffAngleClamped = diffAngle;
         // A single frame's step is capped at 45 degrees before smoothing, so a large jump in aim
         // input turns the turret gradually.
-        const float tiltRadians = 0.7853982f; //45 deg, in rads
+        const float tiltRadians = JALTAVELMath.kAngle45Deg;
         if (diffAngleClamped < -tiltRadians)
         {
             diffAngleClamped = -tiltRadians;
