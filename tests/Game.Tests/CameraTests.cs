@@ -11,7 +11,7 @@ public class CameraTests : GameTest
 	static SideviewCamera Camera { get { return UnityEngine.Camera.main.GetComponent<SideviewCamera>(); } }
 
 	// An area as a level holds it; its volumes are 10 by 10 around it unless set.
-	static T NewArea<T>(string name, float x) where T : CameraArea
+	internal static T NewArea<T>(string name, float x) where T : CameraArea
 	{
 		GameObject go = new GameObject(name);
 		go.tag = "CameraArea";

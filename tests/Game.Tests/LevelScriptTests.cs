@@ -149,13 +149,6 @@ public class LevelScriptTests : GameTest
 		Assert.Contains("Spawn m_FallingDebrisParents", MessageRecorder.s_log);
 	}
 
-	static BoxCameraArea NewCameraArea(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.tag = "CameraArea";
-		return go.AddComponent<BoxCameraArea>();
-	}
-
 	[Fact]
 	public void TheIntroOfChapterFourLevelTwoEndsInTheGameplayCameraArea()
 	{
@@ -170,9 +163,9 @@ public class LevelScriptTests : GameTest
 			foreach (FieldInfo field in typeof(C4L2_rooms).GetFields())
 				field.SetValue(s.m_rooms, new GameObject(field.Name).AddComponent<LogicParent>());
 			s.m_intro = new C4L2_Intro();
-			s.m_intro.m_cameraArea = NewCameraArea("Roofed");
-			s.m_intro.m_cameraAreaDuringIntro = NewCameraArea("DuringIntro");
-			s.m_intro.m_cameraAreaAfterIntro = NewCameraArea("AfterIntro");
+			s.m_intro.m_cameraArea = CameraTests.NewArea<BoxCameraArea>("Roofed", 0.0f);
+			s.m_intro.m_cameraAreaDuringIntro = CameraTests.NewArea<BoxCameraArea>("DuringIntro", 0.0f);
+			s.m_intro.m_cameraAreaAfterIntro = CameraTests.NewArea<BoxCameraArea>("AfterIntro", 0.0f);
 			s.m_intro.m_flare = new SpawningPoint[0];
 			s.m_intro.m_cutscenePoliceAnims = new GameObject[0];
 			s.m_intro.m_playerLocation = new GameObject("PlayerLocation");
