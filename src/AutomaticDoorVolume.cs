@@ -35,9 +35,9 @@ public class AutomaticDoorVolume : JALTAVELVolume
                 if (other.GetComponent<MovementController>() != null)
                 {
                     Door door = transform.GetComponent<Door>();
-                    // Reopens only when already open, which keeps it open while someone stands
-                    // inside.
-                    if (door.state == Door.State.Opened)
+                    // Reopens a door that is closing, as when another mover left, which keeps
+                    // it open while someone stands inside.
+                    if (door.state == Door.State.Closing && !door.IsLocked())
                     {
                         door.Open();
                     }
