@@ -95,9 +95,8 @@ public class CMSideviewBotAim : CombatMovement
 			if(affector == null || !affector.isGrabbed)
 			{
 				float kickBackForce = barrel.m_knockBackFactor;
-				// The force is applied along the aim, so pointing the gun backward pushes the bot
-				// backward.
-				rigidbody.AddForce( m_pawn.aimDirection * kickBackForce );
+				// The force is applied against the aim, so the shot pushes the bot back.
+				rigidbody.AddForce( -m_pawn.aimDirection * kickBackForce );
 			}
 		}
 	}
