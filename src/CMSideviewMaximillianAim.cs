@@ -37,9 +37,9 @@ public class CMSideviewMaximillianAim : CombatMovement
 		if (barrel is WeaponAttachmentProjectileBarrel)
 		{
 			float knockBackFactor = barrel.m_knockBackFactor;
-			// Recoil pushes along the aim direction. Dividing by fixedDeltaTime makes a one-frame
+			// Recoil pushes against the aim direction. Dividing by fixedDeltaTime makes a one-frame
 			// Force act like an impulse: knockBack 10 at 0.02 s gives 10 * 0.02 / 0.02 = force 10.
-			rigidbody.AddForce(m_pawn.aimDirection * knockBackFactor * 0.02f / Time.fixedDeltaTime, ForceMode.Force);
+			rigidbody.AddForce(-m_pawn.aimDirection * knockBackFactor * 0.02f / Time.fixedDeltaTime, ForceMode.Force);
 		}
 	}
 
