@@ -136,14 +136,14 @@ public class Chapter3_Level1_Script : LevelScriptBase
 
 		if (msg == "CS_GSwingShout1")
 		{
-			StartCoroutine(CS_GSwingShout2_Coroutine());
+			StartCoroutine(CS_GSwingShout1_Coroutine());
 		}
 
 		// m_AllowShout is set only by "CS_GSwingUpgrade" and cleared here, so this shout plays at
 		// most once per upgrade.
 		if ((msg == "CS_GSwingShout2") && (m_AllowShout))
 		{
-			StartCoroutine(CS_GSwingShout1_Coroutine());
+			StartCoroutine(CS_GSwingShout2_Coroutine());
 			m_AllowShout = false;	
 		}
 		
