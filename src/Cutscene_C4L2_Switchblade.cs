@@ -32,6 +32,7 @@ public class Cutscene_C4L2_Switchblade : CutsceneBase
 		// Sent together with the 3.5 s screen fade, and EndCutscene waits the same 3.5 s.
 		levelScript.NotifyEvent(this.gameObject, "FadeMainTheme");
 		yield return new WaitForSeconds(3.5f);
+		camera.EndCutscene(0.0f);
 		EndCutscene();
 		
 		
