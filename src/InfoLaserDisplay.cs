@@ -293,12 +293,12 @@ public class InfoLaserDisplay : JALTAVELMonoBehaviour {
 		{
 			transform.position = m_alignToHitPoint ? aimingHitPoint : m_info.transform.position;
 			
+			transform.localScale = ScaleFactor();
+			
 			// The panel is pushed m_offset units from the anchor toward the fire effect, then
-			// shifted horizontally to stay inside the viewport.
+			// shifted horizontally to stay inside the viewport, shrunk when it is wider than that.
 			Vector3 translate = ConstrainToViewport(Vector3.Normalize(fireEffectPosition - transform.position) * m_offset);
 			transform.Translate(translate);
-			
-			transform.localScale = ScaleFactor();
 			
 			translate.x = m_hoverAmplitude.x * Mathf.Sin(m_titleHoverAngle.x);
 			translate.y = m_hoverAmplitude.y * Mathf.Sin(m_titleHoverAngle.y);
