@@ -147,13 +147,12 @@ public class Inventory : JALTAVELMonoBehaviour
 		if (m_weapons.ContainsKey(identifier))
 		{
 			// Only a different weapon is unequipped first; re-equipping the current one skips
-			// unequip and adds the fired callbacks again, so they run twice per shot.
+			// unequip, so the fired callbacks below are taken off before they are added.
 			if (this.m_currentWeapon != null && m_weapons[identifier] != this.m_currentWeapon)
 			{
-				var oldInventoryItem = this.m_currentWeapon.inventoryItem;
-				// Unequips by the old weapon's item identifier, which misses a weapon stored under
-				// a numbered key; the old weapon then stays shown and keeps its fired callbacks.
-				this.UnEquipWeapon(oldInventoryItem.m_identifier);
+				// Unequips under the new weapon's key, which is stored for sure: UnEquipWeapon
+				// puts away the current weapon, which may be stored under a numbered key.
+				this.UnEquipWeapon(identifier);
 			}
 			this.m_currentWeapon = m_weapons[identifier];
 			var inventoryItem = this.m_currentWeapon.inventoryItem;
@@ -165,12 +164,14 @@ public class Inventory : JALTAVELMonoBehaviour
 			// together or handlers pile up across weapon swaps.
 			foreach (var cm in combatMovementComponents)
 			{
+				m_currentWeapon.m_weaponFiredCallbacks -= cm.OnWeaponFired;
 				m_currentWeapon.m_weaponFiredCallbacks += cm.OnWeaponFired;
 			}
 
 			var controller = m_owner.GetComponent<PawnController>();
 			if (controller)
 			{
+				m_currentWeapon.m_weaponFiredCallbacks -= controller.OnWeaponFired;
 				m_currentWeapon.m_weaponFiredCallbacks += controller.OnWeaponFired;
 			}
 			GetComponent<MovementController>().SetCombatMovement(typeof(CMSideviewCharacterAim));
@@ -292,7 +293,10 @@ public class Inventory : JALTAVELMonoBehaviour
 			var currentPosition = iventoryItem.transform.position;
 			var currentRotation = iventoryItem.transform.rotation;
 
-			UnEquipWeapon(identifier);
+			if (weaponBase == m_currentWeapon)
+			{
+				UnEquipWeapon(identifier);
+			}
 			m_weapons.Remove(identifier);
 			
 			SpawnDropOrDestroy(iventoryItem, currentPosition, currentRotation);
