@@ -261,6 +261,11 @@ public class HUDTests : GameTest
 		Assert.Equal("NOT SPECIFIED", display.m_titleMesh.text);
 		Assert.True(display.levelScript.HasReceivedPastEvent(target.gameObject, "InfoLaserOpened", since));
 
+		// With the camera up close the panel is wider than the viewport span, so it stays shrunk to fit.
+		Camera.main.transform.position = new Vector3(0.0f, 2.0f, -0.5f);
+		aim(0.1f);
+		Assert.InRange(display.transform.localScale.x, 0.0f, display.ScaleFactor().x * 0.9f);
+
 		aimedAt = null;
 		aim(1.5f);
 		Assert.False(display.m_titleMesh.gameObject.activeSelf);
