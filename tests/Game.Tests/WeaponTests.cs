@@ -371,5 +371,30 @@ public class WeaponTests : GameTest
 		WalkUntil(KeyCode.D, () => inventory.ContainsItem("Keycard"));
 		EngineHost.Frame();
 		Assert.True(dropped == null);
+
+		// Re-equipping the held gun, directly or after a ladder's temporary unequip, leaves each
+		// fired callback on it once.
+		int callbacks = weapon.m_weaponFiredCallbacks.GetInvocationList().Length;
+		inventory.EquipWeapon("G-Lifter");
+		Assert.Equal(callbacks, weapon.m_weaponFiredCallbacks.GetInvocationList().Length);
+		inventory.UnEquipWeapon("G-Lifter", true);
+		inventory.EquipWeapon("G-Lifter");
+		Assert.Equal(callbacks, weapon.m_weaponFiredCallbacks.GetInvocationList().Length);
+
+		// Two Helgas (a Helga is a G-Lifter) are kept as G-Lifter0 and G-Lifter1. Dropping the
+		// G-Lifter while the first Helga is held keeps that one held and shown.
+		inventory.GiveItem(gameManager.GetInventoryItem("Helga"));
+		inventory.GiveItem(gameManager.GetInventoryItem("Helga"));
+		inventory.EquipWeapon("G-Lifter0");
+		WeaponBase helga = weapon;
+		inventory.DropWeapon("G-Lifter");
+		Assert.Same(helga, weapon);
+		Assert.True(helga.gameObject.activeSelf);
+
+		// Switching to the second Helga puts the first away, hidden and without its callbacks.
+		inventory.EquipWeapon("G-Lifter1");
+		Assert.NotSame(helga, weapon);
+		Assert.False(helga.gameObject.activeSelf);
+		Assert.Null(helga.m_weaponFiredCallbacks);
 	}
 }
