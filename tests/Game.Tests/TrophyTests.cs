@@ -34,7 +34,7 @@ public class TrophyTests : GameTest
 	/// <summary>
 	/// A hovering bot of the enemy team at x, without its AI.
 	/// </summary>
-	static Pawn NewEnemy(float x)
+	internal static Pawn NewEnemy(float x)
 	{
 		GameObject go = EngineHost.CreatePrefab("Bot");
 		go.AddComponent<SphereCollider>().radius = 0.4f;

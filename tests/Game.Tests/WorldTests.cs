@@ -207,6 +207,15 @@ public class WorldTests : GameTest
 		Walk(KeyCode.D, () => door.IsOpening(), 3.0f);
 		RunUntil(() => door.IsOpen(), 5.0f);
 		Assert.True(Vector3.Distance(door.m_opened.transform.position, door.m_doorObject.transform.position) < 0.1f);
+
+		// A bot drifting out of the doorway closes the door as it leaves; the player still standing
+		// in it opens it again.
+		Rigidbody bot = TrophyTests.NewEnemy(7.0f).rigidbody;
+		bot.velocity = new Vector3(4.0f, 0.0f, 0.0f);
+		RunUntil(() => door.state == Door.State.Closing, 1.0f);
+		EngineHost.RunSeconds(1.0f);
+		Assert.True(bot.position.x > 8.0f);
+		Assert.Equal(Door.State.Opened, door.state);
 	}
 
 	[Fact]
