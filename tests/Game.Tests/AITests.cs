@@ -311,6 +311,20 @@ public class AITests : GameTest
 		for (int i = 2; i < shots.Count; ++i)
 			Assert.True(shots[i] - shots[i - 2] > 0.5f, "three shots within " + (shots[i] - shots[i - 2]) + " s");
 
+		// With a kickback on its barrel, a shot's recoil pushes the bot back, away from the player.
+		a.pawn.weapon.primaryActiveBarrel.m_knockBackFactor = 100.0f;
+		Vector3 before = Vector3.zero, toPlayer = Vector3.zero;
+		int kicked = shots.Count;
+		a.pawn.weapon.m_weaponFiredCallbacks += (barrel, projectile) => {
+			before = a.rigidbody.velocity;
+			toPlayer = (player.transform.position - a.transform.position).normalized;
+		};
+		RunUntil(() => shots.Count > kicked, 2.0f);
+		EngineHost.RunFrames(2);
+		float kick = Vector3.Dot(a.rigidbody.velocity - before, toPlayer);
+		Assert.True(kick < -1.0f, "velocity change toward the player " + kick);
+		a.pawn.weapon.primaryActiveBarrel.m_knockBackFactor = 0.0f;
+
 		player.transform.position = new Vector3(-30, 0, 0);
 		RunUntil(() => !a.canSeeObjectOfInterest, 1.0f);
 		RunUntil(() => a.transform.position.x < 1.5f, 6.0f);
