@@ -167,7 +167,6 @@ public class Cutscene_C5L2_MaximillianIntro : CutsceneBase
 		SetVisible(m_rochard, false);
 		
 		SetVisible(player, true);
-		player.GetComponent<MovementController>().StopCinematic();
 		SetVisible(m_maximillian, false);
 
 		SetVisible(m_rochard, false);
