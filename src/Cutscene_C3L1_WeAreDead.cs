@@ -65,7 +65,6 @@ public class Cutscene_C3L1_WeAreDead : CutsceneBase
 		camera.EndCutscene(0.0f);
 		SetVisible(m_rochard, false);
 		SetVisible(player, true);
-		player.GetComponent<MovementController>().StopCinematic();
 		hud.SetVisible(true, 1.0f);
 		StartFade(1.0f, 1.0f);
 		
