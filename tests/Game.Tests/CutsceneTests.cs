@@ -172,6 +172,9 @@ public class CutsceneTests : GameTest
 			SingleSound music = ScriptableObject.CreateInstance<SingleSound>();
 			script.m_musicSkyrig_Full = script.m_musicEvil_Foreboding_March = music;
 			script.m_C3L1_A_HUGE_FAN_010 = new GameObject("C3L1_A_HUGE_FAN_010").AddComponent<CutsceneBase>();
+			script.m_C3L1_G_SWINGING_010 = new GameObject("C3L1_G_SWINGING_010").AddComponent<CutsceneBase>();
+			script.m_C3L1_G_SWINGING_020 = new GameObject("C3L1_G_SWINGING_020").AddComponent<CutsceneBase>();
+			script.m_C3L1_G_SWINGING_030 = new GameObject("C3L1_G_SWINGING_030").AddComponent<CutsceneBase>();
 
 			GameObject arrivalObject = new GameObject("CS_C3L1_Arrival");
 			arrival = arrivalObject.AddComponent<Cutscene_C3L1_Arrival>();
@@ -250,6 +253,18 @@ public class CutsceneTests : GameTest
 		Assert.True(Camera.m_cutsceneT < 0.0f);
 		Assert.InRange(Camera.transform.position.x - Player.transform.position.x, -0.5f, 0.5f);
 		Assert.InRange(FadeToBlack, 0.0f, 0.01f);
+
+		// Each swing shout event plays its own shout; the second one once per upgrade.
+		script.NotifyEvent(null, "CS_GSwingShout1");
+		Assert.Same(script.m_C3L1_G_SWINGING_020, CutsceneBase.current);
+		EngineHost.Frame();
+		script.NotifyEvent(null, "CS_GSwingUpgrade");
+		EngineHost.Frame();
+		script.NotifyEvent(null, "CS_GSwingShout2");
+		Assert.Same(script.m_C3L1_G_SWINGING_030, CutsceneBase.current);
+		EngineHost.Frame();
+		script.NotifyEvent(null, "CS_GSwingShout2");
+		Assert.Null(CutsceneBase.current);
 	}
 
 	[Fact]

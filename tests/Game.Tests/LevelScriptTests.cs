@@ -176,6 +176,9 @@ public class LevelScriptTests : GameTest
 			s.m_Skyler.AddComponent<Animation>();
 			s.m_Camera01 = s.m_Camera01Target = s.transform;
 			s.m_cutsceneSkypoliceCollapse = new GameObject("Collapse").AddComponent<CutsceneBase>();
+			Cutscene_C4L2_Switchblade switchblade = new GameObject("Switchblade").AddComponent<Cutscene_C4L2_Switchblade>();
+			switchblade.m_Camera01 = switchblade.m_Camera01Target = switchblade.m_Camera01b = switchblade.m_Camera01bTarget = s.transform;
+			s.m_cutsceneSwitchblade = switchblade;
 			s.m_checkpointAfterIntro = LevelSceneBuilder.FindCheckPoint(1);
 		};
 		LevelSceneBuilder.Load(LevelSceneBuilder.NextName, null);
@@ -188,6 +191,14 @@ public class LevelScriptTests : GameTest
 		// At the intro's end its camera area is gone and the gameplay one is back.
 		Assert.False(script.m_intro.m_cameraAreaDuringIntro.gameObject.activeSelf);
 		Assert.True(script.m_intro.m_cameraAreaAfterIntro.gameObject.activeSelf);
+
+		// Checkpoint 1 plays the Switchblade cutscene, which gives the camera back to play at its end.
+		SideviewCamera camera = Camera.main.GetComponent<SideviewCamera>();
+		RunUntil(() => script.m_cutsceneSwitchblade.isRunning, 5.0f);
+		Assert.True(camera.m_cutsceneT >= 0.0f);
+		RunUntil(() => !script.m_cutsceneSwitchblade.isRunning, 105.0f);
+		EngineHost.Frame();
+		Assert.True(camera.m_cutsceneT < 0.0f);
 	}
 
 	static AudioSource FindMusic(string clipName)
