@@ -138,18 +138,7 @@ public class AIPartsTests : GameTest
 		Assert.Equal(AIController.State.Alert, max.state);
 		RunUntil(() => shots >= 3 && AngleToPlayer(max.pawn) < 15, 10.0f);
 
-		// With a kickback on his barrel, a shot's recoil pushes him back, away from the player.
-		max.pawn.weapon.primaryActiveBarrel.m_knockBackFactor = 100.0f;
-		Vector3 before = Vector3.zero, toPlayer = Vector3.zero;
-		int kicked = shots;
-		max.pawn.weapon.m_weaponFiredCallbacks += (barrel, projectile) => {
-			before = max.rigidbody.velocity;
-			toPlayer = (player.transform.position - max.transform.position).normalized;
-		};
-		RunUntil(() => shots > kicked, 2.0f);
-		EngineHost.RunFrames(2);
-		float kick = Vector3.Dot(max.rigidbody.velocity - before, toPlayer);
-		Assert.True(kick < -1.0f, "velocity change toward the player " + kick);
+		AITests.AssertRecoilPushesBack(max.pawn);
 	}
 
 	/// <summary>

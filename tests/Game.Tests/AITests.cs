@@ -175,6 +175,26 @@ public class AITests : GameTest
 	static GameObject player { get { return GameObject.FindWithTag("Player"); } }
 
 	/// <summary>
+	/// With a kickback on its barrel, the pawn's next shot's recoil pushes it back, away from the
+	/// player it fires at.
+	/// </summary>
+	internal static void AssertRecoilPushesBack(Pawn pawn)
+	{
+		pawn.weapon.primaryActiveBarrel.m_knockBackFactor = 100.0f;
+		bool fired = false;
+		Vector3 before = Vector3.zero, toPlayer = Vector3.zero;
+		pawn.weapon.m_weaponFiredCallbacks += (barrel, projectile) => {
+			fired = true;
+			before = pawn.rigidbody.velocity;
+			toPlayer = (player.transform.position - pawn.transform.position).normalized;
+		};
+		RunUntil(() => fired, 2.0f);
+		EngineHost.RunFrames(2);
+		float kick = Vector3.Dot(pawn.rigidbody.velocity - before, toPlayer);
+		Assert.True(kick < -1.0f, "velocity change toward the player " + kick);
+	}
+
+	/// <summary>
 	/// The test level: the player at the origin on a floor whose top is y = -1, and a main camera
 	/// that shows x from about -12 to 28 (bots farther out have not been seen by the player).
 	/// </summary>
@@ -311,18 +331,7 @@ public class AITests : GameTest
 		for (int i = 2; i < shots.Count; ++i)
 			Assert.True(shots[i] - shots[i - 2] > 0.5f, "three shots within " + (shots[i] - shots[i - 2]) + " s");
 
-		// With a kickback on its barrel, a shot's recoil pushes the bot back, away from the player.
-		a.pawn.weapon.primaryActiveBarrel.m_knockBackFactor = 100.0f;
-		Vector3 before = Vector3.zero, toPlayer = Vector3.zero;
-		int kicked = shots.Count;
-		a.pawn.weapon.m_weaponFiredCallbacks += (barrel, projectile) => {
-			before = a.rigidbody.velocity;
-			toPlayer = (player.transform.position - a.transform.position).normalized;
-		};
-		RunUntil(() => shots.Count > kicked, 2.0f);
-		EngineHost.RunFrames(2);
-		float kick = Vector3.Dot(a.rigidbody.velocity - before, toPlayer);
-		Assert.True(kick < -1.0f, "velocity change toward the player " + kick);
+		AssertRecoilPushesBack(a.pawn);
 		a.pawn.weapon.primaryActiveBarrel.m_knockBackFactor = 0.0f;
 
 		player.transform.position = new Vector3(-30, 0, 0);
